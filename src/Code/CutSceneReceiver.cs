@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CutSceneReceiver : MonoBehaviour 
+{
+  private void GameStart() {
+    ((BattleLevelManager)Game.Instance.GetLevelManager).GameStart();
+  }
+}

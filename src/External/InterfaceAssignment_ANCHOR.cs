@@ -1,0 +1,29 @@
+public enum ANCHOR
+{
+	NONE = 0,
+	TOP_LEFT = 1,
+	TOP_CENTER = 2,
+	TOP_RIGHT = 3,
+	MIDDLE_LEFT = 4,
+	MIDDLE_CENTER = 5,
+	MIDDLE_RIGHT = 6,
+	BOTTOM_LEFT = 7,
+	BOTTOM_CENTER = 8,
+	BOTTOM_RIGHT = 9
+}
+
+public enum HORIZONTAL_GUIDE
+{
+	NONE = 0,
+	LEFT = 1,
+	CENTER = 2,
+	RIGHT = 3
+}
+
+public enum VERTICAL_GUIDE
+{
+	NONE = 0,
+	TOP = 1,
+	MIDDLE = 2,
+	BOTTOM = 3
+}

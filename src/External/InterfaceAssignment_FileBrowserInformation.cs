@@ -1,0 +1,5 @@
+public enum FileBrowserType
+{
+	File,
+	Directory
+}

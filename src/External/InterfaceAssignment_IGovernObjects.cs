@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+public interface IGovernObjects
+{
+	void Pause();
+	void UnPause();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IObderexMono {
+	void Start();
+	void Update();
+}

@@ -1,0 +1,4 @@
+public interface IRecordTime
+{
+	void AddEntryForTime();
+}

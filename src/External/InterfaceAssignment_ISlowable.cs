@@ -1,0 +1,5 @@
+public interface ISlowable
+{
+	void SlowAnimationSpeed( float fSpeed );
+	void ResumeAnimationSpeeds();
+}

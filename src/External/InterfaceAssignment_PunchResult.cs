@@ -1,0 +1,9 @@
+public enum PunchResult
+{
+	Miss,
+	Block,
+	Dodge,
+	HalfBlock,
+	Hit,
+	Knockout
+}

@@ -1,0 +1,6 @@
+public enum SCREEN_ORIENTATION
+{
+	NONE = 0,
+	PORTRAIT = 1,
+	LANDSCAPE = 2
+}

@@ -1,0 +1,6 @@
+struct SynchronousMessage
+{
+	public string obj;
+	public string callback;
+	public string message;
+}

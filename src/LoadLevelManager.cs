@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LoadLevelManager : LevelManager
+{
+    public LoadLevelManager(Game theGame) : base(theGame)
+    {
+    }
+}

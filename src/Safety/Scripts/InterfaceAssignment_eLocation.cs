@@ -1,0 +1,7 @@
+public enum eLocation
+{
+	Gym = 0,
+	RingLocal = 1,
+	RingRegional = 2,
+	RingWorld = 3
+}

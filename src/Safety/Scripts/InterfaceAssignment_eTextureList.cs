@@ -1,0 +1,5 @@
+public enum eTextureList
+{
+	Unassigned = -1,
+	MAX = 0
+}
