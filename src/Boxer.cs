@@ -423,9 +423,9 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
     protected string GetRecieveHitAnimation(BlockBitmask punchLocation, AttackSoundType hitType)
     {
         string tempAnim;
-        if ((punchLocation & BlockBitmask.HIGH) > 0)
+        if ((punchLocation & BlockBitmask.BlockUp) > 0)
         {
-            if ((punchLocation & BlockBitmask.LEFT) > 0)
+            if ((punchLocation & BlockBitmask.BlockLeft) > 0)
             {
                 if(hitType == AttackSoundType.Heavy)
                     tempAnim = StaggerHighLeft;
@@ -446,7 +446,7 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
         }
         else
         {
-            if ((punchLocation & BlockBitmask.LEFT) > 0)
+            if ((punchLocation & BlockBitmask.BlockLeft) > 0)
             {
                 if(hitType == AttackSoundType.Heavy)
                     tempAnim = StaggerLowLeft;

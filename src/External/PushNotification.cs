@@ -5,7 +5,7 @@ using System.Text;
 namespace Obderex.NetUtils {
 	
 	public class PushNotification : MonoBehaviour {
-		private const string API_URL = "http://push.example/api/";
+		private static string API_URL { get { return PlayerPrefs.GetString("ServerUrl") + "api/"; } }
 		
 		public static bool suppressDuplicates = true;
 		

@@ -187,7 +187,7 @@ public class GuiFormSetup : GuiFormController
         {
             for (int i = 0; i < theParentContainer.childCount; i++)
             {
-                Destroy(theParentContainer.GetChild(i).gameObject);
+                GameObject.Destroy(theParentContainer.GetChild(i).gameObject);
             }//end of for
 
         }//end of null
@@ -240,9 +240,9 @@ public class GuiFormSetup : GuiFormController
 
             itemplusX--;
 
-            if (itemplusX <= (int)eRank.Rookie)
+            if (itemplusX <= (int)eRank.Local)
             {
-                itemplusX = (int)eRank.Rookie;
+                itemplusX = (int)eRank.Local;
                 theLevelLeft.gameObject.SetActiveRecursively(false);
             }
         }

@@ -102,7 +102,7 @@ public class GuiFormStats : GuiFormController
         {
             for (int i = 0; i < theParentContainer.childCount; i++)
             {
-                Destroy(theParentContainer.GetChild(i).gameObject);
+                GameObject.Destroy(theParentContainer.GetChild(i).gameObject);
             }//end of for
 
         }//end of null

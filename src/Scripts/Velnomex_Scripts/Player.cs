@@ -1,5 +1,5 @@
 using UnityEngine;
-using GojiInput;
+using InputMask = GojiInput.InputMask;
 
 public class Player : Boxer
 {
@@ -105,8 +105,8 @@ public class Player : Boxer
 			Shader shader1 = Shader.Find ("Mobile/Diffuse");
 			inBoxer.renderer.sharedMaterial.shader = shader1;
 			
-			MeshRenderer[] theMeshes = inBoxer.GetComponentsInChildren<MeshRenderer>();
-			foreach (MeshRenderer mesh in theMeshes)
+			MeshRenderer[] theMeshRenderers = inBoxer.GetComponentsInChildren<MeshRenderer>();
+			foreach (MeshRenderer mesh in theMeshRenderers)
 			{
 				mesh.sharedMaterial.shader = shader1;
 			}
@@ -626,7 +626,8 @@ public class Player : Boxer
 		if (bShouldLerpColor)
 			LerpTowardsColor();
 		
-		GuiListener.Instance.ShowTutorialMessage();
+		if (TestForTutorialStartConditions())
+			GuiListener.Instance.ShowTutorialMessage();
 	}
 	
 	protected void SetRecoveryEndTime(float fTime)

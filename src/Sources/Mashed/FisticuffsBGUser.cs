@@ -9,6 +9,7 @@ public class FisticuffsBGUser
 
     public static void SendHistory()
     {
+        BGUser.SendWorkout(SlimSetupSchema());
     }
 
     public static string SlimSetupSchema()

@@ -102,7 +102,7 @@ public class GojiInput : IGovernObjects
 	public static bool GetAnyButtonDown()
 	{
 		bool bRet = false;
-		if (GojiInput.Instance.inputCount > 0)
+		if (GojiInput.Instance.theLastInputState != InputMask.none)
 		{
 			bRet = true;
 		}
@@ -267,7 +267,7 @@ public class GojiInput : IGovernObjects
 			
 			for (int nTouch = 0; nTouch < Input.touchCount; nTouch++)
 			{
-				Touch t = Input.GetTouch(nTouch);
+				UnityEngine.Touch t = Input.GetTouch(nTouch);
 				Vector2 nTAdjust = new Vector2(t.position.x, Screen.height - t.position.y);
 				
 				if (LT.Contains(nTAdjust))
@@ -307,7 +307,7 @@ public class GojiInput : IGovernObjects
 			
 			for (int nTouch = 0; nTouch < Input.touchCount; nTouch++)
 			{
-				Touch t = Input.GetTouch(nTouch);
+				UnityEngine.Touch t = Input.GetTouch(nTouch);
 				Vector2 nTAdjust = new Vector2(t.position.x, Screen.height - t.position.y);
 				
 				if (LT.Contains(nTAdjust))

@@ -143,7 +143,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			bRegisterEvents = false;
 		}
 	
-		if(State == eState.Finished && GojiInput.GetAnyButtonDown())
+		if(State == eState.Intro && GojiInput.GetAnyButtonDown())
 		{
 			GameStart();
 		}
@@ -238,7 +238,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 	
 	void HitButton(int inSide)
 	{
-		if(State == eState.Finished)
+		if(State == eState.Intro)
 		{
 			GameStart();
 			return;
@@ -684,8 +684,8 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 	{
 		if(State == eState.Normal)
 		{
-			Cam.StopCuts();
-			Cam.GotoCam(sLastCam);
+			Cam.StopCuts(false);
+			Cam.GotoCam(sLastCam, 0f, iTween.EaseType.easeInOutSine);
 			
 			int nAnimIndex=0;
 			foreach(AnimationState anim in Player.animation)

@@ -123,7 +123,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
             bRegisterEvents = false;
         }
 
-        if (State == MiniGameBase.eState.Ready)
+        if (State == MiniGameBase.eState.Intro)
         {
             if (GojiInput.GetAnyButtonDown())
             {
@@ -278,7 +278,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
     }
     void HitButton(int inSide)
     {
-        if (State == MiniGameBase.eState.Ready)
+        if (State == MiniGameBase.eState.Intro)
         {
             GameStart();
         }

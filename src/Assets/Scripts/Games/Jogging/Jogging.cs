@@ -166,7 +166,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			bRegisterEvents = false;
 		}
 		
-		if ( (int)State == 0 && MividorInput.GetAnyButtonDown() )		
+		if ( (int)State == 0 && GojiInput.GetAnyButtonDown() )		
 		{
 			GameStart();
 		}
@@ -213,7 +213,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 				
 		if ( State == eState.Normal && DeviceManager.Instance.IsConnected() )
 		{
-            MividorInput.Instance.GetAccelerometerData();
+            GojiInput.Instance.GetAccelerometerData();
 		}
 		
 		mPlayer.AnimController.Update();

@@ -147,7 +147,7 @@ public class GuiFormPause : GuiFormController
 		{
 			theDescription.text = "Mini Game\nPaused";
 		}
-		else if( Game.Instance.GetCurrentLevelName == Game.eScene.Fight )
+		else if( Game.Instance.GetCurrentLevelName == Game.eScene.Boxing )
 		{
 			theDescription.text = "Round " + Game.Instance.GetBattleLevelManager.nRoundNumber + " paused.\n Would you like to continue?";
 		}

@@ -255,7 +255,7 @@ public class GuiFormStoreSub : GuiFormController
         {
             for( int i = 0; i < theScrollContainer.childCount; ++i )
             {
-                Destroy( theScrollContainer.GetChild( i ).gameObject );
+                GameObject.Destroy( theScrollContainer.GetChild( i ).gameObject );
             }
         }
     }

@@ -294,7 +294,7 @@ public class GuiFormTower : GuiFormController
 
                 // Setup the prefab object
                 ObderexUIListButton prefabEnemy = ResourceCache.Load( "Prefabs/Forms_Elements/BtnYou", typeof( ObderexUIListButton ) ) as ObderexUIListButton;
-                prefabEnemy = Instantiate( prefabEnemy ) as ObderexUIListButton;
+                prefabEnemy = GameObject.Instantiate( prefabEnemy ) as ObderexUIListButton;
 
                 // Get the character image
                 MeshRenderer theMesh = prefabEnemy.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>() as MeshRenderer;
@@ -372,7 +372,7 @@ public class GuiFormTower : GuiFormController
         {
             for( int i = 0; i < theScrollContainer.childCount; ++i )
             {
-                Destroy( theScrollContainer.GetChild( i ).gameObject );
+                GameObject.Destroy( theScrollContainer.GetChild( i ).gameObject );
             }
         }
     }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LevelState
+{
+	public Transform On;
+	public Transform Off;
+}
