@@ -1,0 +1,183 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GuiTests
+{
+	static bool bHooked;
+
+	public GuiTests()
+	{
+		if (!bHooked) { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; bHooked = true; }
+		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory("fc-gui-").FullName;
+		EngineHost.Reset();
+		Stats.Instance = null;
+		CharacterModel.Instance = null;
+	}
+
+	static void MainMenu()
+	{
+		EngineHost.LoadScene("MainMenu");
+		EngineHost.Seconds(2f);
+	}
+
+	static void Tap(string sName) { EngineHost.Tap(GameObject.Find(sName)); EngineHost.Seconds(1.1f); }
+
+	static bool Shown(string sForm) { return GameObject.Find("FormContainer/" + sForm + "(Clone)") != null; }
+
+	static string Text(string sName) { return GameObject.Find(sName).GetComponent<TextMesh>().text; }
+
+	static string[] Texts(string sName)
+	{
+		return UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Where(t => t.name == sName).Select(t => ((TextMesh)t).text).ToArray();
+	}
+
+	[Fact]
+	public void OptionsOpensSettingsWithAClick_AndBackReturns()
+	{
+		MainMenu();
+		Assert.True(Shown("Form_MainMenu"));
+		Tap("Options");
+		Assert.True(Shown("Form_Settings"));
+		Assert.False(Shown("Form_MainMenu"));
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)), a => ((AudioSource)a).clip != null && ((AudioSource)a).clip.name == "Click");
+		Tap("BackBtn");
+		Assert.True(Shown("Form_MainMenu"));
+		Assert.False(Shown("Form_Settings"));
+	}
+
+	[Fact]
+	public void CreditsLinesAppearOverTime()
+	{
+		MainMenu();
+		Tap("Options");
+		Tap("CreditsBtn");
+		Assert.True(Shown("Form_Credits"));
+		int nFirst = Texts("CreditItem(Clone)").Length;
+		EngineHost.Seconds(4f);
+		Assert.True(Texts("CreditItem(Clone)").Length > nFirst);
+	}
+
+	[Fact]
+	public void StatsOpensTheStatsList()
+	{
+		MainMenu();
+		Tap("Stats");
+		Assert.True(Shown("Form_Stats"));
+		Assert.Contains("Wins: 0", Texts("txt_Stat"));
+	}
+
+	[Fact]
+	public void EndlessRunTimeStepsBy30WithinItsBounds()
+	{
+		MainMenu();
+		Tap("Run");
+		Assert.True(Shown("Form_MiniGames"));
+		Tap("EndlessRun");
+		Assert.True(Shown("Form_RunSetup"));
+		Assert.Equal("Time    0:45", Text("txtTimeChange"));
+		Tap("TimeLeft");
+		Assert.Equal("Time    0:15", Text("txtTimeChange"));
+		Assert.Null(GameObject.Find("TimeLeft"));
+		Tap("TimeRight");
+		Assert.Equal("Time    0:45", Text("txtTimeChange"));
+		Tap("TimeLeft");
+		Assert.Equal("Time    0:15", Text("txtTimeChange"));
+	}
+
+	[Fact]
+	public void StartOpensCharacterSelectThenTower_AndBackReturns()
+	{
+		MainMenu();
+		Tap("Start");
+		Assert.True(Shown("Form_CharacterSelect"));
+		Tap("FemalePlayer");
+		Assert.Equal(CharacterModel.eGender.Female, CharacterModel.Instance.GetGender());
+		Tap("Start");
+		Assert.True(Shown("Form_Tower"));
+		Tap("Back");
+		Assert.True(Shown("Form_CharacterSelect"));
+	}
+
+	[Fact]
+	public void GojiButtonOpensOneScreenAndCountsAsAnyButton()
+	{
+		MainMenu();
+		int nAny = 0;
+		GuiListener.Instance.evnt_AnyButtonPressed += () => nAny++;
+		GuiListener.Instance.GojiRightControllerButtonTopPressed();
+		EngineHost.Frames(2);
+		Assert.Equal(1, nAny);
+		Assert.True(Shown("Form_CharacterSelect"));
+		Assert.False(Shown("Form_Tower"));
+		GuiListener.Instance.GojiRightControllerButtonBottomPressed();
+		EngineHost.Frames(2);
+		Assert.True(Shown("Form_MainMenu"));
+	}
+
+	[Fact]
+	public void RaisingWithoutSubscribersDoesNothing_AndBaseCleanupEmptiesEveryList()
+	{
+		GuiListener theBus = GuiListener.Instance;
+		theBus.BaseCleanup();
+		int nCalls = 0;
+		bool bNormalPause = true;
+		theBus.evnt_PopupShow += b => { nCalls++; bNormalPause = b; };
+		theBus.evnt_StaminaChnge += (n, m, t) => nCalls++;
+		theBus.evnt_LeftControllerButtonTop += () => nCalls++;
+		theBus.PopupShow();
+		theBus.StaminaChange(1, 2, typeof(Player));
+		Assert.Equal(2, nCalls);
+		Assert.False(bNormalPause);
+		theBus.BaseCleanup();
+		theBus.ButtonUp(null, -1); theBus.ButtonDown(null, -1); theBus.ButtonExit(null, -1); theBus.ShowBlueToothPrompt(1);
+		theBus.HealthChange(1, 2, typeof(Player)); theBus.StaminaChange(1, 2, typeof(Player)); theBus.PowerChange(1, 2, typeof(Player));
+		theBus.KnockDownChange(typeof(Player)); theBus.StartCountDown(); theBus.RevivedFromCountdown(); theBus.RoundOver(1);
+		theBus.UpdateStar(eStar.Punch); theBus.BackToHUD(); theBus.EndCutSceneGUI(); theBus.ShowTutorialMessage(); theBus.StartHidingTutorial(1);
+		theBus.TimeChange(""); theBus.SpeedChange(""); theBus.DistanceChange(""); theBus.JumpChange(""); theBus.PunchChange("");
+		theBus.GotStar(); theBus.ToWrapUpScreen(); theBus.ToggleOnScreenControls(true); theBus.PopupShow(); theBus.PopupHide();
+		theBus.GojiLeftControllerButtonTopPressed(); theBus.GojiLeftControllerButtonBottomPressed();
+		theBus.GojiRightControllerButtonTopPressed(); theBus.GojiRightControllerButtonBottomPressed();
+		Assert.Empty(theBus.GetListButtons());
+		Assert.Equal(2, nCalls);
+	}
+
+	[Fact]
+	public void ButtonWithoutItsFormFindsTheContainerAboveIt()
+	{
+		GameObject theForm = new GameObject("Form");
+		theForm.AddComponent<GuiItemContainer>();
+		GameObject thePanel = new GameObject("Panel");
+		thePanel.transform.parent = theForm.transform;
+		GameObject theButtonObject = new GameObject("Btn");
+		theButtonObject.transform.parent = thePanel.transform;
+		ObderexUIListButton theButton = theButtonObject.AddComponent<ObderexUIListButton>();
+		theButton.AccessIndexInList = 3;
+		foreach (string sState in new[] { "Normal", "Pressed" }) new GameObject(sState).transform.parent = theButtonObject.transform;
+		string sLog = "";
+		GuiListener.Instance.BaseCleanup();
+		GuiListener.Instance.evnt_ButtonDown += (o, n) => sLog += "down " + o.name + " " + n + ";";
+		GuiListener.Instance.evnt_ButtonUp += (o, n) => sLog += "up " + o.name + " " + n + ";";
+		EngineHost.Seconds(1.1f);
+		EngineHost.Tap(theButtonObject);
+		Assert.Equal("down Btn 3;up Btn 3;", sLog);
+		Assert.NotNull(GameObject.Find("Btn/Normal"));
+		theButton.SetState(ObderexUIButton.eState.Pressed);
+		Assert.Null(GameObject.Find("Btn/Normal"));
+		Assert.NotNull(GameObject.Find("Btn/Pressed"));
+	}
+
+	[Fact]
+	public void ButtonSetFollowsTheFormsAndTheSettingsPrompt()
+	{
+		MainMenu();
+		Tap("Options");
+		string[] theSettingsButtons = { "MusicBtn", "SoundBtn", "ClearBtn", "CreditsBtn", "BackBtn" };
+		Assert.Equal(theSettingsButtons, BttnController.Instance.Buttons.Select(b => b.name).ToArray());
+		Tap("ClearBtn");
+		Assert.Equal(new[] { "YesBtn", "NoBtn" }, BttnController.Instance.Buttons.Select(b => b.name).ToArray());
+		Tap("NoBtn");
+		Assert.Equal(theSettingsButtons, BttnController.Instance.Buttons.Select(b => b.name).ToArray());
+	}
+}
