@@ -179,14 +179,17 @@ namespace UnityEngine
 		#endregion
 
 		#region Frame
+		internal override void OnEngineEnable()
+		{
+			if (bAutoDone) return;
+			bAutoDone = true;
+			States();
+			if (playAutomatically && !bTouched && clip != null) Play();
+		}
+
 		internal override void OnEngineFrame()
 		{
-			if (!bAutoDone)
-			{
-				bAutoDone = true;
-				States();
-				if (playAutomatically && !bTouched && clip != null) Play();
-			}
+			OnEngineEnable();
 			float dt = Time.deltaTime;
 			var theEnded = new HashSet<AnimationState>();
 			foreach (AnimationState s in States())

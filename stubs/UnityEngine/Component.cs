@@ -38,6 +38,7 @@ namespace UnityEngine
 
 		internal virtual bool IsEnabled { get { return true; } }
 		internal virtual void OnEngineFrame() { }
+		internal virtual void OnEngineEnable() { }
 
 		internal override void DestroyNow(bool bMessages)
 		{

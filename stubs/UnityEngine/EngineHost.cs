@@ -194,6 +194,7 @@ namespace UnityEngine
 
 		static void Activate(Component c)
 		{
+			if (c.IsEnabled && c.gameObject.activeInHierarchy) c.OnEngineEnable();
 			MonoBehaviour m = c as MonoBehaviour;
 			if (m == null || m.bDestroyed) return;
 			if (!m.bAwake)
