@@ -1,7 +1,8 @@
 // Stand-in for the Blue Goji SDK: BGDevice (the Goji controllers and the exercise machine over Bluetooth) and
 // BGUser (the Blue Goji account and its overlay). The device is one piece of hardware that outlives scenes: its
 // state and its listeners are shared by every BGDevice component. It stays disconnected until the host
-// (the start program's goji commands, or a test) connects it and drives it with the static host methods.
+// (the start program's goji commands, or a test) connects it and drives it with the static host methods;
+// EvtConnection is raised when the connection changes. A script destroyed with its scene hears no more steps.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,25 +29,32 @@ public class BGDevice : MonoBehaviour
 	#region Host API
 	public static void Connect(int nDevicesFound = 2)
 	{
+		bool bWas = bConnected;
 		bConnected = true;
 		nDevices = nDevicesFound;
-		if (theConnectionListeners != null) theConnectionListeners(true);
+		if (!bWas && theConnectionListeners != null) theConnectionListeners(true);
 	}
 
 	public static void Disconnect()
 	{
+		bool bWas = bConnected;
 		bConnected = false;
 		nDevices = 0;
 		nIntensity = 0;
 		theButtonsDown.Clear();
-		if (theConnectionListeners != null) theConnectionListeners(false);
+		if (bWas && theConnectionListeners != null) theConnectionListeners(false);
 	}
 
 	public static void SetIntensity(int n) { nIntensity = n; }
 
 	public static void Step(float fMagnitude = 1f)
 	{
-		if (bConnected && theStepListeners != null) theStepListeners(fMagnitude);
+		if (!bConnected || theStepListeners == null) return;
+		foreach (FloatDelegate theListener in theStepListeners.GetInvocationList())
+		{
+			if (theListener.Target is Object && !(Object)theListener.Target) theStepListeners -= theListener;
+			else theListener(fMagnitude);
+		}
 	}
 
 	public static void SetButtons(bool bDown, params int[] theButtons)

@@ -11,6 +11,8 @@ public class AccountTests : IDisposable
 	readonly StringWriter theLog = new StringWriter();
 	readonly TextWriter theError = Console.Error;
 
+	static AccountTests() { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; }
+
 	public AccountTests()
 	{
 		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory().FullName;
@@ -37,7 +39,6 @@ public class AccountTests : IDisposable
 
 	static GuiManager MainMenu()
 	{
-		EngineHost.SceneLoaded += s => { Game g = Game.Instance; };
 		EngineHost.LoadScene("MainMenu");
 		EngineHost.Seconds(3f);
 		return Game.Instance.GetGuiManager;

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Collections;
 using UnityEngine;
 using Xunit;
 
@@ -15,14 +17,19 @@ public class DeviceTests : IDisposable
 		Stats.Instance = null;
 	}
 
-	public void Dispose() { BGDevice.Disconnect(); }
+	public void Dispose()
+	{
+		BGDevice.Disconnect();
+		BGUser.loginState = "logged-out";
+	}
 
-	static GuiManager MainMenu()
+	static void MainMenu()
 	{
 		EngineHost.LoadScene("MainMenu");
 		EngineHost.Seconds(3f);
-		return Game.Instance.GetGuiManager;
 	}
+
+	static bool Shown(string sForm) { return GameObject.Find("FormContainer/" + sForm + "(Clone)") != null; }
 
 	static string Text(string sName) { return GameObject.Find(sName).GetComponent<TextMesh>().text; }
 
@@ -37,16 +44,17 @@ public class DeviceTests : IDisposable
 	[Fact]
 	public void Connect_HidesControlsAndOpensDialogWithDevicesFound_DisconnectBringsControlsBack()
 	{
-		GuiManager theGui = MainMenu();
+		MainMenu();
+		Assert.Null(GameObject.Find("Start/GojiIcon"));
 		int nShown = 0;
 		GuiListener.Instance.evnt_ToggleOnScreenFightButtons += b => nShown = b ? 1 : -1;
 		BGDevice.Connect();
 		EngineHost.Frames(2);
 		Assert.Equal(-1, nShown);
 		Assert.False(Settings.Instance.GetDisplayControls);
-		Assert.IsType<GuiFormBlueTooth>(theGui.GuiForm);
+		Assert.True(Shown("Form_Bluetooth"));
 		Assert.Contains("Device(s) found: 2", Text("TestMessage"));
-		Assert.True(GameObject.FindGameObjectsWithTag("GojiButtons").All(g => g.active));
+		Assert.NotNull(GameObject.Find("Start/GojiIcon"));
 		BGDevice.Disconnect();
 		Assert.Equal(1, nShown);
 		Assert.True(Settings.Instance.GetDisplayControls);
@@ -73,15 +81,72 @@ public class DeviceTests : IDisposable
 	[Fact]
 	public void DeviceButtons_WorkTheMenuShortcuts()
 	{
-		GuiManager theGui = MainMenu();
+		MainMenu();
 		Press(3);
-		Assert.IsType<GuiFormMainMenu>(theGui.GuiForm);
+		Assert.True(Shown("Form_MainMenu"));
 		BGDevice.Connect();
 		EngineHost.Seconds(1f);
 		EngineHost.Tap(GameObject.Find("Btn_Okay"));
 		EngineHost.Seconds(1f);
-		Assert.IsType<GuiFormMainMenu>(theGui.GuiForm);
+		Assert.False(Shown("Form_Bluetooth"));
 		Press(3);
-		Assert.IsType<GuiFormCharacterSelect>(theGui.GuiForm);
+		Assert.True(Shown("Form_CharacterSelect"));
+	}
+
+	[Fact]
+	public void LoginOnMainMenu_OpensTheOverlay_AndTheLoginStateIsShown()
+	{
+		MainMenu();
+		Assert.Null(GameObject.Find("LoggedIn"));
+		EngineHost.Tap(GameObject.Find("Login"));
+		EngineHost.Frames(2);
+		Assert.Null(GameObject.Find("LogIn"));
+		Assert.NotNull(GameObject.Find("LoggedIn"));
+	}
+
+	// The punching-bag scene's objects come from MiniGameTests' scene hook.
+	static void StartPunchingBag()
+	{
+		RuntimeHelpers.RunClassConstructor(typeof(MiniGameTests).TypeHandle);
+		MainMenu();
+		BGDevice.Connect();
+		BGDevice.SetIntensity(2);
+		EngineHost.Seconds(1f);
+		Game.Instance.LoadLevel(Game.eScene.Punching);
+		EngineHost.Seconds(2f);
+		Press(1);
+	}
+
+	[Fact]
+	public void IdleDevice_PausesTheMiniGame_AndMovingEndsThePause()
+	{
+		StartPunchingBag();
+		Assert.False(Shown("Form_Pause"));
+		BGDevice.SetIntensity(0);
+		EngineHost.Seconds(0.5f);
+		Assert.StartsWith("Player is idle.", Text("DescriptionPause"));
+		BGDevice.SetIntensity(2);
+		EngineHost.Seconds(0.5f);
+		Assert.False(Shown("Form_Pause"));
+	}
+
+	[Fact]
+	public void WrapUp_SendsTheStepsLoggedEveryTenSeconds()
+	{
+		StartPunchingBag();
+		for (int i = 0; i < 60 && !Shown("Form_WrapUp"); i++)
+		{
+			BGDevice.Step();
+			EngineHost.Seconds(1f);
+		}
+		Assert.True(Shown("Form_WrapUp"));
+		Hashtable theHistory = (Hashtable)MiniJSON.JsonDecode(BGUser.sentHistory[BGUser.sentHistory.Count - 1]);
+		Hashtable[] theEntries = ((ArrayList)theHistory["intensity"]).Cast<Hashtable>().ToArray();
+		Assert.Equal(5, theEntries.Length);
+		for (int i = 1; i < theEntries.Length; i++)
+		{
+			Assert.Equal(10.0, theEntries[i]["steps"]);
+			Assert.Equal((double)theEntries[i - 1]["seconds"] + 10, theEntries[i]["seconds"]);
+		}
 	}
 }

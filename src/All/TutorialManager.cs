@@ -22,6 +22,7 @@ public class TutorialManager : IGovernObjects
 	private TutorialManager()
 	{
 		theGame = Game.Instance;
+		GojiInput.Instance.DisabledButtons = GojiInput.InputMask.none;
 		if (theGame.GetCurrentLevelName == Game.eScene.Boxing && Stats.Instance.GetOpponent() == eOpponent.Shadow && Stats.Instance.GetRank() == eRank.Local)
 		{
 			CurrentState = new TutorialDodge(this);

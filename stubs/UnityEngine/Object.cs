@@ -59,8 +59,11 @@ namespace UnityEngine
 		#region Find
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return EngineHost.SceneComponents().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).Cast<Object>()
+			Object[] theFound = EngineHost.SceneComponents().Where(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy).Cast<Object>()
 				.Concat(type.IsAssignableFrom(typeof(GameObject)) ? EngineHost.SceneObjects().Where(g => g.activeInHierarchy).Cast<Object>() : new Object[0]).ToArray();
+			Object[] theTyped = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), theFound.Length);
+			theFound.CopyTo(theTyped, 0);
+			return theTyped;
 		}
 		#endregion
 	}

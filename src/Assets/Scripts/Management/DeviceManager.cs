@@ -10,7 +10,11 @@ public class DeviceManager : MonoBehaviour
 	#region Public Methods
 	public static DeviceManager Instance
 	{
-		get { return theInstance; }
+		get
+		{
+			Init();
+			return theInstance;
+		}
 	}
 
 	public static void Init()

@@ -579,6 +579,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 		FxPlus3.Emit(1);
 		
 		nPunchePts += 3;
+		Stats.Instance.nCurrentMiniPunchCount = nPunchePts;
 		
 		Cam.DoShake(0.2f, 0.5f);
 
