@@ -4,6 +4,7 @@ using System.Threading;
 using Obderex.NetUtils;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class AccountTests : IDisposable
 {
@@ -11,12 +12,9 @@ public class AccountTests : IDisposable
 	readonly StringWriter theLog = new StringWriter();
 	readonly TextWriter theError = Console.Error;
 
-	static AccountTests() { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; }
-
 	public AccountTests()
 	{
-		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory().FullName;
-		EngineHost.Reset();
+		Start();
 		PlayerPrefs.SetString("ServerUrl", theServer.Url);
 		Environment.SetEnvironmentVariable("UNITY_LOG", "1");
 		Console.SetError(theLog);
@@ -37,22 +35,9 @@ public class AccountTests : IDisposable
 		}
 	}
 
-	static GuiManager MainMenu()
-	{
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(3f);
-		return Game.Instance.GetGuiManager;
-	}
-
-	static void Tap(string sName)
-	{
-		EngineHost.Tap(GameObject.Find(sName));
-		EngineHost.Seconds(0.5f);
-	}
-
 	static void Enter(string sField, string sText)
 	{
-		Tap(sField);
+		Tap(sField, 0.5f);
 		EngineHost.Type(sText);
 		EngineHost.Seconds(0.2f);
 	}
@@ -60,14 +45,14 @@ public class AccountTests : IDisposable
 	[Fact]
 	public void CreateAccount_ReturnsToMainMenu_AndSameNameIsRefused()
 	{
-		GuiManager theGui = MainMenu();
+		GuiManager theGui = MainMenu(3f);
 		for (int i = 0; i < 2; i++)
 		{
-			Tap("Create");
+			Tap("Create", 0.5f);
 			EngineHost.Seconds(1f);
 			Enter("InputUserName", "bob");
 			Enter("InputPassword", "secret");
-			Tap("Create");
+			Tap("Create", 0.5f);
 			Until(() => theGui.GuiForm is GuiFormMainMenu || theLog.ToString().Contains("Creation Fail"));
 			Assert.Equal(i == 0 ? typeof(GuiFormMainMenu) : typeof(GuiFormCreate), theGui.GuiForm.GetType());
 			EngineHost.Seconds(2f);
@@ -80,16 +65,15 @@ public class AccountTests : IDisposable
 	public void LoginForm_LogsInWithRightPassword_ReportsWrongOne()
 	{
 		theServer.users["ann"] = "pw";
-		GuiManager theGui = MainMenu();
-		theGui.GuiForm = new GuiFormLogin(theGui, theGui.GuiForm);
-		EngineHost.Seconds(1f);
+		GuiManager theGui = MainMenu(3f);
+		Open(new GuiFormLogin(theGui, theGui.GuiForm), 1f);
 		Enter("InputUserName", "ann");
 		Enter("InputPassword", "nope");
-		Tap("Login");
+		Tap("Login", 0.5f);
 		Until(() => theLog.ToString().Contains("Login Fail"));
 		Assert.IsType<GuiFormLogin>(theGui.GuiForm);
 		Enter("InputPassword", "pw");
-		Tap("Login");
+		Tap("Login", 0.5f);
 		Until(() => theGui.GuiForm is GuiFormMainMenu);
 		Assert.Contains("Login Fail: {\"error\":\"Wrong user name or password\"", theLog.ToString());
 		Assert.IsType<GuiFormMainMenu>(theGui.GuiForm);

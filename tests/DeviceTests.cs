@@ -1,50 +1,19 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Collections;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
-public class DeviceTests : IDisposable
+public class DeviceTests
 {
-	static DeviceTests() { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; }
+	public DeviceTests() { Start(); }
 
-	public DeviceTests()
-	{
-		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory().FullName;
-		EngineHost.Reset();
-		Stats.Instance = null;
-	}
-
-	public void Dispose()
-	{
-		BGDevice.Disconnect();
-		BGUser.loginState = "logged-out";
-	}
-
-	static void MainMenu()
-	{
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(3f);
-	}
-
-	static bool Shown(string sForm) { return GameObject.Find("FormContainer/" + sForm + "(Clone)") != null; }
-
-	static string Text(string sName) { return GameObject.Find(sName).GetComponent<TextMesh>().text; }
-
-	static void Press(params int[] theButtons)
-	{
-		BGDevice.SetButtons(true, theButtons);
-		EngineHost.Seconds(0.1f);
-		BGDevice.SetButtons(false, theButtons);
-		EngineHost.Seconds(0.5f);
-	}
+	static void Press(params int[] theButtons) { TestGame.Press(0.1f, 0.5f, theButtons); }
 
 	[Fact]
 	public void Connect_HidesControlsAndOpensDialogWithDevicesFound_DisconnectBringsControlsBack()
 	{
-		MainMenu();
+		MainMenu(3f);
 		Assert.Null(GameObject.Find("Start/GojiIcon"));
 		int nShown = 0;
 		GuiListener.Instance.evnt_ToggleOnScreenFightButtons += b => nShown = b ? 1 : -1;
@@ -63,7 +32,7 @@ public class DeviceTests : IDisposable
 	[Fact]
 	public void BluetoothDialog_GlovePressedBecomesLeftHand_AndEquipmentChanges()
 	{
-		MainMenu();
+		MainMenu(3f);
 		BGDevice.Connect(1);
 		EngineHost.Seconds(1f);
 		Assert.Contains("Device(s) found: 1", Text("TestMessage"));
@@ -81,7 +50,7 @@ public class DeviceTests : IDisposable
 	[Fact]
 	public void DeviceButtons_WorkTheMenuShortcuts()
 	{
-		MainMenu();
+		MainMenu(3f);
 		Press(3);
 		Assert.True(Shown("Form_MainMenu"));
 		BGDevice.Connect();
@@ -96,7 +65,7 @@ public class DeviceTests : IDisposable
 	[Fact]
 	public void LoginOnMainMenu_OpensTheOverlay_AndTheLoginStateIsShown()
 	{
-		MainMenu();
+		MainMenu(3f);
 		Assert.Null(GameObject.Find("LoggedIn"));
 		EngineHost.Tap(GameObject.Find("Login"));
 		EngineHost.Frames(2);
@@ -104,11 +73,10 @@ public class DeviceTests : IDisposable
 		Assert.NotNull(GameObject.Find("LoggedIn"));
 	}
 
-	// The punching-bag scene's objects come from MiniGameTests' scene hook.
 	static void StartPunchingBag()
 	{
-		RuntimeHelpers.RunClassConstructor(typeof(MiniGameTests).TypeHandle);
-		MainMenu();
+		BuildScene = MiniGameTests.BuildMiniGames;
+		MainMenu(3f);
 		BGDevice.Connect();
 		BGDevice.SetIntensity(2);
 		EngineHost.Seconds(1f);

@@ -1,34 +1,17 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
-public class FightTests : IDisposable
+public class FightTests
 {
-	static bool bHooked;
-
-	public void Dispose()
-	{
-		BGDevice.Disconnect();
-	}
+	public FightTests() { Start(); }
 
 	static BattleLevelManager Battle { get { return Game.Instance.GetBattleLevelManager; } }
-	static GuiFormController Form { get { return Game.Instance.GetGuiManager.GuiForm; } }
-
-	static string Text(string sName)
-	{
-		GameObject theObject = GameObject.Find(sName);
-		return theObject == null ? null : theObject.GetComponent<TextMesh>().text;
-	}
 
 	// The battle scene as it stands: the Game, its world camera and the crowd; a Goji button press starts the bout.
 	static void Fight(eOpponent eOpponent, eRank eRank, int nRoundSeconds = 90, int nChampionshipIndex = -1)
 	{
-		if (!bHooked) { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; bHooked = true; }
-		EngineHost.Reset();
-		EngineHost.PrefsFolder = Path.Combine(Path.GetTempPath(), "fc-fight-" + Guid.NewGuid());
-		Stats.Instance = null;
-		CharacterModel.Instance = null;
 		Settings.Instance.GetChampionshipModeStatus = nChampionshipIndex >= 0;
 		PlayerPrefs.SetInt("StatsRank", (int)eRank);
 		PlayerPrefs.SetInt("StatsOpponentIndex", nChampionshipIndex);
@@ -49,13 +32,7 @@ public class FightTests : IDisposable
 		Assert.IsType<GuiFormHUD>(Form);
 	}
 
-	static void Press(params int[] theButtons)
-	{
-		BGDevice.SetButtons(true, theButtons);
-		EngineHost.Seconds(0.1f);
-		BGDevice.SetButtons(false, theButtons);
-		EngineHost.Seconds(0.1f);
-	}
+	static void Press(params int[] theButtons) { TestGame.Press(0.1f, 0.1f, theButtons); }
 
 	static bool PunchUntilWrapUp()
 	{
@@ -67,12 +44,6 @@ public class FightTests : IDisposable
 			bCounted |= Form is GuiFormCounter && Text("KnockDownEnemy") != "";
 		}
 		return bCounted;
-	}
-
-	static float Saved(string sStat)
-	{
-		Stats.Instance = null;
-		return Convert.ToSingle(Stats.Instance.theStats[sStat]);
 	}
 
 	[Fact]
@@ -218,7 +189,6 @@ public class FightTests : IDisposable
 	[Fact]
 	public void QueuedCrossFadesWaitTheirDelayAndFollowSwapsAndClears()
 	{
-		EngineHost.Reset();
 		GameObject theBoxer = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Boxers/Brisco"));
 		AnimationController theController = new AnimationController(theBoxer.animation);
 		theController.SetSpeed("JabLowLeft", 2f);

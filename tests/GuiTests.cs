@@ -1,32 +1,11 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class GuiTests
 {
-	static bool bHooked;
-
-	public GuiTests()
-	{
-		if (!bHooked) { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; bHooked = true; }
-		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory("fc-gui-").FullName;
-		EngineHost.Reset();
-		Stats.Instance = null;
-		CharacterModel.Instance = null;
-	}
-
-	static void MainMenu()
-	{
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(2f);
-	}
-
-	static void Tap(string sName) { EngineHost.Tap(GameObject.Find(sName)); EngineHost.Seconds(1.1f); }
-
-	static bool Shown(string sForm) { return GameObject.Find("FormContainer/" + sForm + "(Clone)") != null; }
-
-	static string Text(string sName) { return GameObject.Find(sName).GetComponent<TextMesh>().text; }
+	public GuiTests() { Start(); }
 
 	static string[] Texts(string sName)
 	{

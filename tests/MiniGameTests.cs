@@ -1,38 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
-public class MiniGameTests : IDisposable
+public class MiniGameTests
 {
-	// The mini-game scenes hold the MiniGames object (JogRoot/JogGame, JumpRoot/JumpGame, PunchRoot/PunchGame with
-	// the parts their components read) and a world camera; the host builds them before the scene's Game, so this
-	// hook goes ahead of the other test classes' hooks.
-	static MiniGameTests()
-	{
-		FieldInfo f = typeof(EngineHost).GetField("SceneLoaded", BindingFlags.Static | BindingFlags.NonPublic);
-		f.SetValue(null, Delegate.Combine(new Action<string>(OnScene), (Delegate)f.GetValue(null)));
-	}
-
-	public MiniGameTests()
-	{
-		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory("fc-mini-").FullName;
-		EngineHost.Reset();
-		Stats.Instance = null;
-		CharacterModel.Instance = null;
-		BGDevice.Disconnect();
-	}
-
-	public void Dispose() { BGDevice.Disconnect(); }
-
-	static void OnScene(string sScene)
-	{
-		if (sScene.StartsWith("MiniGames")) BuildMiniGames();
-		Game g = Game.Instance;
-	}
+	public MiniGameTests() { Start(); BuildScene = BuildMiniGames; }
 
 	static GameObject Node(GameObject theParent, string sName)
 	{
@@ -61,8 +36,11 @@ public class MiniGameTests : IDisposable
 		return c;
 	}
 
-	static void BuildMiniGames()
+	// The mini-game scenes hold the MiniGames object (JogRoot/JogGame, JumpRoot/JumpGame, PunchRoot/PunchGame with
+	// the parts their components read) and a world camera.
+	internal static void BuildMiniGames(string sScene)
 	{
+		if (!sScene.StartsWith("MiniGames")) return;
 		Part<Camera>(null, "Main Camera").tag = "MainCamera";
 		GameObject theRoot = Node(null, "MiniGames");
 
@@ -95,35 +73,11 @@ public class MiniGameTests : IDisposable
 		theBag.PauseCutscene = Cut(g);
 	}
 
-	static GuiFormController Form { get { return Game.Instance.GetGuiManager.GuiForm; } }
-
-	static bool Shown(string sForm) { return GameObject.Find("FormContainer/" + sForm + "(Clone)") != null; }
-
-	static string Text(string sName)
-	{
-		GameObject theObject = GameObject.Find(sName);
-		return theObject == null ? null : theObject.GetComponent<TextMesh>().text;
-	}
-
 	static int Count(string sName) { return int.Parse(Text(sName)); }
 
-	static void Tap(string sName) { EngineHost.Tap(GameObject.Find(sName)); EngineHost.Seconds(1.1f); }
-
-	static void Press(int nButton)
-	{
-		BGDevice.SetButtons(true, nButton);
-		EngineHost.Seconds(0.06f);
-		BGDevice.SetButtons(false, nButton);
-		EngineHost.Frame();
-	}
+	static void Press(int nButton) { TestGame.Press(0.06f, 0.02f, nButton); }
 
 	static void TapOnScreen(int nButton) { EngineHost.Tap(GameObject.Find(nButton == 1 ? "LeftHighPunch" : "RightHighPunch"), 0.06f); }
-
-	static float Saved(string sStat)
-	{
-		Stats.Instance = null;
-		return Convert.ToSingle(Stats.Instance.theStats[sStat]);
-	}
 
 	static void Until(Func<bool> Done, float fSeconds) { for (float fEnd = Time.time + fSeconds; Time.time < fEnd && !Done(); ) EngineHost.Frame(); }
 
@@ -165,8 +119,7 @@ public class MiniGameTests : IDisposable
 
 	static void TrainingFromTheMainMenu(Game.eScene eGame)
 	{
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(2f);
+		MainMenu();
 		BGDevice.Connect();
 		BGDevice.SetIntensity(2);
 		Game.Instance.LoadLevel(eGame);
@@ -207,8 +160,7 @@ public class MiniGameTests : IDisposable
 	[Fact]
 	public void JumpRopeFromTheTrainingMenuPlaysWithTheOnScreenButtonsTurnedOnInPause()
 	{
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(2f);
+		MainMenu();
 		Tap("Run");
 		Tap("JumpRope");
 		BGDevice.Connect();
@@ -285,8 +237,7 @@ public class MiniGameTests : IDisposable
 	[Fact]
 	public void EndlessRunTakesTheTimeSetInTheRunSetup()
 	{
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(2f);
+		MainMenu();
 		Tap("Run");
 		Tap("EndlessRun");
 		Tap("TimeRight");

@@ -1,40 +1,21 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class SettingsSoundStoreTests
 {
-	static bool bHooked;
+	public SettingsSoundStoreTests() { Start(); }
 
-	static void Boot(string sPrefs)
-	{
-		if (!bHooked) { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; bHooked = true; }
-		EngineHost.Reset();
-		EngineHost.PrefsFolder = sPrefs;
-		Stats.Instance = null;
-		CharacterModel.Instance = null;
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(0.5f);
-	}
-
-	static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "fc-data-a-" + Guid.NewGuid()); }
-
-	static GuiManager Gm { get { return Game.Instance.GetGuiManager; } }
-
-	static void Tap(string sName) { EngineHost.Tap(GameObject.Find(sName)); EngineHost.Seconds(1.1f); }
-
-	static bool Shown(string sForm) { return GameObject.Find(sForm + "(Clone)") != null; }
+	static void Boot() { Restart(); MainMenu(0.5f); }
 
 	static AudioSource Channel(Sound.eChannels c) { return GameObject.Find("Sound/" + c).audio; }
 
-	static void OpenSettings() { Gm.GuiForm = new GuiFormSettings(Gm, Gm.GuiForm); EngineHost.Seconds(1.1f); }
+	static void OpenSettings() { Open(new GuiFormSettings(Gm, Gm.GuiForm)); }
 
 	[Fact]
 	public void MusicOffIsKeptAfterRestart()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal("MainTheme", Channel(Sound.eChannels.eMusic).clip.name);
 		Assert.True(Channel(Sound.eChannels.eMusic).isPlaying);
 		Assert.False(Channel(Sound.eChannels.eMusic).mute);
@@ -42,7 +23,7 @@ public class SettingsSoundStoreTests
 		Tap("MusicBtn");
 		Assert.True(Channel(Sound.eChannels.eMusic).mute);
 
-		Boot(sPrefs);
+		Boot();
 		Assert.False(Settings.Instance.GetMusic);
 		Assert.True(Channel(Sound.eChannels.eMusic).isPlaying);
 		Assert.True(Channel(Sound.eChannels.eMusic).mute);
@@ -55,7 +36,7 @@ public class SettingsSoundStoreTests
 	[Fact]
 	public void SoundButtonMutesEffectsAndCrowdButNotMusic()
 	{
-		Boot(NewPrefs());
+		Boot();
 		OpenSettings();
 		Tap("SoundBtn");
 		Assert.False(Settings.Instance.GetFX);
@@ -69,8 +50,7 @@ public class SettingsSoundStoreTests
 	[Fact]
 	public void ClearingDataStartsAfresh()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		CharacterModel.Instance.SetGender(CharacterModel.eGender.Female);
 		CharacterModel.Instance.SaveCharacterModelSettings();
 		Settings.Instance.GetTimeDurationForBoxingRound = 300;
@@ -85,17 +65,15 @@ public class SettingsSoundStoreTests
 		Assert.True(Settings.Instance.GetMusic);
 		Assert.False(Channel(Sound.eChannels.eMusic).mute);
 
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal(CharacterModel.eGender.Male, CharacterModel.Instance.GetGender());
 	}
 
 	[Fact]
 	public void StoreItemIsWornAndKeptAfterRestart()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
-		Gm.GuiForm = new GuiFormFightSetup(Gm, Gm.GuiForm);
-		EngineHost.Seconds(1.1f);
+		Boot();
+		Open(new GuiFormFightSetup(Gm, Gm.GuiForm));
 		Tap("Customize");
 		EngineHost.Seconds(1.1f);
 		Assert.Equal("LockerRoom_ENV", Application.loadedLevelName);
@@ -111,7 +89,7 @@ public class SettingsSoundStoreTests
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.True(Shown("Form_FightSetup"));
 
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal("_:_:Bowl", CharacterModel.Instance.GetCharacterStructure().theBodyStructureMesh["Hair"]);
 		Assert.Equal("Bowl", CharacterModel.Instance.GetCharacterStructure().theBodyStructureTexture["Hair"]);
 	}
@@ -119,7 +97,7 @@ public class SettingsSoundStoreTests
 	[Fact]
 	public void FemaleStoreOffersHerOwnHairAndNoMoustache()
 	{
-		Boot(NewPrefs());
+		Boot();
 		Game.Instance.LoadLevel(Game.eScene.Store);
 		EngineHost.Seconds(1.1f);
 		Tap("Gender");
@@ -135,28 +113,25 @@ public class SettingsSoundStoreTests
 	[Fact]
 	public void FightSetupRoundTimeStaysWithinItsBounds()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
-		Gm.GuiForm = new GuiFormFightSetup(Gm, Gm.GuiForm);
-		EngineHost.Seconds(1.1f);
-		Assert.Equal("Time    1:30", GameObject.Find("txtTimeChange").GetComponent<TextMesh>().text);
+		Boot();
+		Open(new GuiFormFightSetup(Gm, Gm.GuiForm));
+		Assert.Equal("Time    1:30", Text("txtTimeChange"));
 		while (GameObject.Find("TimeRight") != null) Tap("TimeRight");
 		Assert.Equal(300, Settings.Instance.GetTimeDurationForBoxingRound);
-		Assert.Equal("Time    5:00", GameObject.Find("txtTimeChange").GetComponent<TextMesh>().text);
+		Assert.Equal("Time    5:00", Text("txtTimeChange"));
 
-		Boot(sPrefs);
-		Gm.GuiForm = new GuiFormFightSetup(Gm, Gm.GuiForm);
-		EngineHost.Seconds(1.1f);
+		Boot();
+		Open(new GuiFormFightSetup(Gm, Gm.GuiForm));
 		Assert.Null(GameObject.Find("TimeRight"));
 		while (GameObject.Find("TimeLeft") != null) Tap("TimeLeft");
 		Assert.Equal(30, Settings.Instance.GetTimeDurationForBoxingRound);
-		Assert.Equal("Time    0:30", GameObject.Find("txtTimeChange").GetComponent<TextMesh>().text);
+		Assert.Equal("Time    0:30", Text("txtTimeChange"));
 	}
 
 	[Fact]
 	public void CrowdCheerFadesInThenOut()
 	{
-		Boot(NewPrefs());
+		Boot();
 		Sound.PlaySound(Sound.eSoundID.eCrowdLoop, 0.0f, true, Sound.eChannels.eGen1);
 		Sound.FadeInThenOut(Sound.eChannels.eGen1, 0.6f, 0.2f, 1.0f);
 		EngineHost.Seconds(0.1f);
@@ -172,7 +147,7 @@ public class SettingsSoundStoreTests
 	[Fact]
 	public void StoppingAGenericLoopStopsOnlyThatSound()
 	{
-		Boot(NewPrefs());
+		Boot();
 		Sound.PlaySound(Sound.eSoundID.eTreadmill, true, Sound.eChannels.eGen0);
 		Sound.StopGenericSoundLoop(Sound.eSoundID.eMusic);
 		Assert.False(Channel(Sound.eChannels.eMusic).isPlaying);

@@ -1,33 +1,15 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class StatsTests
 {
-	static bool bHooked;
+	public StatsTests() { Start(); }
 
-	static void Boot(string sPrefs)
-	{
-		if (!bHooked) { EngineHost.SceneLoaded += s => { Game g = Game.Instance; }; bHooked = true; }
-		EngineHost.Reset();
-		EngineHost.PrefsFolder = sPrefs;
-		Stats.Instance = null;
-		CharacterModel.Instance = null;
-		EngineHost.LoadScene("MainMenu");
-		EngineHost.Seconds(3f);
-	}
-
-	static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "fc-data-b-" + Guid.NewGuid()); }
-
-	static GuiManager Gm { get { return Game.Instance.GetGuiManager; } }
-
-	static void Tap(string sName) { EngineHost.Tap(GameObject.Find(sName)); EngineHost.Seconds(1.1f); }
+	static void Boot() { Restart(); MainMenu(3f); }
 
 	static int Stars(string sGame) { return Enumerable.Range(0, 3).Count(i => GameObject.Find(sGame + "/StarHolder/Stars/Star" + i) != null); }
-
-	static string Text(string sName) { return GameObject.Find(sName).GetComponent<TextMesh>().text; }
 
 	// What the fight and the wrap-up call: GUIFormKO marks the knockout, GuiFormWrapUp judges, saves and resets.
 	static void SaveFight(bool bPlayerWins)
@@ -50,12 +32,11 @@ public class StatsTests
 	[Fact]
 	public void SavedFightsShowOnMainMenuCharacterSelectAndTower()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		SaveFight(true);
 		SaveFight(false);
 
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal("1", Text("WinsLocal"));
 		Assert.Equal("0", Text("WinsRegional"));
 		Tap("Start");
@@ -66,8 +47,7 @@ public class StatsTests
 		Assert.Equal("1", Text("NumLosses"));
 		Assert.Equal("Brickwall Brooser", Text("CurrentEnemy"));
 		Assert.Equal("2", Text("MatchNumber"));
-		Gm.GuiForm = new GuiFormStats(Gm, Gm.GuiForm);
-		EngineHost.Seconds(1.1f);
+		Open(new GuiFormStats(Gm, Gm.GuiForm));
 		string[] sShown = UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)).Select(t => ((TextMesh)t).text).ToArray();
 		Assert.Contains("Punches Thrown: 4", sShown);
 		Assert.Contains("Knockouts: 1", sShown);
@@ -76,13 +56,12 @@ public class StatsTests
 	[Fact]
 	public void GenderIsKeptAfterRestartAndCountsItsOwnFights()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		Tap("Start");
 		Tap("FemalePlayer");
 		SaveFight(true);
 
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal(CharacterModel.eGender.Female, CharacterModel.Instance.GetGender());
 		Assert.Equal("Charlotte", CharacterModel.Instance.GetNameOfPlayer());
 		Tap("Start");
@@ -94,8 +73,7 @@ public class StatsTests
 	[Fact]
 	public void ChampionshipsClimbFromLocalToRegionalToNationalToWin()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		eRank[] theRanks = { eRank.Local, eRank.Local, eRank.Local, eRank.Regional, eRank.Regional, eRank.National, eRank.National, eRank.Win, eRank.Win };
 		foreach (eRank theRank in theRanks)
 		{
@@ -107,7 +85,7 @@ public class StatsTests
 		SaveFight(false);
 		Assert.Equal(eOpponent.LennyTheLifter, Stats.Instance.GetOpponent());
 
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal("3", Text("WinsLocal"));
 		Assert.Equal("2", Text("WinsRegional"));
 		Assert.Equal("4", Text("WinsNational"));
@@ -120,11 +98,10 @@ public class StatsTests
 	[Fact]
 	public void FirstChampionshipWonUnlocksOnlyTheLocalTrophy()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		Assert.Null(GameObject.Find("TrophyLocal"));
 		for (int i = 0; i < 3; ++i) SaveFight(true);
-		Boot(sPrefs);
+		Boot();
 		Assert.NotNull(GameObject.Find("TrophyLocal"));
 		Assert.Null(GameObject.Find("TrophyRegional"));
 	}
@@ -132,11 +109,9 @@ public class StatsTests
 	[Fact]
 	public void ExhibitionWinCountsAtItsRankButLeavesTheChampionship()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		Settings.Instance.GetChampionshipModeStatus = false;
-		Gm.GuiForm = new GuiFormSetup(Gm, Gm.GuiForm);
-		EngineHost.Seconds(1.1f);
+		Open(new GuiFormSetup(Gm, Gm.GuiForm));
 		Tap("LevelRight");
 		Tap("BtnEnemy(Clone)");
 		Assert.Equal("Heave Away Higgins", Text("CurrentEnemy"));
@@ -153,11 +128,10 @@ public class StatsTests
 	[Fact]
 	public void ClearingDataBringsCountsBackToZero()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		SaveFight(true);
 		Stats.Instance.SetStarLevel(eStar.Punch, 2);
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal("1", Text("WinsLocal"));
 		Tap("Options");
 		Tap("ClearBtn");
@@ -174,8 +148,7 @@ public class StatsTests
 	[Fact]
 	public void StarsEarnedAreSpentInAFightAndRestoredForTheNext()
 	{
-		string sPrefs = NewPrefs();
-		Boot(sPrefs);
+		Boot();
 		Stats.Instance.SetStarLevel(eStar.Punch, 3);
 		Stats.Instance.SetStarLevel(eStar.Recovery, 1);
 		Stats.Instance.DecrementStarValue(eStar.Punch);
@@ -184,10 +157,9 @@ public class StatsTests
 		Stats.Instance.ResetStarDataToEarnedValues();
 		Assert.Equal(3, Stats.Instance.GetStarValue(eStar.Punch));
 
-		Boot(sPrefs);
+		Boot();
 		Assert.Equal(4, Stats.Instance.TotalStarsCollected());
-		Gm.GuiForm = new GuiFormFightSetup(Gm, Gm.GuiForm);
-		EngineHost.Seconds(1.1f);
+		Open(new GuiFormFightSetup(Gm, Gm.GuiForm));
 		Assert.Equal(3, Stars("Punch"));
 		Assert.Equal(1, Stars("Jog"));
 		Assert.Equal(0, Stars("Jump"));
@@ -198,7 +170,7 @@ public class StatsTests
 	[Fact]
 	public void ThirdKnockdownInARoundWinsEvenAfterTheRoundIsReset()
 	{
-		Boot(NewPrefs());
+		Boot();
 		Stats theStats = Stats.Instance;
 		for (int i = 0; i < 35; ++i) theStats.SetPunchHit(typeof(Player));
 		for (int i = 0; i < 3; ++i) theStats.SetKnockdown(typeof(Broose));
