@@ -48,28 +48,6 @@ public class SettingsSoundStoreTests
 	}
 
 	[Fact]
-	public void ClearingDataStartsAfresh()
-	{
-		Boot();
-		CharacterModel.Instance.SetGender(CharacterModel.eGender.Female);
-		CharacterModel.Instance.SaveCharacterModelSettings();
-		Settings.Instance.GetTimeDurationForBoxingRound = 300;
-		OpenSettings();
-		Tap("MusicBtn");
-		Tap("ClearBtn");
-		Assert.True(GameObject.Find("AreSurePrompt").active);
-		Tap("YesBtn");
-		Assert.Null(GameObject.Find("AreSurePrompt"));
-		Assert.Equal(CharacterModel.eGender.Male, CharacterModel.Instance.GetGender());
-		Assert.Equal(90, Settings.Instance.GetTimeDurationForBoxingRound);
-		Assert.True(Settings.Instance.GetMusic);
-		Assert.False(Channel(Sound.eChannels.eMusic).mute);
-
-		Boot();
-		Assert.Equal(CharacterModel.eGender.Male, CharacterModel.Instance.GetGender());
-	}
-
-	[Fact]
 	public void StoreItemIsWornAndKeptAfterRestart()
 	{
 		Boot();

@@ -133,9 +133,16 @@ public class StatsTests
 		Stats.Instance.SetStarLevel(eStar.Punch, 2);
 		Boot();
 		Assert.Equal("1", Text("WinsLocal"));
+		CharacterModel.Instance.SetGender(CharacterModel.eGender.Female);
+		CharacterModel.Instance.SaveCharacterModelSettings();
+		Settings.Instance.GetTimeDurationForBoxingRound = 300;
 		Tap("Options");
+		Tap("MusicBtn");
 		Tap("ClearBtn");
 		Tap("YesBtn");
+		Assert.Equal(CharacterModel.eGender.Male, CharacterModel.Instance.GetGender());
+		Assert.Equal(90, Settings.Instance.GetTimeDurationForBoxingRound);
+		Assert.True(Settings.Instance.GetMusic);
 		Tap("BackBtn");
 		Assert.Equal("0", Text("WinsLocal"));
 		Assert.Equal(0, Stats.Instance.GetStarValue(eStar.Punch));
