@@ -35,18 +35,13 @@ public class LocalServer
 		return theServer;
 	}
 
-	public void Stop() { theListener.Close(); }
-
 	void Serve()
 	{
-		while (theListener.IsListening)
+		while (true)
 		{
-			HttpListenerContext c;
-			try { c = theListener.GetContext(); }
-			catch (Exception) { return; }
+			HttpListenerContext c = theListener.GetContext();
 			NameValueCollection f = HttpUtility.ParseQueryString(new StreamReader(c.Request.InputStream).ReadToEnd());
-			object theAnswer;
-			lock (this) theAnswer = Answer(c.Request.Url.AbsolutePath, f);
+			object theAnswer = Answer(c.Request.Url.AbsolutePath, f);
 			object nCode;
 			c.Response.StatusCode = theAnswer is Dictionary<string, object> && ((Dictionary<string, object>)theAnswer).TryGetValue("code", out nCode) ? (int)nCode : 200;
 			byte[] theBytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(theAnswer));

@@ -11,16 +11,9 @@ public class MiniJSON
 
 	public static object JsonDecode(string json)
 	{
-		try
+		using (JsonDocument theDocument = JsonDocument.Parse(json))
 		{
-			using (JsonDocument theDocument = JsonDocument.Parse(json))
-			{
-				return ToObject(theDocument.RootElement);
-			}
-		}
-		catch (JsonException)
-		{
-			return null;
+			return ToObject(theDocument.RootElement);
 		}
 	}
 

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { easeInQuad, easeOutExpo, easeInOutSine, linear }
+	public enum EaseType { easeInQuad, easeOutExpo, easeInOutSine }
 
 	private static List<iTween> theTweens = new List<iTween>();
 
@@ -48,7 +48,7 @@ public class iTween : MonoBehaviour
 		theTween.theArgs = args;
 		theTween.sType = sType;
 		theTween.sMethod = sMethod;
-		theTween.fTime = args.Contains("time") ? Convert.ToSingle(args["time"]) : 1f;
+		theTween.fTime = Convert.ToSingle(args["time"]);
 		theTween.fDelay = args.Contains("delay") ? Convert.ToSingle(args["delay"]) : 0f;
 		theTween.eEase = args.Contains("easetype") ? (EaseType)args["easetype"] : EaseType.easeOutExpo;
 		theTween.bLocal = args.Contains("islocal") && (bool)args["islocal"];
@@ -115,12 +115,12 @@ public class iTween : MonoBehaviour
 		object theTarget = theArgs["position"] ?? theArgs["rotation"] ?? theArgs["amount"];
 		if (sType == "move")
 		{
-			vTo = sMethod == "add" ? vFrom + qFrom * (Vector3)theArgs["amount"] : theTarget is Transform ? ((Transform)theTarget).position : (Vector3)theTarget;
+			vTo = sMethod == "add" ? vFrom + qFrom * (Vector3)theTarget : (Vector3)theTarget;
 		}
 		else if (sType == "rotate")
 		{
-			qTo = theTarget is Transform ? ((Transform)theTarget).rotation : Quaternion.Euler((Vector3)theTarget);
-			vTo = theTarget is Vector3 ? (Vector3)theTarget : Vector3.zero;
+			vTo = (Vector3)theTarget;
+			qTo = Quaternion.Euler(vTo);
 		}
 		else if (sType == "shake")
 		{
@@ -216,8 +216,7 @@ public class iTween : MonoBehaviour
 		{
 			case EaseType.easeInQuad: return t * t;
 			case EaseType.easeInOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-			case EaseType.easeOutExpo: return 1f - Mathf.Pow(2f, -10f * t);
-			default: return t;
+			default: return 1f - Mathf.Pow(2f, -10f * t);
 		}
 	}
 
@@ -228,7 +227,7 @@ public class iTween : MonoBehaviour
 			return;
 		}
 		GameObject theTarget = (GameObject)theArgs[sCallback + "target"] ?? gameObject;
-		theTarget.SendMessage((string)theArgs[sCallback], theArgs[sCallback + "params"], SendMessageOptions.DontRequireReceiver);
+		theTarget.SendMessage((string)theArgs[sCallback], null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	private void Dispose()

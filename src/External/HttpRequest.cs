@@ -49,22 +49,18 @@ namespace Obderex.NetUtils {
 			if (error == null && !answer.Result.IsSuccessStatusCode)
 				error = new HttpError(text, (int)answer.Result.StatusCode);
 			Destroy(gameObject);
-			if (error != null) {
-				if (errorCallback != null)
-					errorCallback(error);
-			} else if (voidCallback != null) {
+			if (error != null)
+				errorCallback(error);
+			else
 				voidCallback();
-			}
 		}
 	}
 
 	public class HttpError {
 		public string message;
-		public int code;
 
 		public HttpError(string message, int code) {
 			this.message = message;
-			this.code = code;
 		}
 	}
 }

@@ -21,8 +21,7 @@ public class LevelInfo
 	{
 		new Level(eRank.Local,		"The Warehouse"),
 		new Level(eRank.Regional,	"The Docks"),
-		new Level(eRank.National,	"The Icehouse"),
-		new Level(eRank.Win,		"The Icehouse")
+		new Level(eRank.National,	"The Icehouse")
 	};
 
 	public static LevelInfo Instance

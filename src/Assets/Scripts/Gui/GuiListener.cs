@@ -38,7 +38,6 @@ public class GuiListener
 	public event GuiEventHandlerOneFloat			evnt_HideTutorial;
 
 	public event GuiEventHandlerOneString			evnt_TimeChange;
-	public event GuiEventHandlerOneString			evnt_SpeedChange;
 	public event GuiEventHandlerOneString			evnt_DistanceChange;
 	public event GuiEventHandlerOneString			evnt_JumpChange;
 	public event GuiEventHandlerOneString			evnt_PunchCountChange;
@@ -93,7 +92,6 @@ public class GuiListener
 		evnt_ShowTutorialMessage = null;
 		evnt_HideTutorial = null;
 		evnt_TimeChange = null;
-		evnt_SpeedChange = null;
 		evnt_DistanceChange = null;
 		evnt_JumpChange = null;
 		evnt_PunchCountChange = null;
@@ -139,7 +137,7 @@ public class GuiListener
 
 	#region Mini Games
 	public void TimeChange( string sTime )				{ if ( null != evnt_TimeChange ) evnt_TimeChange( sTime ); }
-	public void SpeedChange( string sSpeed )			{ if ( null != evnt_SpeedChange ) evnt_SpeedChange( sSpeed ); }
+	public void SpeedChange( string sSpeed )			{ }
 	public void DistanceChange( string sDistance )		{ if ( null != evnt_DistanceChange ) evnt_DistanceChange( sDistance ); }
 	public void JumpChange( string sJumps )				{ if ( null != evnt_JumpChange ) evnt_JumpChange( sJumps ); }
 	public void PunchChange( string sPunches )			{ if ( null != evnt_PunchCountChange ) evnt_PunchCountChange( sPunches ); }

@@ -149,25 +149,19 @@ public class AnimationController
 	#region Pause
 	public void Pause(string sAnim)
 	{
-		bPaused |= sAnim == null;
-		foreach (KeyValuePair<string, ClipHolder> theClip in theClips)
+		bPaused = true;
+		foreach (ClipHolder theClip in theClips.Values)
 		{
-			if (sAnim == null || sAnim == theClip.Key)
-			{
-				theClip.Value.Pause();
-			}
+			theClip.Pause();
 		}
 	}
 
 	public void UnPause(string sAnim)
 	{
-		bPaused &= sAnim != null;
-		foreach (KeyValuePair<string, ClipHolder> theClip in theClips)
+		bPaused = false;
+		foreach (ClipHolder theClip in theClips.Values)
 		{
-			if (sAnim == null || sAnim == theClip.Key)
-			{
-				theClip.Value.UnPause();
-			}
+			theClip.UnPause();
 		}
 	}
 	#endregion

@@ -3,7 +3,7 @@ using UnityEngine;
 public class ClipHolder
 {
 	public AnimationState theState;
-	public float fSpeed = 1.0f;
+	public float fSpeed;
 
 	private float fPausedSpeed;
 	private bool bPaused;
