@@ -1,4 +1,5 @@
-// The start program: runs the game headless on the engine stand-in and reads commands from standard input (see README)
+// The start program: runs the game headless on the engine stand-in from the scene named (default MainMenu) and reads
+// commands from standard input (see README)
 using System;
 using System.Globalization;
 using System.IO;
@@ -7,12 +8,12 @@ using UnityEngine;
 
 static class Program
 {
-	static void Main()
+	static void Main(string[] theArgs)
 	{
 		EngineHost.PrefsFolder = Directory.GetCurrentDirectory();
-		PlayerPrefs.SetString("ServerUrl", LocalServer.Start().Url);
-		EngineHost.SceneLoaded += s => { Game g = Game.Instance; };
-		EngineHost.LoadScene("MainMenu");
+		WebAPI.sServerUrl = LocalServer.Start().Url;
+		Scenes.Hook();
+		EngineHost.LoadScene(theArgs.Length > 0 ? theArgs[0] : "MainMenu");
 		EngineHost.Seconds(0.5f);
 		PrintScreen();
 		string sLine;

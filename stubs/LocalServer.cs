@@ -1,6 +1,6 @@
 // Stand-in for the game's servers, which can't be had: the account server (user/register, user/login) and the
 // push-notification server (api/device/set), as one small HTTP server on 127.0.0.1 at a free port. The start
-// program and the tests start it and point the game's "ServerUrl" setting (PlayerPrefs) at its Url.
+// program and the tests start it and point the game's server setting (WebAPI.sServerUrl) at its Url.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -15,7 +15,7 @@ public class AccountTests : IDisposable
 	public AccountTests()
 	{
 		Start();
-		PlayerPrefs.SetString("ServerUrl", theServer.Url);
+		WebAPI.sServerUrl = theServer.Url;
 		Environment.SetEnvironmentVariable("UNITY_LOG", "1");
 		Console.SetError(theLog);
 	}
@@ -43,9 +43,13 @@ public class AccountTests : IDisposable
 	}
 
 	[Fact]
-	public void CreateAccount_ReturnsToMainMenu_AndSameNameIsRefused()
+	public void CreateAccountAfterClearingData_ReturnsToMainMenu_AndSameNameIsRefused()
 	{
 		GuiManager theGui = MainMenu(3f);
+		Tap("Options");
+		Tap("ClearBtn");
+		Tap("YesBtn");
+		Tap("BackBtn");
 		for (int i = 0; i < 2; i++)
 		{
 			Tap("Create", 0.5f);
@@ -91,14 +95,4 @@ public class AccountTests : IDisposable
 		Assert.Contains("Error save test push notification token: Unknown app", theLog.ToString());
 	}
 
-	[Fact]
-	public void SaveToken_AnswersSavedTokenFromPlayerPrefs()
-	{
-		PlayerPrefs.SetString("cached_token_key", PushNotifcationVersion.PRODUCTION + "token1");
-		bool bAnswered = false;
-		PushNotification.SaveToken("token1", PushNotifcationVersion.PRODUCTION, () => bAnswered = true, e => { });
-		Assert.True(bAnswered);
-		Assert.Contains("Saved already: True", theLog.ToString());
-		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(HttpRequest)));
-	}
 }

@@ -75,7 +75,6 @@ public class DeviceTests
 
 	static void StartPunchingBag()
 	{
-		BuildScene = MiniGameTests.BuildMiniGames;
 		MainMenu(3f);
 		BGDevice.Connect();
 		BGDevice.SetIntensity(2);

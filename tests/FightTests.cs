@@ -9,7 +9,7 @@ public class FightTests
 
 	static BattleLevelManager Battle { get { return Game.Instance.GetBattleLevelManager; } }
 
-	// The battle scene as it stands: the Game, its world camera and the crowd; a Goji button press starts the bout.
+	// The battle scene as it stands; a Goji button press starts the bout.
 	static void Fight(eOpponent eOpponent, eRank eRank, int nRoundSeconds = 90, int nChampionshipIndex = -1)
 	{
 		Settings.Instance.GetChampionshipModeStatus = nChampionshipIndex >= 0;
@@ -19,10 +19,6 @@ public class FightTests
 		Stats.Instance.SetExhibitionOpponent = new Championship.AIBoxer(eOpponent, eRank);
 		EngineHost.LoadScene(eRank == eRank.Local ? Game.SceneLevels.sBoxingLocal : eRank == eRank.Regional ? Game.SceneLevels.sBoxingRegional : Game.SceneLevels.sBoxingNational);
 		BGDevice.Disconnect();
-		GameObject theCamera = new GameObject("Main Camera");
-		theCamera.AddComponent<Camera>();
-		theCamera.tag = "MainCamera";
-		new GameObject("Crowd").AddComponent<CrowdControl>();
 		EngineHost.Seconds(1f);
 		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetTime());
 		BGDevice.Connect();
@@ -59,18 +55,32 @@ public class FightTests
 		Assert.Equal(1, Saved("LocalWins"));
 	}
 
-	[Theory]
-	[InlineData(eOpponent.LennyTheLifter, 0, typeof(GuiFormTower), eRank.National)]
-	[InlineData(eOpponent.ButcherPete, 1, typeof(GuiFormChampWin), eRank.Win)]
-	public void ChampionshipWinLeadsToTheTowerOrTheTitle(eOpponent eOpponent, int nIndex, Type theForm, eRank eRankAfter)
+	[Fact]
+	public void ChampionshipWinLeadsToTheTower()
 	{
-		Fight(eOpponent, eRank.National, 90, nIndex);
-		Assert.Equal(eOpponent + "(Clone)", Battle.GetAIBoxer().myBoxer.name);
+		Fight(eOpponent.LennyTheLifter, eRank.National, 90, 0);
+		Assert.Equal("LennyTheLifter(Clone)", Battle.GetAIBoxer().myBoxer.name);
 		PunchUntilWrapUp();
 		Assert.True(Stats.Instance.DidPlayWinTheMatch(false));
 		Press(3);
-		Assert.IsType(theForm, Form);
-		Assert.Equal(eRankAfter, Stats.Instance.GetRank());
+		Assert.IsType<GuiFormTower>(Form);
+		Assert.Equal(eRank.National, Stats.Instance.GetRank());
+	}
+
+	[Fact]
+	public void TitleWinLeadsThroughTheTowerToTheNextFight()
+	{
+		Fight(eOpponent.ButcherPete, eRank.National, 90, 1);
+		PunchUntilWrapUp();
+		Press(3);
+		Assert.IsType<GuiFormChampWin>(Form);
+		Assert.Equal(eRank.Win, Stats.Instance.GetRank());
+		EngineHost.Seconds(1f);
+		Tap("Continue");
+		Assert.IsType<GuiFormTower>(Form);
+		Tap("Start", 2f);
+		Assert.StartsWith("Battle", Application.loadedLevelName);
+		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetTime());
 	}
 
 	[Fact]

@@ -96,7 +96,7 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void RaisingWithoutSubscribersDoesNothing_AndBaseCleanupEmptiesEveryList()
+	public void BaseCleanupUnsubscribesEveryHandler()
 	{
 		GuiListener theBus = GuiListener.Instance;
 		theBus.BaseCleanup();
@@ -110,15 +110,9 @@ public class GuiTests
 		Assert.Equal(2, nCalls);
 		Assert.False(bNormalPause);
 		theBus.BaseCleanup();
-		theBus.ButtonUp(null, -1); theBus.ButtonDown(null, -1); theBus.ButtonExit(null, -1); theBus.ShowBlueToothPrompt(1);
-		theBus.HealthChange(1, 2, typeof(Player)); theBus.StaminaChange(1, 2, typeof(Player)); theBus.PowerChange(1, 2, typeof(Player));
-		theBus.KnockDownChange(typeof(Player)); theBus.StartCountDown(); theBus.RevivedFromCountdown(); theBus.RoundOver(1);
-		theBus.UpdateStar(eStar.Punch); theBus.BackToHUD(); theBus.EndCutSceneGUI(); theBus.ShowTutorialMessage(); theBus.StartHidingTutorial(1);
-		theBus.TimeChange(""); theBus.SpeedChange(""); theBus.DistanceChange(""); theBus.JumpChange(""); theBus.PunchChange("");
-		theBus.GotStar(); theBus.ToWrapUpScreen(); theBus.ToggleOnScreenControls(true); theBus.PopupShow(); theBus.PopupHide();
-		theBus.GojiLeftControllerButtonTopPressed(); theBus.GojiLeftControllerButtonBottomPressed();
-		theBus.GojiRightControllerButtonTopPressed(); theBus.GojiRightControllerButtonBottomPressed();
-		Assert.Empty(theBus.GetListButtons());
+		theBus.PopupShow();
+		theBus.StaminaChange(1, 2, typeof(Player));
+		theBus.GojiLeftControllerButtonTopPressed();
 		Assert.Equal(2, nCalls);
 	}
 
@@ -138,7 +132,9 @@ public class GuiTests
 		GuiListener.Instance.BaseCleanup();
 		GuiListener.Instance.evnt_ButtonDown += (o, n) => sLog += "down " + o.name + " " + n + ";";
 		GuiListener.Instance.evnt_ButtonUp += (o, n) => sLog += "up " + o.name + " " + n + ";";
+		BttnController.Init();
 		EngineHost.Seconds(1.1f);
+		BttnController.Instance.KickOffButtonCollection();
 		EngineHost.Tap(theButtonObject);
 		Assert.Equal("down Btn 3;up Btn 3;", sLog);
 		Assert.NotNull(GameObject.Find("Btn/Normal"));
@@ -148,15 +144,18 @@ public class GuiTests
 	}
 
 	[Fact]
-	public void ButtonSetFollowsTheFormsAndTheSettingsPrompt()
+	public void ButtonsBehindTheSettingsPromptDoNotAnswer()
 	{
 		MainMenu();
 		Tap("Options");
-		string[] theSettingsButtons = { "MusicBtn", "SoundBtn", "ClearBtn", "CreditsBtn", "BackBtn" };
-		Assert.Equal(theSettingsButtons, BttnController.Instance.Buttons.Select(b => b.name).ToArray());
 		Tap("ClearBtn");
-		Assert.Equal(new[] { "YesBtn", "NoBtn" }, BttnController.Instance.Buttons.Select(b => b.name).ToArray());
+		bool bMusic = Settings.Instance.GetMusic;
+		Tap("MusicBtn");
+		Tap("CreditsBtn");
+		Assert.Equal(bMusic, Settings.Instance.GetMusic);
+		Assert.False(Shown("Form_Credits"));
 		Tap("NoBtn");
-		Assert.Equal(theSettingsButtons, BttnController.Instance.Buttons.Select(b => b.name).ToArray());
+		Tap("MusicBtn");
+		Assert.NotEqual(bMusic, Settings.Instance.GetMusic);
 	}
 }

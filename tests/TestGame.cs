@@ -5,28 +5,17 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The plumbing every test class shares: one scene hook (the scene's objects, then its Game), a fresh start, and the
+// The plumbing every test class shares: the start program's scene hook (the scene's objects, then its Game), a fresh start, and the
 // small helpers that find, tap and read what the player sees.
 public static class TestGame
 {
-	// The objects a scene would hold, built before the scene's Game; set by a test, cleared by Start().
-	public static Action<string> BuildScene;
-
-	static TestGame()
-	{
-		EngineHost.SceneLoaded += s =>
-		{
-			if (BuildScene != null) BuildScene(s);
-			Game g = Game.Instance;
-		};
-	}
+	static TestGame() { Scenes.Hook(); }
 
 	// A new player: no device, logged out, fresh player data.
 	public static void Start()
 	{
 		BGDevice.Disconnect();
 		BGUser.loginState = "logged-out";
-		BuildScene = null;
 		EngineHost.PrefsFolder = Directory.CreateTempSubdirectory("fc-test-").FullName;
 		Restart();
 	}

@@ -1,16 +1,11 @@
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
-using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace Obderex.NetUtils {
 
 	public class HttpRequest : MonoBehaviour {
 		public delegate void VoidCallback();
 		public delegate void ErrorCallback(HttpError error);
-
-		static readonly HttpClient theClient = new HttpClient();
 
 		public Hashtable data = new Hashtable();
 		public string text;
@@ -35,23 +30,20 @@ namespace Obderex.NetUtils {
 		}
 
 		IEnumerator Post(VoidCallback voidCallback, ErrorCallback errorCallback) {
-			Dictionary<string, string> fields = new Dictionary<string, string>();
+			WWWForm form = new WWWForm();
 			foreach (DictionaryEntry entry in data)
-				fields[entry.Key.ToString()] = entry.Value.ToString();
-			Task<HttpResponseMessage> answer = Task.Run(async () => {
-				HttpResponseMessage response = await theClient.PostAsync(url, new FormUrlEncodedContent(fields));
-				text = await response.Content.ReadAsStringAsync();
-				return response;
-			});
-			while (!answer.IsCompleted)
-				yield return null;
-			HttpError error = answer.IsFaulted ? new HttpError(answer.Exception.GetBaseException().Message, 0) : CheckForError(text);
-			if (error == null && !answer.Result.IsSuccessStatusCode)
-				error = new HttpError(text, (int)answer.Result.StatusCode);
+				form.AddField(entry.Key.ToString(), entry.Value.ToString());
+			WWW www = new WWW(url, form);
+			yield return www;
+			text = www.text;
+			HttpError error = CheckForError(text);
+			if (error == null && www.error != null)
+				error = new HttpError(text != "" ? text : www.error, 0);
 			Destroy(gameObject);
-			if (error != null)
-				errorCallback(error);
-			else
+			if (error != null) {
+				if (errorCallback != null)
+					errorCallback(error);
+			} else if (voidCallback != null)
 				voidCallback();
 		}
 	}

@@ -5,7 +5,7 @@ using System.Text;
 namespace Obderex.NetUtils {
 	
 	public class PushNotification : MonoBehaviour {
-		private static string API_URL { get { return PlayerPrefs.GetString("ServerUrl") + "api/"; } }
+		private static string API_URL { get { return WebAPI.sServerUrl + "api/"; } }
 		
 		public static bool suppressDuplicates = true;
 		

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public sealed class AnimationEvent
@@ -48,7 +47,6 @@ namespace UnityEngine
 		public AnimationBlendMode blendMode;
 
 		public float length { get { return clip.length; } }
-		public float normalizedTime { get { return length == 0f ? 0f : time / length; } set { time = value * length; } }
 
 		public WrapMode wrapMode
 		{
@@ -83,11 +81,8 @@ namespace UnityEngine
 
 	public sealed class Animation : Behaviour, IEnumerable
 	{
-		class Queued { public AnimationState theState; public float fFade; public QueueMode eQueue; public PlayMode eMode; }
-
 		internal AnimationClip[] clips = new AnimationClip[0];
 		List<AnimationState> theStates;
-		List<Queued> theQueue = new List<Queued>();
 		bool bTouched, bAutoDone;
 
 		public AnimationClip clip;
@@ -139,15 +134,6 @@ namespace UnityEngine
 			theState.FadeTo(1f, fadeLength, false);
 		}
 
-		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-		{
-			AnimationState theState = Named(animation);
-			if (theState == null) return null;
-			if (queue == QueueMode.PlayNow) CrossFade(animation, fadeLength, mode);
-			else theQueue.Add(new Queued { theState = theState, fFade = fadeLength, eQueue = queue, eMode = mode });
-			return theState;
-		}
-
 		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
 		{
 			AnimationState theState = Named(animation);
@@ -159,7 +145,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			bTouched = true;
-			theQueue.Clear();
 			foreach (AnimationState s in States()) s.Halt();
 		}
 
@@ -191,7 +176,6 @@ namespace UnityEngine
 		{
 			OnEngineEnable();
 			float dt = Time.deltaTime;
-			var theEnded = new HashSet<AnimationState>();
 			foreach (AnimationState s in States())
 			{
 				if (!s.enabled) continue;
@@ -202,7 +186,7 @@ namespace UnityEngine
 					if (s.weight == s.fTarget)
 					{
 						s.bFading = false;
-						if (s.bStopAfterFade && s.weight == 0f) { s.Halt(); theEnded.Add(s); continue; }
+						if (s.bStopAfterFade && s.weight == 0f) { s.Halt(); continue; }
 					}
 				}
 				float fFrom = s.time, fTo = s.time + dt * s.speed, fLength = s.length;
@@ -215,10 +199,8 @@ namespace UnityEngine
 				if (s.time != fTo || !s.enabled) continue;
 				bool bEnd = bRepeat ? fLength > 0f && Math.Floor(fFrom / fLength) != Math.Floor(fTo / fLength) : s.speed >= 0f ? fFrom < fLength && fTo >= fLength : fTo <= 0f;
 				if (!bEnd) continue;
-				theEnded.Add(s);
 				if (!bRepeat && w != WrapMode.ClampForever) s.Halt();
 			}
-			StartQueued(theEnded);
 		}
 
 		void FireEvents(AnimationState s, float fLow, float fHigh, bool bInclusive, float fPeriod)
@@ -255,19 +237,6 @@ namespace UnityEngine
 			if (t == typeof(float)) return e.floatParameter;
 			if (t == typeof(string)) return e.stringParameter;
 			return t == typeof(AnimationEvent) ? e : null;
-		}
-
-		void StartQueued(HashSet<AnimationState> theEnded)
-		{
-			foreach (Queued q in theQueue.ToArray())
-			{
-				if (States().Exists(s => s != q.theState && s.enabled && s.layer == q.theState.layer && !theEnded.Contains(s))) continue;
-				theQueue.Remove(q);
-				q.theState.time = 0f;
-				q.theState.bFresh = true;
-				CrossFade(q.theState.name, q.fFade, q.eMode);
-				return;
-			}
 		}
 		#endregion
 	}

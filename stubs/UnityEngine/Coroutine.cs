@@ -32,6 +32,7 @@ namespace UnityEngine
 			if (bEndOfFrame || nYieldFrame >= Time.frameCount) return false;
 			if (theWait is WaitForSeconds) return Time.dTime >= dResumeAt - 1e-6;
 			if (theWait is Coroutine) return ((Coroutine)theWait).bDone;
+			if (theWait is WWW) return ((WWW)theWait).isDone;
 			return true;
 		}
 

@@ -89,9 +89,11 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>() where T : Component { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
-		public T[] GetComponentsInChildren<T>() where T : Component
+		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
-			return Tree().Where(t => t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.theComponents.OfType<T>()).ToArray();
+			return Tree().Where(t => includeInactive || t.gameObject.activeInHierarchy).SelectMany(t => t.gameObject.theComponents.OfType<T>()).ToArray();
 		}
 		#endregion
 

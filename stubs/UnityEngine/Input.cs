@@ -31,7 +31,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return theNow.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return !theNow.Contains(key) && thePrev.Contains(key); }
 
-		public static Vector3 mousePosition { get { return new Vector3(theTouch.vPosition.x, theTouch.vPosition.y, 0f); } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && bTouching && !bWasTouching; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !bTouching && bWasTouching; }
 

@@ -3,10 +3,8 @@ namespace UnityEngine
 {
 	public class ParticleEmitter : Component
 	{
-		public int particleCount;
-
-		public void Emit() { particleCount++; }
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { particleCount++; }
+		public void Emit() { }
+		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { }
 	}
 
 	public sealed class ParticleSystem : Component
@@ -14,13 +12,12 @@ namespace UnityEngine
 		public Color startColor = Color.white;
 		public bool enableEmission = true;
 		public float emissionRate = 10f, startLifetime = 5f;
-		public int particleCount;
 		public bool isPlaying { get; private set; }
 
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; }
 		public void Pause() { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
-		public void Emit(int count) { particleCount += count; }
+		public void Clear() { }
+		public void Emit(int count) { }
 	}
 }

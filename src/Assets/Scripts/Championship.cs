@@ -74,7 +74,7 @@ public class Championship
 
 	public static int FindOpponentIndex(List<AIBoxer> theList, eOpponent theOpponent, eRank theRank)
 	{
-		return theList.FindIndex(theBoxer => theBoxer.eOpponentType == theOpponent && (theBoxer.eRank == theRank || theRank == eRank.Win));
+		return theList.FindIndex(delegate(AIBoxer theBoxer) { return theBoxer.eOpponentType == theOpponent && (theBoxer.eRank == theRank || theRank == eRank.Win); });
 	}
 
 	public Texture LoadCharacterVersusPicture(eOpponent theOpponent)

@@ -661,7 +661,9 @@ public class Player : Boxer
 	
 	private void ClearString()
 	{
-		((GuiFormHUD)Game.Instance.GetGuiManager.GuiForm).SetStringTo(string.Empty);
+		foreach (GuiFormController theForm in Game.Instance.GetGuiManager.GuiMultipleForm)
+			if (theForm is GuiFormHUD)
+				((GuiFormHUD)theForm).SetStringTo(string.Empty);
 	}
 	
 	public override void EndRoundOrOpponentKD(bool bIsKD)

@@ -38,6 +38,6 @@ public class LevelInfo
 
 	public Level FindLevel(eRank theRank)
 	{
-		return theLevels.Find(theLevel => theLevel.theRank == theRank);
+		return theLevels.Find(delegate(Level theLevel) { return theLevel.theRank == theRank; });
 	}
 }

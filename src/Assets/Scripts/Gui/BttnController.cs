@@ -38,9 +38,10 @@ public class BttnController : MonoBehaviour
 	public void KickOffButtonCollection()
 	{
 		theButtons.Clear();
-		foreach ( ObderexUIButton theButton in FindObjectsOfType( typeof( ObderexUIButton ) ) )
+		// Every button of the open forms, those still hidden by their form's opening included.
+		foreach ( GuiItemContainer theForm in FindObjectsOfType( typeof( GuiItemContainer ) ) )
 		{
-			theButtons.Add( theButton );
+			theButtons.AddRange( theForm.gameObject.GetComponentsInChildren<ObderexUIButton>( true ) );
 		}
 	}
 

@@ -36,18 +36,21 @@ public class ObderexUIButton : MonoBehaviour
 
 	void OnMouseDown()
 	{
+		if ( !BttnController.Instance.Buttons.Contains( this ) ) return;
 		SetState( eState.Pressed );
 		Form.RecievedDownStateMessage( gameObject );
 	}
 
 	void OnMouseUpAsButton()
 	{
+		if ( !BttnController.Instance.Buttons.Contains( this ) ) return;
 		SetState( eState.Normal );
 		Form.RecievedUpStateMessage( gameObject );
 	}
 
 	void OnMouseExit()
 	{
+		if ( !BttnController.Instance.Buttons.Contains( this ) ) return;
 		SetState( eState.Normal );
 		Form.RecievedExitStateMessage( gameObject );
 	}

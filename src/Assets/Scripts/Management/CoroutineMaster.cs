@@ -13,6 +13,13 @@ public class CoroutineMaster : MonoBehaviour
 		public CoroutineObject theOwner;
 		public bool bFixed;
 		public bool bStopped;
+
+		public Loop(NoParam inCall, CoroutineObject inOwner, bool bInFixed)
+		{
+			theCall = inCall;
+			theOwner = inOwner;
+			bFixed = bInFixed;
+		}
 	}
 
 	private static CoroutineMaster theInstance;
@@ -38,7 +45,7 @@ public class CoroutineMaster : MonoBehaviour
 
 	public static void RegisterCoroutine(OneParam theCall, object theParam, float fDelay)
 	{
-		RegisterCoroutine(() => theCall(theParam), fDelay);
+		RegisterCoroutine(delegate { theCall(theParam); }, fDelay);
 	}
 
 	public static void RegisterLoopLogic(NoParam theCall, float fRate, CoroutineObject theOwner)
@@ -57,13 +64,13 @@ public class CoroutineMaster : MonoBehaviour
 		{
 			theLoop.bStopped |= theLoop.theOwner == theOwner;
 		}
-		Instance.theLoops.RemoveAll(theLoop => theLoop.bStopped);
+		Instance.theLoops.RemoveAll(delegate(Loop theLoop) { return theLoop.bStopped; });
 	}
 	#endregion
 
 	private Loop AddLoop(NoParam theCall, CoroutineObject theOwner, bool bFixed)
 	{
-		Loop theLoop = new Loop { theCall = theCall, theOwner = theOwner, bFixed = bFixed };
+		Loop theLoop = new Loop(theCall, theOwner, bFixed);
 		theLoops.Add(theLoop);
 		return theLoop;
 	}

@@ -8,8 +8,12 @@ public class WebAPI
 	public delegate void ErrorCallback(string sResponse);
 	#endregion
 
+	#region Public Variables
+	// The server's address: a host setting that the game's own data clearing does not reach.
+	public static string sServerUrl = "http://push.example/";
+	#endregion
+
 	#region Private Variables
-	private const string sServerUrlKey = "ServerUrl";
 	private static WebAPI theInstance;
 	#endregion
 
@@ -42,7 +46,7 @@ public class WebAPI
 	#region Private Methods
 	private HttpRequest CreateRequest(string sPath, string sUserName, string sPassword)
 	{
-		HttpRequest theRequest = HttpRequest.CreateRequest<HttpRequest>(PlayerPrefs.GetString(sServerUrlKey) + sPath);
+		HttpRequest theRequest = HttpRequest.CreateRequest<HttpRequest>(sServerUrl + sPath);
 		theRequest.data.Add("username", sUserName);
 		theRequest.data.Add("password", sPassword);
 		return theRequest;

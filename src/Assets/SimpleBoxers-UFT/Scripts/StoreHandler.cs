@@ -105,6 +105,6 @@ public class StoreHandler
 	public List<StoreItem> SelectItems(eStoreItem theType)
 	{
 		CharacterModel.eGender theGender = CharacterModel.Instance.GetGender();
-		return theCatalogue.FindAll(theItem => theItem.theType == theType && theItem.theGender == theGender);
+		return theCatalogue.FindAll(delegate(StoreItem theItem) { return theItem.theType == theType && theItem.theGender == theGender; });
 	}
 }

@@ -8,6 +8,13 @@ public class AnimationController
 		public string sAnim;
 		public float fStartTime;
 		public float fFade;
+
+		public QueuedAnim(string inAnim, float fInStartTime, float fInFade)
+		{
+			sAnim = inAnim;
+			fStartTime = fInStartTime;
+			fFade = fInFade;
+		}
 	}
 
 	private Animation theAnimation;
@@ -76,7 +83,7 @@ public class AnimationController
 	#region Queue
 	public void CrossFadeQueued(string sAnim, float fDelay, float fFade)
 	{
-		theQueue.Add(new QueuedAnim { sAnim = sAnim, fStartTime = fTime + fDelay, fFade = fFade });
+		theQueue.Add(new QueuedAnim(sAnim, fTime + fDelay, fFade));
 	}
 
 	public void ClearAnimQueue()

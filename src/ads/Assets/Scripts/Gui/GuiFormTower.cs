@@ -191,7 +191,7 @@ public class GuiFormTower : GuiFormController
     private void Progress()
     {
         // coming from a loss
-        if( typeof( GuiFormWrapUp ) != thePreviousForm.GetType() )
+        if( ( typeof( GuiFormWrapUp ) != thePreviousForm.GetType() ) && ( typeof( GuiFormChampWin ) != thePreviousForm.GetType() ) )
         {
             // Check if boxer needs some training, if so go to training
             if ((true == Settings.Instance.GetJogTrainingOnOff ) &&
