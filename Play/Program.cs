@@ -83,5 +83,10 @@ static class Program
 			if (theText.renderer == null || theText.renderer.enabled)
 				Console.WriteLine("text " + theText.name + ": " + (theText.text ?? "").Replace("\n", " | "));
 		Console.WriteLine("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType(typeof(ObderexUIButton)).Select(b => b.name)));
+		foreach (RythmGame theGame in UnityEngine.Object.FindObjectsOfType(typeof(RythmGame)).Cast<RythmGame>())
+			Console.WriteLine("notes: " + string.Join(", ", theGame.transform.Cast<Transform>()
+				.Where(t => t.name.StartsWith("RythmNote") && t.GetComponent<DestroyMe>() == null)
+				.Select(t => new { sKind = t.name.Substring(9, 1), fDistance = t.position.x - theGame.PtHit.position.x })
+				.OrderBy(n => n.fDistance).Select(n => n.sKind + " " + n.fDistance.ToString("0.0", CultureInfo.InvariantCulture))));
 	}
 }
