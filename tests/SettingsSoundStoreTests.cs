@@ -73,7 +73,7 @@ public class SettingsSoundStoreTests
 	}
 
 	[Fact]
-	public void FemaleStoreOffersHerOwnHairAndNoMoustache()
+	public void FemaleStoreOffersHerOwnHairAndNoMoustache_AndNamesThePickedItem()
 	{
 		Boot();
 		Game.Instance.LoadLevel(Game.eScene.Store);
@@ -86,6 +86,8 @@ public class SettingsSoundStoreTests
 			Assert.Equal(i <= 5, GameObject.Find("ItemsList/Item" + i) != null);
 		Tap("Item3");
 		Assert.Equal("_:_:PiggyTails", CharacterModel.Instance.GetCharacterStructure().theBodyStructureMesh["Hair"]);
+		Assert.Equal("Piggy Tails", Text("ItemName"));
+		Assert.Equal("Cute until the \nbell rings.", Text("ItemDescription"));
 	}
 
 	[Fact]

@@ -484,11 +484,8 @@ public class GuiFormStoreSub : GuiFormController
             }
         }
 
-        // Setup the item
-        SetParts( nIndex );
-
-        // Record that we are in the store dressing up.
-        DressUp.Evnt_DressUp();
+        // Show the item's name and description, set it on the model
+        SetupClickedSlotItem( nIndex );
     }
 
     /// <summary>
