@@ -80,6 +80,17 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void TowerStartDuringJoggingGoesOnToJumpRope()
+	{
+		MainMenu();
+		Game.Instance.LoadLevel(Game.eScene.Jogging);
+		EngineHost.Seconds(2f);
+		Open(new GuiFormTower(Gm, Form));
+		Tap("Start");
+		Assert.NotNull(Game.Instance.GetJumpRopeLevelManager);
+	}
+
+	[Fact]
 	public void GojiButtonOpensOneScreenAndCountsAsAnyButton()
 	{
 		MainMenu();

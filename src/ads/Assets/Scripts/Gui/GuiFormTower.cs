@@ -200,12 +200,12 @@ public class GuiFormTower : GuiFormController
                 Game.Instance.LoadLevel(Game.eScene.Jogging);
             }
             else if ((true == Settings.Instance.GetJumpTrainingOnOff) &&
-                ( Game.eScene.Jogging != Game.Instance.GetCurrentLevelName ) )
+                ( Game.eScene.Jumping != Game.Instance.GetCurrentLevelName ) )
             {
                 Game.Instance.LoadLevel(Game.eScene.Jumping);
             }
             else if ((true == Settings.Instance.GetPunchTrainingOnOff) &&
-                ( Game.eScene.Jogging != Game.Instance.GetCurrentLevelName ) )
+                ( Game.eScene.Punching != Game.Instance.GetCurrentLevelName ) )
             {
                 Game.Instance.LoadLevel(Game.eScene.Punching);
             }
