@@ -10,7 +10,7 @@ public class WebAPI
 
 	#region Public Variables
 	// The server's address: a host setting that the game's own data clearing does not reach.
-	public static string sServerUrl = "http://push.example/";
+	public static string sServerUrl = "https://push.example/";
 	#endregion
 
 	#region Private Variables
