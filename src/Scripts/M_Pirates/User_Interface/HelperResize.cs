@@ -30,7 +30,7 @@ public class HelperResize
 
             theCanvas.localScale = new Vector3(2.5f*nX, 2.5f*nY, 1);
         }
-        else if(nWidth < nHeight)
+        else
         {
             int nModSize = nHeight.ToString().Length;
 
@@ -114,7 +114,7 @@ public class HelperResize
             {
                 int divider = (i + 1) * nDivideBreaks;
 
-                sStringToBeModified = sStringToBeModified.Insert(divider, "\n");
+                sStringToBeModified = sStringToBeModified.Insert(divider + i, "\n");
             }
 
         }

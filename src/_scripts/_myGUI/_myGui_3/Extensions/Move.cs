@@ -141,7 +141,7 @@ public class Move : GuiItemContainer
 				}
 				else
 				{
-					transform.localPosition = new Vector3(transform.localPosition.x, 0, transform.localPosition.z);
+					transform.localPosition = new Vector3(transform.localPosition.x, vStartPosition.y, transform.localPosition.z);
 					bHitOnce = false;
 					Direction = eDirection.Down;
 					CancelInvoke("Moving");
