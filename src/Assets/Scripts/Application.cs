@@ -5,8 +5,9 @@ namespace Obderex {
             get {
                 using (AndroidJavaClass player = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
                     using (AndroidJavaObject activity = player.GetStatic<AndroidJavaObject>("currentActivity")) {
-                        AndroidJavaClass cls = new AndroidJavaClass("com.aldaza.GCMRegister.RegisterActivity");
-                        return cls.CallStatic<string>("GetBundleID", activity);
+                        using (AndroidJavaClass cls = new AndroidJavaClass("com.aldaza.GCMRegister.RegisterActivity")) {
+                            return cls.CallStatic<string>("GetBundleID", activity);
+                        }
                     }
                 }
             }

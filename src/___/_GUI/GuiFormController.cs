@@ -68,7 +68,7 @@ public abstract class GuiFormController
 		if(BGUser.initialized && DeviceManager.Instance && Game.Instance
 		   && Game.Instance.GetGuiManager != null && Game.Instance.GetGuiManager.GuiForm != null)
 		{
-			Game.Instance.GetGuiManager.GuiForm.GojiIconsToggle(DeviceManager.Instance.IsConnected());
+			GojiIconsToggle(DeviceManager.Instance.IsConnected());
 		}
 	}
 

@@ -431,7 +431,8 @@ public class Game : MonoBehaviour
     public void WaitForGUIInput(float fTime)
     {
         bCanUseGUI = false;
-        StartCoroutine(IEWaitForGUIInput(fTime));
+        StopCoroutine("IEWaitForGUIInput");
+        StartCoroutine("IEWaitForGUIInput", fTime);
     }
 
     IEnumerator IEWaitForGUIInput(float fTime)

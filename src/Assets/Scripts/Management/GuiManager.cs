@@ -56,7 +56,7 @@ public class GuiManager
         theGuiCamera = (Camera)GameObject.Instantiate(Resources.Load("Prefabs/Gui", typeof(Camera)), new Vector3(5000.0f, 5000.0f, 5000.0f), Quaternion.identity);
         theGuiCamera.name = "GuiManager";
 
-        GameObject FormContainerObject = (GameObject)GameObject.Instantiate(new GameObject());
+        GameObject FormContainerObject = new GameObject();
         FormContainerObject.transform.position = Vector3.zero;
         FormContainerObject.transform.parent = theGuiCamera.transform;
         FormContainerObject.name = "FormContainer";

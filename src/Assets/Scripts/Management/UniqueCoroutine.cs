@@ -49,15 +49,17 @@ public class UniqueCoroutine :  IEnumerator
 
 	public bool MoveNext()
 	{
-		_moveNext = enumerator.MoveNext();
+		_moveNext = !stop && enumerator.MoveNext();
 
 		/*
 			If moveNext is false (IEnumerator is done) or stop is true,
-			stop the Coroutine and remove it from the dictionary.
+			stop the Coroutine and remove it from the dictionary
+			(a stopped one is out of it already).
 		*/
 		if (!_moveNext || stop)
 		{
-			return !Game.Instance.StopUCoroutine(_name);
+			if (!stop) Game.Instance.StopUCoroutine(_name);
+			return false;
 		}
 		else
 		{

@@ -17,7 +17,7 @@ public class PxUtil
 		Vector3 d = inLineEnd - inLineStart;		// Direction vector of line
 		float d2 = d.x*d.x + d.y*d.y + d.z*d.z;		// length of d squared
 		float v_dot_d = v.x*d.x + v.y*d.y + v.z*d.z;	// v dotted with d
-		float t = v_dot_d / d2;	// t is the step along d to project onto		
+		float t = d2 > 0f ? v_dot_d / d2 : 0f;	// t is the step along d to project onto		
 		
 		// clamp t to within 0 and 1
 		if ( inClampSegment )
@@ -40,7 +40,7 @@ public class PxUtil
 
 		float d2 = d.x*d.x + d.y*d.y ;			// length of d squared
 		float v_dot_d = v.x*d.x + v.y*d.y; 	// v dotted with d
-		float t = v_dot_d / d2;					// t is the step along d to project onto		
+		float t = d2 > 0f ? v_dot_d / d2 : 0f;	// t is the step along d to project onto		
 		
 		// clamp t to within 0 and 1
 		if ( inClampSegment )
@@ -155,6 +155,7 @@ public class PxUtil
 			int i;
 			for( i = stringPos; i > lastStartPos && inString[i] != ' '; --i ) { }
 			if( i == lastStartPos ) i = stringPos;
+			else inString = inString.Remove( i, 1 );
 			
 			inString = inString.Insert( i, "\n" );
 			
