@@ -101,6 +101,8 @@ public class SkinnedMeshCombine{
 			totalVerts += smr.sharedMesh.subMeshCount;
 		}
 		int[] vertexCount = new int[totalVerts];
+		int[] textureIndex = new int[totalVerts]; //per combined submesh: its part's rect in the diffuse/normal atlas, -1 if the part has none
+		int[] normalIndex = new int[totalVerts];
 
         int vIndex = 0;
 
@@ -122,8 +124,10 @@ public class SkinnedMeshCombine{
                 Debug.LogError("Goggles");
             }
 
+            ArrayList aBones = GetBoneInfoContainer(pPart.name);
             if( false == pSMesh.enabled )
             {
+                Object.Destroy(pSMesh.material);
                 Object.Destroy(pSMesh.gameObject);
 
                 continue;
@@ -132,13 +136,14 @@ public class SkinnedMeshCombine{
             materialAL.AddRange(pSMesh.materials);
 
             //this section updates the textures
+            int nTexture = -1, nNormal = -1;
             if(pSMesh.material.mainTexture != null)  //we have a texture that matters!
             {
-                diffuseTexturesAL.Add(pSMesh.renderer.material.mainTexture as Texture2D);
+                nTexture = diffuseTexturesAL.Add(pSMesh.renderer.material.mainTexture as Texture2D);
 
                 #region Normal Map Wiring
                 if (pSMesh.renderer.material.HasProperty (sNormalMapName)) { //not all parts have normal textures...
-                    normalTexturesAL.Add (pSMesh.renderer.material.GetTexture (sNormalMapName) as Texture2D);
+                    nNormal = normalTexturesAL.Add (pSMesh.renderer.material.GetTexture (sNormalMapName) as Texture2D);
                     bHasNormalMap = true;
                 }
                 #endregion
@@ -153,9 +158,10 @@ public class SkinnedMeshCombine{
                 combineInstanceAL.Add( pCombine );
 
                 vertexCount[vIndex] = pCombine.mesh.vertexCount;
+                textureIndex[vIndex] = nTexture;
+                normalIndex[vIndex] = nNormal;
                 vIndex++;
 				
-				ArrayList aBones = GetBoneInfoContainer(pPart.name);
 				if( 0 < aBones.Count ) //if you don't have bones in your parent transform, you get nothin in the loop below:(
 				{
 					foreach( string sBone in aBones )
@@ -204,8 +210,9 @@ public class SkinnedMeshCombine{
         int verts = 0;
         for ( int uvIndex = 0; uvIndex < atlasUVs.Length; ++uvIndex ) {
 
-            atlasUVs[uvIndex].x = Mathf.Lerp(packingResult[oldTextIndex].xMin, packingResult[oldTextIndex].xMax, meshUVs[uvIndex].x);
-            atlasUVs[uvIndex].y = Mathf.Lerp(packingResult[oldTextIndex].yMin, packingResult[oldTextIndex].yMax, meshUVs[uvIndex].y);
+            Rect theRect = 0 > textureIndex[oldTextIndex] ? new Rect(0, 0, 1, 1) : packingResult[textureIndex[oldTextIndex]];
+            atlasUVs[uvIndex].x = Mathf.Lerp(theRect.xMin, theRect.xMax, meshUVs[uvIndex].x);
+            atlasUVs[uvIndex].y = Mathf.Lerp(theRect.yMin, theRect.yMax, meshUVs[uvIndex].y);
 
             if(uvIndex >= vertexCount[oldTextIndex]-1 +verts)
             {
@@ -232,8 +239,9 @@ public class SkinnedMeshCombine{
             verts = 0;
             for (int uvIndex = 0; uvIndex < atlasUVs1.Length; ++uvIndex) {
 
-                atlasUVs1 [uvIndex].x = Mathf.Lerp (packingResult1 [oldTextIndex].xMin, packingResult1 [oldTextIndex].xMax, meshUVs1 [uvIndex].x);
-                atlasUVs1 [uvIndex].y = Mathf.Lerp (packingResult1 [oldTextIndex].yMin, packingResult1 [oldTextIndex].yMax, meshUVs1 [uvIndex].y);
+                Rect theRect = 0 > normalIndex [oldTextIndex] ? new Rect (0, 0, 1, 1) : packingResult1 [normalIndex [oldTextIndex]];
+                atlasUVs1 [uvIndex].x = Mathf.Lerp (theRect.xMin, theRect.xMax, meshUVs1 [uvIndex].x);
+                atlasUVs1 [uvIndex].y = Mathf.Lerp (theRect.yMin, theRect.yMax, meshUVs1 [uvIndex].y);
                 if (uvIndex >= vertexCount [oldTextIndex] - 1 + verts) {
                     verts += vertexCount [oldTextIndex];
                     oldTextIndex++;
@@ -258,6 +266,13 @@ public class SkinnedMeshCombine{
             #endregion
 
             thatSMR.sharedMaterial = theMat;
+            for( int i1 = 1; i1 < materialAL.Count; ++i1 ) //the parts' own copies that the combined mesh doesn't use
+            {
+                if( theMat != materialAL[i1] )
+                {
+                    Object.Destroy( materialAL[i1] as Material );
+                }
+            }
         }
 
         thatSMR.bones = boneAL.ToArray( typeof( Transform ) ) as Transform[];
@@ -274,7 +289,7 @@ public class SkinnedMeshCombine{
         {
 			
             SkinnedMeshRenderer pSMRenderer = pPart.GetComponent< SkinnedMeshRenderer >( );
-            if( null != pSMRenderer )
+            if( null != pSMRenderer && null == pPart.GetComponent<DoNotMeshWithMe>() )
             {
                 ArrayList aBoneInfo2Fill = GetBoneInfoContainer2BeFilled( pSMRenderer.name );
 
@@ -299,6 +314,7 @@ public class SkinnedMeshCombine{
             {
                 if( sMeshName == sPartInfo[i1].sMeshName )
                 {
+                    sPartInfo[i1].sMeshName = string.Empty; //taken, so a later part of the same name gets its own
                     return sPartInfo[ i1 ].aBoneInfo;
                 }
             }
@@ -330,6 +346,6 @@ public class SkinnedMeshCombine{
             }
         }
         Debug.LogWarning( "Empty Info Container Requested!!! String: " + sMeshName );
-        return sEmpty;
+        return new ArrayList( );
     }    
 }
