@@ -244,6 +244,10 @@ public class Cam : MonoBehaviour
     public static void ClearCuts() 
     {
       mCuts.Clear();
+      if (CamGO)
+      {
+        CamGO.GetComponent<Cam>().CancelInvoke("CutFade");
+      }
     }
 
     public static void QueueCut( Transform[] inPathPts, Transform[] inLookPts, float inDuration ) 
@@ -300,6 +304,10 @@ public class Cam : MonoBehaviour
     public static void StopCuts( bool inFlush ) 
     {
       bCutsPlaying = false;
+      if ( nCutIndex < mCuts.Count ) 
+      {
+        mCuts[nCutIndex].fTime = 0;
+      }
       nCutIndex = 0;
       if ( inFlush ) 
       {
