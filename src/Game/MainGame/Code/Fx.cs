@@ -125,7 +125,12 @@ public class Fx {
     public static void Play(string inName, bool inWithChildren) {
         RegisterFxs gameObject;
         if (mDictionary.TryGetValue(inName, out gameObject)) {
-            gameObject.gameObject.SetActiveRecursively(true);
+            if (inWithChildren) {
+                gameObject.gameObject.SetActiveRecursively(true);
+            }
+            else {
+                gameObject.gameObject.active = true;
+            }
         }
         else {
             Debug.LogWarning("Unable to find particle system, " + inName + ". Was it registered with RegisterFxs()?");

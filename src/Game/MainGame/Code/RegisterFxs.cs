@@ -37,7 +37,7 @@ public class RegisterFxs : MonoBehaviour {
                             t = (Transform)inFxInfo.BoxerAnimEvent.HandRight;
                         } 
 
-						if (Group == Fx.eGroup.PunchActivated || Group == Fx.eGroup.PunchActivatedLeft || Group == Fx.eGroup.FierceHighlight || Group == Fx.eGroup.FierceHighlightLeft) {
+						if (t && (Group == Fx.eGroup.PunchActivated || Group == Fx.eGroup.PunchActivatedLeft || Group == Fx.eGroup.FierceHighlight || Group == Fx.eGroup.FierceHighlightLeft)) {
 
 							Vector3 cachedPos = t.position;
 
@@ -75,6 +75,7 @@ public class RegisterFxs : MonoBehaviour {
 		    gameObject.SetActiveRecursively(false);
             gameObject.SetActiveRecursively(true);
             if (Duration > 0) {
+                CancelInvoke("Hide");
                 Invoke("Hide", Duration);
             }
         }
