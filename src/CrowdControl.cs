@@ -25,7 +25,7 @@ public class CrowdControl : MonoBehaviour, IGovernObjects {
 			
 			// Assign instance
             instance = this;
-            fLastUpdateTime = Time.realtimeSinceStartup;
+            fLastUpdateTime = THE_TIME;
             parent = transform;
             DoRaycasts();
             Idle();

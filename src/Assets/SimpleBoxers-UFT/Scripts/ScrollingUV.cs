@@ -49,7 +49,7 @@ public class ScrollingUV : MonoBehaviour
 				break;
 		}
 		
-		if(tempOffset.x <= -10) {
+		if(Mathf.Abs(tempOffset.x) >= 10 || Mathf.Abs(tempOffset.y) >= 10) {
 			// we restart the UV back to 0 in order to avoid loss of accuracy since the small 
 			// increments on huge number that the UV can become after a few seconds or day, depend on jump increments.
 			tempOffset.x = 0;

@@ -349,11 +349,7 @@ public class GuiFormHUD : GuiFormController
 		GuiListener.Instance.evnt_ToggleOnScreenFightButtons		-= new GuiListener.GuiEventHandlerOneBoolParameter ( ToggleOnScreenFightButtons );
 		GuiListener.Instance.evnt_ToggleOnScreenFightButtons		-= new GuiListener.GuiEventHandlerOneBoolParameter ( ToggleOnScreenButtons );
 		GuiListener.Instance.evnt_PopupShow					-= new GuiListener.GuiEventHandlerOneBoolParameter ( PauseGame );
-		
-		if ( Settings.Instance.GetChampionshipModeStatus )
-		{
-			GuiListener.Instance.evnt_ShowTutorialMessage		-= new GuiListener.GuiEventHandlerNoParameters		( ShowTutorial );
-		}
+		GuiListener.Instance.evnt_ShowTutorialMessage		-= new GuiListener.GuiEventHandlerNoParameters		( ShowTutorial );
 		
 	}
 
@@ -730,7 +726,7 @@ public class GuiFormHUD : GuiFormController
 	public void RoundChange( int nRoundNumnber )
 	{
 		//increment the shitters
-		theRoundText.text		= sRound + nRoundNumnber.ToString();
+		theRoundText.text		= sRound + " " + nRoundNumnber.ToString();
 		
 		if ( nRoundNumnber < 4 )
 		{
@@ -865,7 +861,10 @@ public class GuiFormHUD : GuiFormController
 			thePlayerStaminaBar.GetComponent<Animation>().Play();
 			ContainerStaminia.Instance.AnimateNewPowerBar(thePlayer.nCurrentStamina, thePlayer.nMaxStamina);
 		}
-		bStaminaColorCached = false;
+		else
+		{
+			bStaminaColorCached = false;
+		}
 		
 		//if different lets change it
 		if( theTutorialMessage.text != theCurrent.TutorialMessage )

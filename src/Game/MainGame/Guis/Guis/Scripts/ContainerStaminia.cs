@@ -132,6 +132,7 @@ public class ContainerStaminia : MonoBehaviour
 	public void StopAnimateRunner()
 	{
 		bAnimateRunner = false;
+		StopCoroutine("IAnimateRunner");
 	}
 
 	void Switch ()
