@@ -229,9 +229,9 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
         {
             // Player doesn't have a knockdown animation so manually cause the third knockdown
             nKnockdowns = 3;
-            Stats.Instance.SetKnockdown(myBoxer.GetType());
+            Stats.Instance.SetKnockdown(GetType());
             GuiListener.Instance.StartCountDown();
-            GuiListener.Instance.KnockDownChange(myBoxer.GetType());
+            GuiListener.Instance.KnockDownChange(GetType());
         }
     }
 

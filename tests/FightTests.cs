@@ -81,6 +81,9 @@ public class FightTests
 		Tap("Start", 2f);
 		Assert.StartsWith("Battle", Application.loadedLevelName);
 		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetTime());
+		int nSteps = Stats.Instance.nStepsTotalFighting;
+		BGDevice.Step();
+		Assert.Equal(nSteps + 1, Stats.Instance.nStepsTotalFighting);
 	}
 
 	[Fact]
@@ -180,6 +183,49 @@ public class FightTests
 		}
 		Assert.True(Battle.GetPlayer().Health < 100);
 		Assert.True(Stats.Instance.GetEndofMatchDataForAI().nPunchHit > 0);
+	}
+
+	static AIPunch Hit(BlockBitmask theLocation, AttackSoundType theType = AttackSoundType.Medium)
+	{
+		return new AIPunch(Battle.GetPlayer(), Boxer.JabHighLeft, theLocation, 10f) { PunchType = theType };
+	}
+
+	// A punch on the side that the boxer blocks with the other hand goes half through.
+	[Theory]
+	[InlineData(eOpponent.MinorLeagueMartin, BlockBitmask.BlockUp, BlockBitmask.BlockDown, 96f)]
+	[InlineData(eOpponent.ButcherPete, BlockBitmask.BlockUp, BlockBitmask.BlockDown, 93.75f)]
+	[InlineData(eOpponent.HeaveAwayHiggins, BlockBitmask.BlockDown, BlockBitmask.BlockUp, 97.5f)]
+	public void PartlyBlockedHitsDealHalfTheirDamage(eOpponent eOpponent, BlockBitmask theBlocked, BlockBitmask theHit, float fHealth)
+	{
+		Fight(eOpponent, eRank.Local);
+		AIBoxer theAI = Battle.GetAIBoxer();
+		theAI.OpponentStartingAttack(theBlocked | BlockBitmask.BlockLeft);
+		Assert.Equal(PunchResult.HalfBlock, theAI.RecieveAttack(Hit(theHit | BlockBitmask.BlockLeft)));
+		Assert.Equal(fHealth, theAI.Health, 3);
+	}
+
+	[Fact]
+	public void BrooseOpensTheNextRoundWithoutASpecialHeDidNotEarn()
+	{
+		Fight(eOpponent.BrickwallBrooser, eRank.Local);
+		AIBoxer theBroose = Battle.GetAIBoxer();
+		theBroose.RoundOver();
+		theBroose.ResumeFightAfterRound();
+		EngineHost.Seconds(0.1f);
+		Assert.NotEqual(Boxer.Special, theBroose.GetCurrentPunch().myClip);
+	}
+
+	// Three head hits, the last a heavy one, open Higgins' body; once he has closed it, one head hit doesn't open it again.
+	[Fact]
+	public void HigginsOpensHisBodyOnlyAfterThreeNewHeadHits()
+	{
+		Fight(eOpponent.HeaveAwayHiggins, eRank.Local);
+		AIBoxer theHiggins = Battle.GetAIBoxer();
+		for (int i = 0; i < 3; i++) theHiggins.RecieveAttack(Hit(BlockBitmask.BlockUp | BlockBitmask.BlockLeft, i == 2 ? AttackSoundType.Heavy : AttackSoundType.Medium));
+		Assert.Equal(BlockBitmask.BlockDown | BlockBitmask.BlockLeft, theHiggins.GetSuggestedUpDownDirection(BlockBitmask.BlockLeft));
+		for (int i = 0; i < 300 && theHiggins.GetSuggestedUpDownDirection(BlockBitmask.BlockLeft) != (BlockBitmask.BlockUp | BlockBitmask.BlockLeft); i++) EngineHost.Frame();
+		Assert.Equal(PunchResult.Hit, theHiggins.RecieveAttack(Hit(BlockBitmask.BlockUp | BlockBitmask.BlockLeft)));
+		Assert.Equal(BlockBitmask.BlockUp | BlockBitmask.BlockLeft, theHiggins.GetSuggestedUpDownDirection(BlockBitmask.BlockLeft));
 	}
 
 	[Fact]

@@ -128,7 +128,7 @@ public class Butcher : AIBoxer {
         }
 
         //Queue some punches
-        if (fEndHitOpeningTime != 0 && BoxerInControl && fEndHitOpeningTime < THE_TIME)
+        if (nPunchesQueued == 0 && fEndHitOpeningTime != 0 && BoxerInControl && fEndHitOpeningTime < THE_TIME)
         {
             nPunchesQueued = nPunchesQueued + 1;
         }
@@ -252,11 +252,11 @@ public class Butcher : AIBoxer {
         //Block blocked punch
         if (((int)currentBlockingArea & (int)incomingPunch.AttackLocation) > 0)
         {
-            fDmgMod = 0.8f;
+            fDmgMod *= 0.8f;
         }
         else
         {
-            fDmgMod = 1.25f;
+            fDmgMod *= 1.25f;
         }
 
         Stats.Instance.SetPunchHit(this.GetType());

@@ -192,7 +192,7 @@ public class Higgins : AIBoxer {
 
     protected override void RecieveDamage(Punch incomingPunch, float fDmgMod = 1.0f)
     {
-        fDmgMod = 0.5f;
+        fDmgMod *= 0.5f;
         Stats.Instance.SetPunchHit(this.GetType());
 
         bool bHeadShot = false;
@@ -206,12 +206,14 @@ public class Higgins : AIBoxer {
                 Weakspot = BlockBitmask.BlockDown;
                 bHeadShot = true;
                 fEndHitOpeningTime = THE_TIME + VULNERABLE_DURATION;
+                nHitsToHeadConsec = 0;
+                nNumHitsToBot = 0;
             }
         }
         else if (Weakspot == BlockBitmask.BlockDown && ((int)incomingPunch.AttackLocation & ((int)BlockBitmask.BlockDown)) > 0)
         {
             AnimController.CrossFade(Idle);
-            fDmgMod = 0.75f;
+            fDmgMod *= 1.5f;
             fEndHitOpeningTime = fEndHitOpeningTime + PUNCH_VUL_ADDITION;
             nNumHitsToBot++;
 
@@ -255,9 +257,7 @@ public class Higgins : AIBoxer {
 
             if (bHeadShot)
             {
-                nHitsToHeadConsec = 0;
                 AnimController.CrossFadeQueued(NeckCrack, fLength, FADE_LENGTH);
-                nNumHitsToBot = 0;
                 BlockBitmask[] aBitmask = { BlockBitmask.BlockDown | BlockBitmask.BlockRight, BlockBitmask.BlockDown | BlockBitmask.BlockLeft };
                 PlaceHitMarker(false, aBitmask);
                 float fLength2 = GetAnimTime(NeckCrack);

@@ -277,7 +277,7 @@ public class BattleLevelManager : LevelManager, IRecordTime
 		PlayThemeSong(myAI);
 	}
 	
-	void DoEvtStep( float magnitude )
+	static void DoEvtStep( float magnitude )
 	{
 		Stats.Instance.nStepsTotalFighting ++;
 		Debug.Log("Step: " + Stats.Instance.nStepsTotalFighting);

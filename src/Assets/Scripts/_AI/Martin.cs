@@ -373,11 +373,11 @@ public class Martin : global::AIBoxer
 	{
 		if (PunchHitWeakSpot(incomingPunch.AttackLocation))
 		{
-			fDmgMod = 1.3f;
+			fDmgMod *= 1.3f;
 		}
 		else
 		{
-			fDmgMod = 0.8f;
+			fDmgMod *= 0.8f;
 		}
 		
 		InterruptQueue();

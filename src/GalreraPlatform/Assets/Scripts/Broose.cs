@@ -130,14 +130,16 @@ public class Broose : AIBoxer
 	{
 		base.RoundOver();
 		ShowHitMarker(false);
-		EndEnrage();
+		if(bEnraged)
+			EndEnrage();
 	}
 	
 	public override void EndRoundOrOpponentKD(bool bIsKD)
 	{
 		base.EndRoundOrOpponentKD(bIsKD);
 		ShowHitMarker(false);
-		EndEnrage();
+		if(bEnraged)
+			EndEnrage();
 	}
 	
 	public override BlockBitmask GetSuggestedUpDownDirection (BlockBitmask leftOrRight)
