@@ -64,7 +64,7 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
 
     public float Health { get { return fHealth; } }
 
-    protected bool bIsInRecovery { get { return BoxerControlState == BoxerState.InRecovery; } }
+    protected bool bIsInRecovery { get { return GetStateActive(BoxerState.InRecovery) && !GetStateActive(BoxerState.KnockedOut); } }
 
     public BoxerState BoxerControlState
     {

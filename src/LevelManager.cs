@@ -48,6 +48,8 @@ public class LevelManager : IMonoBehaviours
 
         theEventPause = null;
         theEventUnPause = null;
+        theEventPauseTime = null;
+        theEventUnPauseTime = null;
 
         theEventPause += new LevelManagerHandlerNoParameters(PauseGame);
         theEventUnPause += new LevelManagerHandlerNoParameters(UnPauseGame);

@@ -29,7 +29,7 @@ public class TutorialPowerRecovery : TutorialBase
     {
         if (!Game.Instance.GetBattleLevelManager.GetPlayer().GetStateActive(BoxerState.KnockedOut)
         || theInput == (GojiInput.InputMask.leftDodge | GojiInput.InputMask.rightDodge)
-        || theInput == (GojiInput.InputMask.leftTrig | GojiInput.InputMask.rightDodge))
+        || theInput == (GojiInput.InputMask.leftTrig | GojiInput.InputMask.rightTrig))
         {
             GuiListener.Instance.StartHidingTutorial(3);
             bStatusCompleteTutorial = true;

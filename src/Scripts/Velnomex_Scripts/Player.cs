@@ -70,10 +70,11 @@ public class Player : Boxer
 	    CreateRightHigh(1);
 	    CreateLeftLow(1);
 	    CreateRightLow(1);
-		if (! AnimController.HasClip(Special))
-			return;
-		SpecialPunch = new PlayerPunch(this, Special, BlockBitmask.BlockUp | BlockBitmask.BlockRight, 4, Sound.eSoundID.eSpecialPlayerHit);
-		SpecialPunch.bCanBeInterrupted = false;
+		if (AnimController.HasClip(Special))
+		{
+			SpecialPunch = new PlayerPunch(this, Special, BlockBitmask.BlockUp | BlockBitmask.BlockRight, 4, Sound.eSoundID.eSpecialPlayerHit);
+			SpecialPunch.bCanBeInterrupted = false;
+		}
 		
 		ModifyClipSpeeds();
 		
@@ -604,14 +605,14 @@ public class Player : Boxer
 		if (fPowerMeter < 1)
 			fPowerMeter = 1;
 		
-		if (fTimeToStartPunch != 0 && THE_TIME > fTimeToStartPunch)
+		if (fTimeToStartPunch > 0 && THE_TIME > fTimeToStartPunch)
 		{
 			Punch(thePunchDirection);
 			powerHandState = 0;
 			fTimeToStartPunch = -(THE_TIME + FADE_LENGTH);
 		}
 		
-		if (fTimeToStartPunch != 0 && -THE_TIME < -fTimeToStartPunch)
+		if (fTimeToStartPunch < 0 && THE_TIME > -fTimeToStartPunch)
 		{
 			bCanUseStarpower = true;
 			fTimeToStartPunch = 0;
