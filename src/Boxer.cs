@@ -64,7 +64,7 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
 
     public float Health { get { return fHealth; } }
 
-    protected bool bIsInRecovery { get { return BoxerControlState == BoxerState.InRecovery; } }
+    protected bool bIsInRecovery { get { return GetStateActive(BoxerState.InRecovery) && !GetStateActive(BoxerState.KnockedOut); } }
 
     public BoxerState BoxerControlState
     {
@@ -229,9 +229,9 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
         {
             // Player doesn't have a knockdown animation so manually cause the third knockdown
             nKnockdowns = 3;
-            Stats.Instance.SetKnockdown(myBoxer.GetType());
+            Stats.Instance.SetKnockdown(GetType());
             GuiListener.Instance.StartCountDown();
-            GuiListener.Instance.KnockDownChange(myBoxer.GetType());
+            GuiListener.Instance.KnockDownChange(GetType());
         }
     }
 
