@@ -645,8 +645,11 @@ public class Jogging : MiniGameBase, IGovernObjects
 				}
 				foreach ( AnimationState s in  mAnimStates )
 				{
-					mAnimSpeeds.Add(s.speed);
-					s.speed = 0.0f;
+					if ( s )
+					{
+						mAnimSpeeds.Add(s.speed);
+						s.speed = 0.0f;
+					}
 				}
 				
 				fPauseGen0Volume = Sound.GetChannelVolume(Sound.eChannels.eGen0);
@@ -681,7 +684,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			}
 			foreach ( AnimationState s in  mAnimStates )
 			{
-				if ( i < mAnimSpeeds.Count )
+				if ( s && i < mAnimSpeeds.Count )
 				{
 					s.speed = mAnimSpeeds[i];
 					i++;
