@@ -151,7 +151,7 @@ public class MiniGameTests
 		Play(10f, true, Press, p => p.Count == 3);
 		Assert.Equal(3, Rythm.GetStreak());
 		Play(5f, false, Press, p => p.Count == 1);
-		Assert.Equal("Too Early!", Text("TextBad"));
+		Assert.Equal("Oops!", Text("TextBad"));
 		Assert.Equal(0, Rythm.GetStreak());
 		Play(10f, true, Press, p => p.Count == 2);
 		Assert.Equal(2, Rythm.GetStreak());

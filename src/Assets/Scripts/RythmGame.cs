@@ -393,7 +393,7 @@ public class RythmGame : MonoBehaviour
 			}
 			else
 			{
-				if(value <= NOTE_HIT_WINDOW_WRONG)
+				if(time <= NOTE_HIT_WINDOW_WRONG)
 				{
 					if(value < 0.0f)
 					{
