@@ -423,7 +423,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
             RopeIdle.SetActiveRecursively(false);
         }
         this.Player.animation["JumpRope"].speed = fSpeed * ANIM_SPEED_FAST;
-        if (Sound.TheSounds.ContainsKey(Sound.eSoundID.eWhoosh))
+        if (Sound.TheSounds.ContainsKey(Sound.eSoundID.eRopeWhoosh))
         {
             Sound.TheSounds[Sound.eSoundID.eRopeWhoosh].fPitchBase = 0.75f + 0.5f * fSpeed;
         }
