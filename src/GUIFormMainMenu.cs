@@ -58,7 +58,7 @@ public class GuiFormMainMenu : GuiFormController
 		foreach(Transform aTransform in theListofTrophies)
 		{
 			eRank theRank = aTransform.GetComponent<TrophyObject>().theRankForTrophy;
-			if (theRank >= Stats.Instance.StaticCarrerRankModify)
+			if (theRank >= Stats.Instance.CareerRank)
 			{
 				aTransform.gameObject.SetActiveRecursively(false);
 			}			

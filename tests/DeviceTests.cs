@@ -41,10 +41,10 @@ public class DeviceTests
 		Assert.Equal("This device is your left controller", Text("TestMessage2"));
 		Press(2);
 		Assert.Equal(0, GojiInput.Instance.GetLeftHand);
-		eEquipment eBefore = Stats.Instance.EquipmentTypeModify;
+		eEquipment eBefore = Stats.Instance.EquipmentType;
 		EngineHost.Tap(GameObject.Find("Btn_DeviceNext"));
-		Assert.Equal(eBefore + 1, Stats.Instance.EquipmentTypeModify);
-		Assert.Equal(Stats.Instance.EquipmentTypeModify.ToString(), Text("TestDevice"));
+		Assert.Equal(eBefore + 1, Stats.Instance.EquipmentType);
+		Assert.Equal(Stats.Instance.EquipmentType.ToString(), Text("TestDevice"));
 	}
 
 	[Fact]

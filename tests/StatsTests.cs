@@ -25,7 +25,7 @@ public class StatsTests
 		}
 		Assert.Equal(bPlayerWins, theStats.DidPlayWinTheMatch(false));
 		theStats.SaveEndOfMatchData();
-		theStats.ResetRoundDataData();
+		theStats.ResetRoundData();
 		theStats.ResetData();
 	}
 
@@ -80,7 +80,7 @@ public class StatsTests
 			Assert.Equal(theRank, Stats.Instance.GetRank());
 			SaveFight(true);
 		}
-		Assert.Equal(eRank.Win, Stats.Instance.StaticCarrerRankModify);
+		Assert.Equal(eRank.Win, Stats.Instance.CareerRank);
 		Assert.Equal(eOpponent.LennyTheLifter, Stats.Instance.GetOpponent());
 		SaveFight(false);
 		Assert.Equal(eOpponent.LennyTheLifter, Stats.Instance.GetOpponent());
@@ -182,11 +182,11 @@ public class StatsTests
 		for (int i = 0; i < 35; ++i) theStats.SetPunchHit(typeof(Player));
 		for (int i = 0; i < 3; ++i) theStats.SetKnockdown(typeof(Broose));
 		Assert.Equal(3, theStats.GetEndofRoundDataForAI().nKnockDown);
-		theStats.ResetRoundDataData();
+		theStats.ResetRoundData();
 		Assert.True(theStats.DidPlayWinTheMatch(false));
 		theStats.ResetData();
 		theStats.SetKnockdown(typeof(Broose));
-		theStats.ResetRoundDataData();
+		theStats.ResetRoundData();
 		theStats.SetKnockdown(typeof(Broose));
 		for (int i = 0; i < 25; ++i) theStats.SetPunchHit(typeof(Player));
 		Assert.False(theStats.DidPlayWinTheMatch(false));

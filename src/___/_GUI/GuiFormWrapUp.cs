@@ -287,7 +287,7 @@ public class GuiFormWrapUp : GuiFormController
 	{
 		if ( GetGuiItem( sBtnQuit ).gameObject.active )
 		{
-            Stats.Instance.ResetRoundDataData();
+            Stats.Instance.ResetRoundData();
 			if ( Settings.Instance.GetJustMiniGames )
 			{
 				Game.Instance.LoadLevel( Game.eScene.MainMenu );

@@ -18,25 +18,25 @@ public class FisticuffsBGUser
         if (Game.Instance.GetPunchingLevelManager != null)
         {
             schema.Add("duration", 90);
-            schema.Add("peripheral", Stats.Instance.EquipmentTypeModify.ToString());
+            schema.Add("peripheral", Stats.Instance.EquipmentType.ToString());
             schema.Add("intensity", GojiData.SetDataForSchema(Game.Instance.GetPunchingLevelManager.GetGojiRecord));
         }
         else if (Game.Instance.GetJumpRopeLevelManager != null)
         {
             schema.Add("duration", 90);
-            schema.Add("peripheral", Stats.Instance.EquipmentTypeModify.ToString());
+            schema.Add("peripheral", Stats.Instance.EquipmentType.ToString());
             schema.Add("intensity", GojiData.SetDataForSchema(Game.Instance.GetJumpRopeLevelManager.GetGojiRecord));
         }
         else if (Game.Instance.GetJoggingLevelManager != null)
         {
             schema.Add("duration", 90);
-            schema.Add("peripheral", Stats.Instance.EquipmentTypeModify.ToString());
+            schema.Add("peripheral", Stats.Instance.EquipmentType.ToString());
             schema.Add("intensity", GojiData.SetDataForSchema(Game.Instance.GetJoggingLevelManager.GetGojiRecord));
         }
         else
         {
             schema.Add("duration", Settings.Instance.GetTimeDurationForBoxingRound * 3);
-            schema.Add("peripheral", Stats.Instance.EquipmentTypeModify.ToString());
+            schema.Add("peripheral", Stats.Instance.EquipmentType.ToString());
             schema.Add("intensity", GojiData.SetDataForSchema(Game.Instance.GetBattleLevelManager.GetGojiRecord));
         }
 

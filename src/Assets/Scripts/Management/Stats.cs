@@ -66,13 +66,13 @@ public class Stats
 		set { theInstance = value; }
 	}
 
-	public eEquipment EquipmentTypeModify
+	public eEquipment EquipmentType
 	{
 		get { return (eEquipment)PlayerPrefs.GetInt(sPrefsKey + "Equipment", (int)eEquipment.stepper); }
 		set { PlayerPrefs.SetInt(sPrefsKey + "Equipment", (int)value); }
 	}
 
-	public eRank StaticCarrerRankModify
+	public eRank CareerRank
 	{
 		get { return (eRank)PlayerPrefs.GetInt(sPrefsKey + "CareerRank", (int)eRank.Local); }
 	}
@@ -157,7 +157,7 @@ public class Stats
 				++theRank;
 				PlayerPrefs.SetInt(sPrefsKey + "Rank", (int)theRank);
 			}
-			if (theRank > StaticCarrerRankModify)
+			if (theRank > CareerRank)
 			{
 				PlayerPrefs.SetInt(sPrefsKey + "CareerRank", (int)theRank);
 			}
@@ -253,7 +253,7 @@ public class Stats
 		return nPlayerScore > nAIScore || (nPlayerScore == nAIScore && bPlayerWinsTie);
 	}
 
-	public void ResetRoundDataData()
+	public void ResetRoundData()
 	{
 		theRoundPlayer	= new RoundStats();
 		theRoundAI		= new RoundStats();
@@ -261,7 +261,7 @@ public class Stats
 
 	public void ResetData()
 	{
-		ResetRoundDataData();
+		ResetRoundData();
 		theMatchPlayer	= new RoundStats();
 		theMatchAI		= new RoundStats();
 		nCurrentMiniPunchCount = nCurrentMiniJumpCount = 0;
@@ -323,7 +323,7 @@ public class Stats
 		List<string> theSummary = new List<string>();
 		int nWins = Convert.ToInt32(theStats["TotalMaleWins"]) + Convert.ToInt32(theStats["TotalFemaleWins"]);
 		int nLosses = Convert.ToInt32(theStats["TotalMaleLosses"]) + Convert.ToInt32(theStats["TotalFemaleLosses"]);
-		theSummary.Add("Career: " + StaticCarrerRankModify);
+		theSummary.Add("Career: " + CareerRank);
 		theSummary.Add("Wins: " + nWins);
 		theSummary.Add("Losses: " + nLosses);
 		theSummary.Add("Local Wins: " + LocalCount);

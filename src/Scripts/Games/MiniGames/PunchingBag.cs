@@ -98,7 +98,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 	
 	void Start() 
 	{
-		nDeviceID = (int)Stats.Instance.EquipmentTypeModify;
+		nDeviceID = (int)Stats.Instance.EquipmentType;
 		
 		Bag.sleepAngularVelocity = 0;
 		Bag.sleepVelocity = 0;

@@ -75,7 +75,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
 
     void Start()
     {
-        nDeviceID = (int)Stats.Instance.EquipmentTypeModify;
+        nDeviceID = (int)Stats.Instance.EquipmentType;
 
         mPlayer = CharacterModel.Instance.LoadPlayerPrefab(true, true);
         Player = mPlayer.myBoxer;

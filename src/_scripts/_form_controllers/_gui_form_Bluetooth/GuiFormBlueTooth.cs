@@ -88,7 +88,7 @@ public class GuiFormBlueTooth : GuiFormController
 		//Set text
 		UpdateDeviceFoundText(nNumberofDevices);
 
-		theTextForDevice.text = Stats.Instance.EquipmentTypeModify.ToString();
+		theTextForDevice.text = Stats.Instance.EquipmentType.ToString();
 	}
 
 	protected override void SetupEvents()
@@ -135,26 +135,26 @@ public class GuiFormBlueTooth : GuiFormController
 				theGuiManager.GuiForm.Setup();
 				break;
 			case sBtnDeviceNext:
-				if(Stats.Instance.EquipmentTypeModify == eEquipment.unknown)
+				if(Stats.Instance.EquipmentType == eEquipment.unknown)
 				{
-					Stats.Instance.EquipmentTypeModify = eEquipment.stepper;
+					Stats.Instance.EquipmentType = eEquipment.stepper;
 				}
 				else
 				{
-					++Stats.Instance.EquipmentTypeModify;
+					++Stats.Instance.EquipmentType;
 				}
-				theTextForDevice.text = Stats.Instance.EquipmentTypeModify.ToString();
+				theTextForDevice.text = Stats.Instance.EquipmentType.ToString();
 				break;
 			case sBtnDevicePrev:
-				if(Stats.Instance.EquipmentTypeModify == eEquipment.stepper)
+				if(Stats.Instance.EquipmentType == eEquipment.stepper)
 				{
-					Stats.Instance.EquipmentTypeModify = eEquipment.unknown;
+					Stats.Instance.EquipmentType = eEquipment.unknown;
 				}
 				else
 				{
-					--Stats.Instance.EquipmentTypeModify;
+					--Stats.Instance.EquipmentType;
 				}
-				theTextForDevice.text = Stats.Instance.EquipmentTypeModify.ToString();
+				theTextForDevice.text = Stats.Instance.EquipmentType.ToString();
 				break;
 		}
 	}

@@ -53,7 +53,7 @@ public class GuiFormCorners : GuiFormController
 			thePlayerName.text = string.Empty;
 		
 		//Reset player stats
-		Stats.Instance.ResetRoundDataData();
+		Stats.Instance.ResetRoundData();
 	}
 	
 

@@ -99,7 +99,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			
 	void Start ()
 	{	
-		nDeviceID		= (int)Stats.Instance.EquipmentTypeModify;
+		nDeviceID		= (int)Stats.Instance.EquipmentType;
 		mPlayer			= CharacterModel.Instance.LoadPlayerPrefab(true, true);
 		Player			= mPlayer.myBoxer;
 				
