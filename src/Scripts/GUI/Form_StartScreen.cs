@@ -79,7 +79,7 @@ public class GuiFormStartScreen : GuiFormController
 		 
 		 case Game.eScene.Load:
 		 {
-            if (Game.Instance.GetSceneEnum == Game.eScene.Boxing)
+            if (Game.Instance.GetSceneToGoTo == Game.eScene.Boxing)
             {
                 theGuiManager.GuiForm = new GuiFormBout(theGuiManager, this);
             }

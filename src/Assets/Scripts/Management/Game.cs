@@ -31,7 +31,7 @@ public class Game : MonoBehaviour
 
     #region GETTERS_AND_SETTERS
     private static eScene theCurrentScene = eScene.MainMenu;
-    public eScene GetSceneEnum
+    public eScene GetSceneToGoTo
     {
         get { return theSceneToGoTo; }
     }
