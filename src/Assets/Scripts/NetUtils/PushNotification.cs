@@ -67,8 +67,7 @@ namespace Obderex.NetUtils {
 #endregion
 #region Token saving utility methods
 		static string CreateDeviceAuthKey(string deviceId, string bundleId) {
-			string key = Crypto.Sha1(Crypto.Sha1(deviceId) + bundleId);
-			return key;
+			return Crypto.Sha1(Crypto.Sha1(deviceId) + bundleId);
 		}
 		
 		internal const string CACHED_TOKEN_KEY = "cached_token_key";
@@ -95,8 +94,7 @@ namespace Obderex.NetUtils {
 		}
 		
 		static bool TokenSaved(string version, string token) {
-			string tokenThing = PlayerPrefs.GetString(CACHED_TOKEN_KEY);
-			return tokenThing == (version + token);
+			return PlayerPrefs.GetString(CACHED_TOKEN_KEY) == (version + token);
 		}
 #endregion
 	}

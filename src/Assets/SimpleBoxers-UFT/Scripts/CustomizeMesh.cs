@@ -77,7 +77,6 @@ public class CustomizeMesh
 		
 		/* Reload texture */
 		string sFilePath		=	sCharacterTextureDirectory + theCharacterModel.theBodyStructureTexture[sHashKey].ToString();
-		Texture tempTexture 	= 	(Texture) Resources.Load(sFilePath, typeof(Texture));
-		theSkinnedMeshRenderer.material.mainTexture 	=	tempTexture;
+		theSkinnedMeshRenderer.material.mainTexture 	=	(Texture) Resources.Load(sFilePath, typeof(Texture));
 	}
 }
