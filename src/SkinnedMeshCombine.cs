@@ -95,14 +95,14 @@ public class SkinnedMeshCombine{
             }
         }
 
-		int totalVerts = 0;
+		int totalSubMeshes = 0;
 		foreach( SkinnedMeshRenderer smr in smrs)
 		{
-			totalVerts += smr.sharedMesh.subMeshCount;
+			totalSubMeshes += smr.sharedMesh.subMeshCount;
 		}
-		int[] vertexCount = new int[totalVerts];
-		int[] textureIndex = new int[totalVerts]; //per combined submesh: its part's rect in the diffuse/normal atlas, -1 if the part has none
-		int[] normalIndex = new int[totalVerts];
+		int[] vertexCount = new int[totalSubMeshes];
+		int[] textureIndex = new int[totalSubMeshes]; //per combined submesh: its part's rect in the diffuse/normal atlas, -1 if the part has none
+		int[] normalIndex = new int[totalSubMeshes];
 
         int vIndex = 0;
 

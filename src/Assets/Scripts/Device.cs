@@ -18,7 +18,7 @@ namespace Obderex {
       {
         System.Net.NetworkInformation.NetworkInterface[] adapters = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces();
         string[] adaptersAddress = new string[adapters.Length];
-        int nexIndex = -1;
+        int nMostChanges = -1;
 
         for (int i = 0; i < adapters.Length; i++)
         {
@@ -33,15 +33,15 @@ namespace Obderex {
               changes++;
             }
           }
-          if (changes > nexIndex)
+          if (changes > nMostChanges)
           {
-            nexIndex = changes;
+            nMostChanges = changes;
             sAddress = adaptersAddress[i];
             PlayerPrefs.SetString(key, sAddress);
           }
         }
 
-        if ((sAddress.Length == 0) || (nexIndex < 3))
+        if ((sAddress.Length == 0) || (nMostChanges < 3))
         {
           sAddress = System.Guid.NewGuid().ToString();
           PlayerPrefs.SetString(key, sAddress);
