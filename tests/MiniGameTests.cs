@@ -50,7 +50,7 @@ public class MiniGameTests
 		Assert.Null(Rythm);
 		Press(1);
 		Assert.NotNull(Rythm);
-		Assert.Equal(eGame, Game.Instance.GetCurrentLevelName);
+		Assert.Equal(eGame, Game.Instance.GetCurrentScene);
 	}
 
 	static void TrainingFromTheMainMenu(Game.eScene eGame)

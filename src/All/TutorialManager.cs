@@ -23,7 +23,7 @@ public class TutorialManager : IGovernObjects
 	{
 		theGame = Game.Instance;
 		GojiInput.Instance.DisabledButtons = GojiInput.InputMask.none;
-		if (theGame.GetCurrentLevelName == Game.eScene.Boxing && Stats.Instance.GetOpponent() == eOpponent.Shadow && Stats.Instance.GetRank() == eRank.Local)
+		if (theGame.GetCurrentScene == Game.eScene.Boxing && Stats.Instance.GetOpponent() == eOpponent.Shadow && Stats.Instance.GetRank() == eRank.Local)
 		{
 			CurrentState = new TutorialDodge(this);
 		}

@@ -27,7 +27,7 @@ public class GuiFormStartScreen : GuiFormController
 		
 		SetupEvents();
 		
-		switch(Game.Instance.GetCurrentLevelName)
+		switch(Game.Instance.GetCurrentScene)
 		{
 		 case Game.eScene.Boxing:
 		 {
@@ -58,7 +58,7 @@ public class GuiFormStartScreen : GuiFormController
              Settings.Instance.GetJustMiniGames         = false;
 			
 		 	 Settings.Instance.GetTimeDurationForJogging = 45;
-             if (Game.Instance.GetLastLevelName != Game.eScene.Store)
+             if (Game.Instance.GetLastScene != Game.eScene.Store)
              {
                  theGuiManager.GuiForm = new GuiFormMainMenu(theGuiManager, this);
              }

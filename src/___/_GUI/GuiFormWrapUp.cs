@@ -135,8 +135,8 @@ public class GuiFormWrapUp : GuiFormController
         string playerstats = string.Empty;
         string enemystats = string.Empty;
 
-        enemystats = Wordwrap.Wrap(AIDialogs.Instance.GetOpponentDialog(Stats.Instance.GetOpponent(), Game.Instance.GetCurrentLevelName), 16);
-        switch (Game.Instance.GetCurrentLevelName)
+        enemystats = Wordwrap.Wrap(AIDialogs.Instance.GetOpponentDialog(Stats.Instance.GetOpponent(), Game.Instance.GetCurrentScene), 16);
+        switch (Game.Instance.GetCurrentScene)
         {
 			case Game.eScene.Jogging:
 

@@ -36,12 +36,12 @@ public class Game : MonoBehaviour
         get { return theSceneToGoTo; }
     }
 
-    public eScene GetCurrentLevelName
+    public eScene GetCurrentScene
     {
         get { return theCurrentScene; }
     }
 
-    public eScene GetLastLevelName
+    public eScene GetLastScene
     {
         get { return theLastScene; }
     }

@@ -24,13 +24,13 @@ public class GuiFormCutScene : GuiFormController
     {
         ShowFormLoad(sFormName, true);
         SetupEvents();
-        if (Game.Instance.GetCurrentLevelName == Game.eScene.Jogging ||
-            Game.Instance.GetCurrentLevelName == Game.eScene.Jumping ||
-            Game.Instance.GetCurrentLevelName == Game.eScene.Punching)
+        if (Game.Instance.GetCurrentScene == Game.eScene.Jogging ||
+            Game.Instance.GetCurrentScene == Game.eScene.Jumping ||
+            Game.Instance.GetCurrentScene == Game.eScene.Punching)
         {
             Sound.PlaySound(Sound.eSoundID.eMiniIntro, Sound.eChannels.eMusic);
         }
-        else if (Game.Instance.GetCurrentLevelName == Game.eScene.Boxing)
+        else if (Game.Instance.GetCurrentScene == Game.eScene.Boxing)
         {
             Sound.PlaySound(Sound.eSoundID.eFightIntro, Sound.eChannels.eMusic);
         }
@@ -44,7 +44,7 @@ public class GuiFormCutScene : GuiFormController
     protected override void SetupEvents()
     {
         base.SetupEvents();
-        switch (Game.Instance.GetCurrentLevelName)
+        switch (Game.Instance.GetCurrentScene)
         {
             case Game.eScene.Jogging:
                 GuiListener.Instance.evnt_FromCutScene += new GuiListener.GuiEventHandlerNoParameters(GotoJogginHUD);
@@ -128,7 +128,7 @@ public class GuiFormCutScene : GuiFormController
     void SetupDescription()
     {
         bool bConnected = DeviceManager.Instance.IsConnected();
-        bool bIsBoxingLevel = Game.Instance.GetCurrentLevelName == Game.eScene.Boxing;
+        bool bIsBoxingLevel = Game.Instance.GetCurrentScene == Game.eScene.Boxing;
         ButtonA.gameObject.active = bConnected && !bIsBoxingLevel;
         ButtonX.gameObject.active = bConnected && !bIsBoxingLevel;
         if (bConnected)
@@ -136,7 +136,7 @@ public class GuiFormCutScene : GuiFormController
             ButtonA.parent = theDescription.transform;
             ButtonX.parent = theDescription.transform;
         }
-        switch(Game.Instance.GetCurrentLevelName)
+        switch(Game.Instance.GetCurrentScene)
         {
             case Game.eScene.Jogging:
                 if (bConnected)

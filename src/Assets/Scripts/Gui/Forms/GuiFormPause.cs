@@ -141,13 +141,13 @@ public class GuiFormPause : GuiFormController
 		{
 			theDescription.text = "Player is idle.\nMove to get the power\nmeter up.\n\nThis window will close\nwhen we detect movement.";
 		}
-		else if( Game.Instance.GetCurrentLevelName == Game.eScene.Punching ||
-			     Game.Instance.GetCurrentLevelName == Game.eScene.Jogging  ||
-			     Game.Instance.GetCurrentLevelName == Game.eScene.Jumping )
+		else if( Game.Instance.GetCurrentScene == Game.eScene.Punching ||
+			     Game.Instance.GetCurrentScene == Game.eScene.Jogging  ||
+			     Game.Instance.GetCurrentScene == Game.eScene.Jumping )
 		{
 			theDescription.text = "Mini Game\nPaused";
 		}
-		else if( Game.Instance.GetCurrentLevelName == Game.eScene.Boxing )
+		else if( Game.Instance.GetCurrentScene == Game.eScene.Boxing )
 		{
 			theDescription.text = "Round " + Game.Instance.GetBattleLevelManager.nRoundNumber + " paused.\n Would you like to continue?";
 		}

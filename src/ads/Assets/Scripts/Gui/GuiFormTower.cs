@@ -195,17 +195,17 @@ public class GuiFormTower : GuiFormController
         {
             // Check if boxer needs some training, if so go to training
             if ((true == Settings.Instance.GetJogTrainingOnOff ) &&
-                ( Game.eScene.Jogging != Game.Instance.GetCurrentLevelName ) )
+                ( Game.eScene.Jogging != Game.Instance.GetCurrentScene ) )
             {
                 Game.Instance.LoadLevel(Game.eScene.Jogging);
             }
             else if ((true == Settings.Instance.GetJumpTrainingOnOff) &&
-                ( Game.eScene.Jumping != Game.Instance.GetCurrentLevelName ) )
+                ( Game.eScene.Jumping != Game.Instance.GetCurrentScene ) )
             {
                 Game.Instance.LoadLevel(Game.eScene.Jumping);
             }
             else if ((true == Settings.Instance.GetPunchTrainingOnOff) &&
-                ( Game.eScene.Punching != Game.Instance.GetCurrentLevelName ) )
+                ( Game.eScene.Punching != Game.Instance.GetCurrentScene ) )
             {
                 Game.Instance.LoadLevel(Game.eScene.Punching);
             }
