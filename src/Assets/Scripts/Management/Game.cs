@@ -31,17 +31,17 @@ public class Game : MonoBehaviour
 
     #region GETTERS_AND_SETTERS
     private static eScene theCurrentScene = eScene.MainMenu;
-    public eScene GetSceneEnum
+    public eScene GetSceneToGoTo
     {
         get { return theSceneToGoTo; }
     }
 
-    public eScene GetCurrentLevelName
+    public eScene GetCurrentScene
     {
         get { return theCurrentScene; }
     }
 
-    public eScene GetLastLevelName
+    public eScene GetLastScene
     {
         get { return theLastScene; }
     }
