@@ -24,9 +24,9 @@ public class HelperResize
             
             nDivider = GenerateDivider(nModNumber, nWidth);
 
-            float nX = (float) nWidth / (float) nDivider * nScaleX;
+            float nX = (float) nWidth / nDivider * nScaleX;
 
-            float nY = (float) nHeight / (float) nDivider * nScaleY;
+            float nY = (float) nHeight / nDivider * nScaleY;
 
             theCanvas.localScale = new Vector3(2.5f*nX, 2.5f*nY, 1);
         }
@@ -38,8 +38,8 @@ public class HelperResize
 
             nDivider = GenerateDivider(nModNumber, nHeight);
 
-            float nX = (float) nWidth/ (float) nDivider * nScaleX;
-            float nY = (float) nHeight / (float) nDivider * nScaleY;
+            float nX = (float) nWidth/ nDivider * nScaleX;
+            float nY = (float) nHeight / nDivider * nScaleY;
 
             theCanvas.localScale = new Vector3(nX, nY, 1);
         }

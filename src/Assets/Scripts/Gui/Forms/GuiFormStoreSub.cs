@@ -238,7 +238,7 @@ public class GuiFormStoreSub : GuiFormController
             theSlideContainerObject = new UISlideStoreList( theListOfItems, theSlideItems );
 
             // Resize the slider spot
-            BoxCollider theSlider = theSlideContainerObject.GetController.GetComponent<BoxCollider>()as BoxCollider;
+            BoxCollider theSlider = theSlideContainerObject.GetController.GetComponent<BoxCollider>();
             theSlider.size = new Vector3( theSlider.size.x * 10.0f, theSlider.size.y, theSlider.size.z );
         }
     }

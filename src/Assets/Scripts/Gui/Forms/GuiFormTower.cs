@@ -281,7 +281,7 @@ public class GuiFormTower : GuiFormController
             theSlideContainerObjectEnemy = new UISlideEnemyList( theListOfEnemies, theSlideItems );
 
             // Resize the slider spot
-            BoxCollider theSlider = theSlideContainerObjectEnemy.GetController.GetComponent<BoxCollider>() as BoxCollider;
+            BoxCollider theSlider = theSlideContainerObjectEnemy.GetController.GetComponent<BoxCollider>();
             theSlider.size = new Vector3( theSlider.size.x, theSlider.size.y, theSlider.size.z );
 
             // DEBUG
@@ -290,14 +290,14 @@ public class GuiFormTower : GuiFormController
             // Get the correct index
             int i = Championship.FindOpponentIndex( theListOfEnemies, Stats.Instance.GetOpponent(), Stats.Instance.GetRank() );
 
-                Transform theLast = theSlideContainerObjectEnemy.GetSlideItems[ i ].transform as Transform;
+                Transform theLast = theSlideContainerObjectEnemy.GetSlideItems[ i ].transform;
 
                 // Setup the prefab object
                 ObderexUIListButton prefabEnemy = ResourceCache.Load( "Prefabs/Forms_Elements/BtnYou", typeof( ObderexUIListButton ) ) as ObderexUIListButton;
                 prefabEnemy = GameObject.Instantiate( prefabEnemy ) as ObderexUIListButton;
 
                 // Get the character image
-                MeshRenderer theMesh = prefabEnemy.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>() as MeshRenderer;
+                MeshRenderer theMesh = prefabEnemy.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>();
                 theMesh.material.mainTexture = CharacterModel.Instance.GetVersusImage();
 
                 // The next one in the chain
@@ -305,7 +305,7 @@ public class GuiFormTower : GuiFormController
 
                 prefabEnemy.transform.localPosition = new Vector3( -8.0f, 0.0f, 0.0f);
 
-                Touch theSlide = theSlideContainerObjectEnemy.GetController.gameObject.GetComponent<Touch>() as Touch;
+                Touch theSlide = theSlideContainerObjectEnemy.GetController.gameObject.GetComponent<Touch>();
                 theSlide.enabled = false;
 
                 prefabEnemy.transform.parent = theSlideContainerObjectEnemy.GetController.transform.parent;

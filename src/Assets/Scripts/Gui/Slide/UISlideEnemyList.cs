@@ -16,10 +16,10 @@ public class UISlideEnemyList : UISlideContainer
 			if(theSlideButtons[i].transform.FindChild("Picture"))
 			{
 				 MeshRenderer thePicturePlane  = theSlideButtons[i].transform.FindChild("Picture").GetComponent<MeshRenderer>();
-				thePicturePlane.material.mainTexture = Championship.Instance.LoadCharacterVersusPicture((eOpponent)theEnemys[i].eOpponentType);
+				thePicturePlane.material.mainTexture = Championship.Instance.LoadCharacterVersusPicture(theEnemys[i].eOpponentType);
 				thePicturePlane.material.color = new Color(1 , 1 , 1 , 1);
 				
-				if((eOpponent)theEnemys[i].eOpponentType == eOpponent.Shadow)
+				if(theEnemys[i].eOpponentType == eOpponent.Shadow)
 				{
 					Vector3 flip = thePicturePlane.transform.localScale;
 					flip.x = -flip.x;
@@ -31,14 +31,14 @@ public class UISlideEnemyList : UISlideContainer
 			if(theSlideButtons[i].transform.FindChild("RankPicture"))
 			{							
 				MeshRenderer theRankPicturePlane  = theSlideButtons[i].transform.FindChild("RankPicture").GetComponent<MeshRenderer>();
-				theRankPicturePlane.material.mainTexture = Stats.Instance.LoadChampionshipIcon((eRank)theEnemys[i].eRank);					
+				theRankPicturePlane.material.mainTexture = Stats.Instance.LoadChampionshipIcon(theEnemys[i].eRank);					
 				theRankPicturePlane.material.color = new Color(1 , 1 , 1 , 1);
 			}
 			
 			if(theSlideButtons[i].transform.FindChild("RankTitlePicture"))
 			{							
 				MeshRenderer theRankPicturePlane  = theSlideButtons[i].transform.FindChild("RankTitlePicture").GetComponent<MeshRenderer>();
-				theRankPicturePlane.material.mainTexture = Stats.Instance.LoadChampionshipTitle((eRank)theEnemys[i].eRank);					
+				theRankPicturePlane.material.mainTexture = Stats.Instance.LoadChampionshipTitle(theEnemys[i].eRank);					
 				theRankPicturePlane.material.color = new Color(1 , 1 , 1 , 1);
 			}
 			
