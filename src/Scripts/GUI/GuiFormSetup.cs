@@ -129,7 +129,7 @@ public class GuiFormSetup : GuiFormController
                 }//end of sBtnBack
                 break;
 
-            case sBtnEnemy + "(Clone)":
+            case sBtnEnemy + sCloned:
                 {
                     SetupClickedSlotItemEnemy(nIndex);
                 }//end of sBtnEnemy

@@ -39,7 +39,7 @@ public class GuiFormChampWin : GuiFormController
 		theChampIcon.material.mainTexture = Stats.Instance.LoadChampionshipIcon(theWonRankLevel);
 		theChampText.text = "Won\n" + theWonRankLevel.ToString() + "\nchampionship\n\nLet's do it all over, champ!";
 		
-		theParticles = GetGuiItem("Form_ChampWin(Clone)").GetComponent<ParticleSystem>();
+		theParticles = GetGuiItem(sFormName + sCloned).GetComponent<ParticleSystem>();
 		
 		PlayWinningSound();
 		

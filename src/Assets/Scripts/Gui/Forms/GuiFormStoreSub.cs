@@ -174,7 +174,7 @@ public class GuiFormStoreSub : GuiFormController
         switch( theObject.name )
         {
             // Item Bnt
-            case ( "ItemBtn(Clone)" ):
+            case ( sItemBtn + sCloned ):
                 break;
 
             // Back News
@@ -269,7 +269,7 @@ public class GuiFormStoreSub : GuiFormController
     private SlideItems SetupSlideItems( Transform theScrollContainer, int nNumberofElements )
     {
         // Setup the prefab object
-        ObderexUIListButton prefab = ResourceCache.Load( "Prefabs/Forms_Elements/ItemBtn", typeof( ObderexUIListButton ) ) as ObderexUIListButton;
+        ObderexUIListButton prefab = ResourceCache.Load( sRootDirectortFormElements + sItemBtn, typeof( ObderexUIListButton ) ) as ObderexUIListButton;
 
         // Setup slide parts
         SlideItems theSlideItems = new SlideItems();

@@ -293,7 +293,7 @@ public class GuiFormTower : GuiFormController
                 Transform theLast = theSlideContainerObjectEnemy.GetSlideItems[ i ].transform;
 
                 // Setup the prefab object
-                ObderexUIListButton prefabEnemy = ResourceCache.Load( "Prefabs/Forms_Elements/BtnYou", typeof( ObderexUIListButton ) ) as ObderexUIListButton;
+                ObderexUIListButton prefabEnemy = ResourceCache.Load( sRootDirectortFormElements + sBtnYou, typeof( ObderexUIListButton ) ) as ObderexUIListButton;
                 prefabEnemy = GameObject.Instantiate( prefabEnemy ) as ObderexUIListButton;
 
                 // Get the character image

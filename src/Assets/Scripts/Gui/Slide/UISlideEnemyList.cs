@@ -61,7 +61,7 @@ public class UISlideEnemyList : UISlideContainer
 		
 		MeshRenderer thePicturePlaneUnlocked  = theSlideButtons[nIndex].transform.FindChild("Picture").GetComponent<MeshRenderer>();
 		thePicturePlaneUnlocked.material.color = new Color(1 , 1 , 1 , 1);
-		if(nIndex == 0 && (int)Stats.Instance.GetRank() == 0)
+		if(nIndex == 0 && Stats.Instance.GetRank() == eRank.Local)
 		{
 			
 			thePicturePlaneUnlocked.material.color = Shadow.ColorShadow;
