@@ -19,8 +19,7 @@ public class GuiFormStoreMain : GuiFormController
         theFormContainer    = theForm.AccessFormContainer;
         theCurrentForm      = theForm.AccessCurrentForm;
         
-		Rect palyerRect = new Rect(0.5f,0f,1f,1f);   
-        theGuiManager.GetGUICamera.rect = palyerRect;
+        theGuiManager.GetGUICamera.rect = new Rect(0.5f,0f,1f,1f);
 		Setup();
     }//end of constructor overload
 	

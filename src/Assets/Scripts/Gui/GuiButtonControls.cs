@@ -64,9 +64,7 @@ public class GuiButtonControls : MonoBehaviour {
 		leftPoint = guiCamera.WorldToScreenPoint(leftPoint);
 		rightPoint = guiCamera.WorldToScreenPoint(rightPoint);
 		
-		Rect theBounds = new Rect(leftPoint.x, Screen.height - rightPoint.y, rightPoint.x - leftPoint.x, rightPoint.y - leftPoint.y);
-		
-		return theBounds;
+		return new Rect(leftPoint.x, Screen.height - rightPoint.y, rightPoint.x - leftPoint.x, rightPoint.y - leftPoint.y);
 	}
 	
 	Transform GetButtonTransform(GojiInput.InputMask theButton){

@@ -26,9 +26,7 @@ public class PxUtil
 			else if ( t > 1.0f ) t = 1.0f;
 		}
 		
-		Vector3 finalPt = inLineStart + d * t;		// The closest point
-		
-		return finalPt;
+		return inLineStart + d * t;		// The closest point
 	}
 
 	// Returns the closest point on a line segment to a point
@@ -49,9 +47,7 @@ public class PxUtil
 			else if ( t > 1.0f ) t = 1.0f;
 		}
 		
-		Vector2 finalPt = inLineStart + d * t;		// The closest point
-		
-		return finalPt;
+		return inLineStart + d * t;		// The closest point
 	}
 	
 	//This scales the first value to be a certain percentage between the second set
