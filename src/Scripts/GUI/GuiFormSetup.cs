@@ -70,7 +70,7 @@ public class GuiFormSetup : GuiFormController
 
         ClearScrolList();
 
-        TheSwitch(eDirection.Left);
+        SwitchRank(eDirection.Left);
 
         theCheckText.text = YouWillLoseYourStars();
 	}//end of Setup
@@ -137,13 +137,13 @@ public class GuiFormSetup : GuiFormController
 
             case sLeft:
                 {
-                    TheSwitch( eDirection.Left);
+                    SwitchRank( eDirection.Left);
                 }//end of sLeft
                 break;
 
             case sRight:
                 {
-                    TheSwitch(eDirection.Right);
+                    SwitchRank(eDirection.Right);
                 }//end of sRight
                 break;
 
@@ -227,46 +227,46 @@ public class GuiFormSetup : GuiFormController
         theCurrentLevel.text = lev.sName;
 	}//end of SetupClickedSlotItemEnemy
 
-    void TheSwitch(eDirection theDirection)
+    void SwitchRank(eDirection theDirection)
     {
-        int itemplusX = 0;
+        int nRank = 0;
 
         theLevelLeft.gameObject.SetActiveRecursively(true);
         theLevelRight.gameObject.SetActiveRecursively(true);
 
         if (theDirection == eDirection.Left)
         {
-            itemplusX = (int)theSelectedRank;
+            nRank = (int)theSelectedRank;
 
-            itemplusX--;
+            nRank--;
 
-            if (itemplusX <= (int)eRank.Local)
+            if (nRank <= (int)eRank.Local)
             {
-                itemplusX = (int)eRank.Local;
+                nRank = (int)eRank.Local;
                 theLevelLeft.gameObject.SetActiveRecursively(false);
             }
         }
         else if (theDirection == eDirection.Right)
         {
-            itemplusX = (int)theSelectedRank;
+            nRank = (int)theSelectedRank;
 
-            itemplusX++;
-            Debug.Log(itemplusX);
+            nRank++;
+            Debug.Log(nRank);
 
-            if (itemplusX >= (int)eRank.National)
+            if (nRank >= (int)eRank.National)
             {
-                itemplusX = (int)eRank.National;
+                nRank = (int)eRank.National;
                 theLevelRight.gameObject.SetActiveRecursively(false);
             }
 
         }
 
-        theSelectedRank = (eRank)itemplusX;
+        theSelectedRank = (eRank)nRank;
         Debug.Log(theSelectedRank);
 
         UpdateChampLevel();
         BttnController.Instance.RecollectAllBttnObjectsWithCache();
-    }//end of TheSwitch
+    }//end of SwitchRank
 
     void UpdateChampLevel()
     {
@@ -317,4 +317,4 @@ public class GuiFormSetup : GuiFormController
 		
 	}//end of YouWillLoseYourStars
 
-}//end of Form_setup class
+}//end of GuiFormSetup class
