@@ -48,7 +48,7 @@ public class GuiFormStoreMain : GuiFormController
             theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
             theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
 
-            HideTheseButtons(true);
+            ShowTheseButtons(true);
 
         }
         else
@@ -57,7 +57,7 @@ public class GuiFormStoreMain : GuiFormController
             theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
             theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
 
-            HideTheseButtons(false);
+            ShowTheseButtons(false);
 
         }
 
@@ -125,7 +125,7 @@ public class GuiFormStoreMain : GuiFormController
                         theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
                         theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
 
-                        HideTheseButtons(false);
+                        ShowTheseButtons(false);
 
                     }
                     else
@@ -136,7 +136,7 @@ public class GuiFormStoreMain : GuiFormController
                         theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
                         theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
 
-                        HideTheseButtons(true);
+                        ShowTheseButtons(true);
 
                     }
                     BttnController.Instance.RecollectAllBttnObjectsWithCache();
@@ -163,7 +163,7 @@ public class GuiFormStoreMain : GuiFormController
 	
 	}//end of ClickExit
 
-    void HideTheseButtons(bool OnOff)
+    void ShowTheseButtons(bool OnOff)
     {
         theBtnMustacheLeft.gameObject.SetActiveRecursively(OnOff);
     }

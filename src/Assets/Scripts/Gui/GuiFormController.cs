@@ -147,8 +147,8 @@ public abstract class GuiFormController
 					new Vector3( 0.0f, 0.0f, -nIndex );
 		}
 		
-		float fDelayDelay = ( sFormName == "Form_Start" ) ? 1.0f : 0.0f;
-		BttnController.Instance.DoDelayedKickOffButtonCollection(fDelayDelay);
+		float fDelay = ( sFormName == "Form_Start" ) ? 1.0f : 0.0f;
+		BttnController.Instance.DoDelayedKickOffButtonCollection(fDelay);
 	}
 
 	protected void FindFormAndRemove( System.Type theFormType )

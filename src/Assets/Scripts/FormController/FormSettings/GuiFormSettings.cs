@@ -104,18 +104,18 @@ public class GuiFormSettings : GuiFormController
 			if( null != theObject.GetChild( i ).GetComponent<MeshRenderer>() )
 			{
 				MeshRenderer theChild	= theObject.GetChild( i ).GetComponent<MeshRenderer>();
-				string v 				= string.Empty;
+				string sShownChild 				= string.Empty;
 				
 				switch( theObject.name )
 				{
-					case sMusicBtn	: 	v = ( Settings.Instance.GetMusic )? "Off" : "On";
+					case sMusicBtn	: 	sShownChild = ( Settings.Instance.GetMusic )? "Off" : "On";
 										break;
 					
-					case sSoundBtn	: 	v = ( Settings.Instance.GetFX )? "Off" : "On";
+					case sSoundBtn	: 	sShownChild = ( Settings.Instance.GetFX )? "Off" : "On";
 										break;
 				}
 				
-				if( theChild.name == v )
+				if( theChild.name == sShownChild )
 				{
 					theChild.gameObject.SetActiveRecursively( true );
 				}

@@ -293,22 +293,22 @@ public class GuiFormTower : GuiFormController
                 Transform theLast = theSlideContainerObjectEnemy.GetSlideItems[ i ].transform;
 
                 // Setup the prefab object
-                ObderexUIListButton prefabEnemy = ResourceCache.Load( sRootDirectortFormElements + sBtnYou, typeof( ObderexUIListButton ) ) as ObderexUIListButton;
-                prefabEnemy = GameObject.Instantiate( prefabEnemy ) as ObderexUIListButton;
+                ObderexUIListButton prefabYou = ResourceCache.Load( sRootDirectortFormElements + sBtnYou, typeof( ObderexUIListButton ) ) as ObderexUIListButton;
+                prefabYou = GameObject.Instantiate( prefabYou ) as ObderexUIListButton;
 
                 // Get the character image
-                MeshRenderer theMesh = prefabEnemy.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>();
+                MeshRenderer theMesh = prefabYou.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>();
                 theMesh.material.mainTexture = CharacterModel.Instance.GetVersusImage();
 
                 // The next one in the chain
-                prefabEnemy.transform.parent = theLast;
+                prefabYou.transform.parent = theLast;
 
-                prefabEnemy.transform.localPosition = new Vector3( -8.0f, 0.0f, 0.0f);
+                prefabYou.transform.localPosition = new Vector3( -8.0f, 0.0f, 0.0f);
 
                 Touch theSlide = theSlideContainerObjectEnemy.GetController.gameObject.GetComponent<Touch>();
                 theSlide.enabled = false;
 
-                prefabEnemy.transform.parent = theSlideContainerObjectEnemy.GetController.transform.parent;
+                prefabYou.transform.parent = theSlideContainerObjectEnemy.GetController.transform.parent;
 
                 // Visuals
                 Vector3 tempPos = theSlideContainerObjectEnemy.GetController.transform.parent.localPosition;
