@@ -350,9 +350,9 @@ public class GuiFormStoreSub : GuiFormController
                 sPart = "MoustacheLeft";
 
                 // Setup the right side as well
-                string sTemp = theListOfItems[ nIndex ].sModelMeshName;
-                sTemp = sTemp.Replace( "_:_:L_", "_:_:R_" );
-                theStructure.theBodyStructureMesh[ "MoustacheRight" ] = sTemp;
+                string sRightMesh = theListOfItems[ nIndex ].sModelMeshName;
+                sRightMesh = sRightMesh.Replace( "_:_:L_", "_:_:R_" );
+                theStructure.theBodyStructureMesh[ "MoustacheRight" ] = sRightMesh;
                 theStructure.theBodyStructureTexture[ "MoustacheRight" ] = theListOfItems[ nIndex ].sModelMeshTextureName;
 
                 break;
@@ -493,26 +493,26 @@ public class GuiFormStoreSub : GuiFormController
     /// </summary>
     public Texture LoadImage( StoreHandler.eStoreItem theType )
     {
-        string sTemp = "Textures/Store/";
+        string sPath = "Textures/Store/";
 
         switch( theType )
         {
             // Body
             case StoreHandler.eStoreItem.Body:
-                sTemp += "Title_Outfit";
+                sPath += "Title_Outfit";
                 break;
 
             // Hair
             case StoreHandler.eStoreItem.Hair:
-                sTemp += "Title_Hair";
+                sPath += "Title_Hair";
                 break;
 
             // Mustache Left
             case StoreHandler.eStoreItem.MustacheLeft:
-                sTemp += "Title_Mustache";
+                sPath += "Title_Mustache";
                 break;
         }
 
-        return (Texture)Resources.Load( sTemp, typeof( Texture ) );
+        return (Texture)Resources.Load( sPath, typeof( Texture ) );
     }
 }
