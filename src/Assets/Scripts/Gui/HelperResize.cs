@@ -8,8 +8,8 @@ public class HelperResize
         int nWidth = theTexture.width;
         int nHeight = theTexture.height;
 
-        float nScaleX = theCanvas.localScale.x;
-        float nScaleY = theCanvas.localScale.y;
+        float fScaleX = theCanvas.localScale.x;
+        float fScaleY = theCanvas.localScale.y;
 
         int nDivider = 1;
 
@@ -24,11 +24,11 @@ public class HelperResize
             
             nDivider = GenerateDivider(nModNumber, nWidth);
 
-            float nX = (float) nWidth / nDivider * nScaleX;
+            float fX = (float) nWidth / nDivider * fScaleX;
 
-            float nY = (float) nHeight / nDivider * nScaleY;
+            float fY = (float) nHeight / nDivider * fScaleY;
 
-            theCanvas.localScale = new Vector3(2.5f*nX, 2.5f*nY, 1);
+            theCanvas.localScale = new Vector3(2.5f*fX, 2.5f*fY, 1);
         }
         else
         {
@@ -38,10 +38,10 @@ public class HelperResize
 
             nDivider = GenerateDivider(nModNumber, nHeight);
 
-            float nX = (float) nWidth/ nDivider * nScaleX;
-            float nY = (float) nHeight / nDivider * nScaleY;
+            float fX = (float) nWidth/ nDivider * fScaleX;
+            float fY = (float) nHeight / nDivider * fScaleY;
 
-            theCanvas.localScale = new Vector3(nX, nY, 1);
+            theCanvas.localScale = new Vector3(fX, fY, 1);
         }
     }
 

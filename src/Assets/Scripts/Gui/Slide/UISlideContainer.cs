@@ -20,8 +20,8 @@ public class UISlideContainer
 		nNumberOfElements 			= theSlideItems.nNumElements;
 		fDistanceBetweenElements 	= theSlideItems.fDistance;
 		theDirection 				= theSlideItems.eDirection;
-		float nButtonColliderSize = 1.0f;
-		float nSizeChange = 1.0f;
+		float fButtonColliderSize = 1.0f;
+		float fSizeChange = 1.0f;
 		
 		CreateController(theSlideItems.theSlideBar);
 		
@@ -38,21 +38,21 @@ public class UISlideContainer
 			{
 				thePosition.x 			= (theButton.transform.GetComponent<BoxCollider>().bounds.size.x +fDistanceBetweenElements) * i;
 				theButton.transform.localPosition = thePosition;
-				nButtonColliderSize 	= theButton.transform.GetComponent<BoxCollider>().bounds.size.x;
-				nSizeChange 			= theButton.transform.GetComponent<BoxCollider>().bounds.size.y;
+				fButtonColliderSize 	= theButton.transform.GetComponent<BoxCollider>().bounds.size.x;
+				fSizeChange 			= theButton.transform.GetComponent<BoxCollider>().bounds.size.y;
 			}
 			else
 			{
 				thePosition.y 			= (theButton.transform.GetComponent<BoxCollider>().bounds.size.y +fDistanceBetweenElements) * i;
 				theButton.transform.localPosition = thePosition;
-				nButtonColliderSize 	= theButton.transform.GetComponent<BoxCollider>().bounds.size.y;
-				nSizeChange 			= theButton.transform.GetComponent<BoxCollider>().bounds.size.x;
+				fButtonColliderSize 	= theButton.transform.GetComponent<BoxCollider>().bounds.size.y;
+				fSizeChange 			= theButton.transform.GetComponent<BoxCollider>().bounds.size.x;
 			}
 			
 			theSlideButtons.Add(theButton);
 		}
 		
-		SetupController(nButtonColliderSize , nSizeChange);
+		SetupController(fButtonColliderSize , fSizeChange);
 		
 	}
 
@@ -64,9 +64,9 @@ public class UISlideContainer
 		theController.transform.localPosition 	= Vector3.zero;	
 	}
 	
-	void SetupController(float nButtonColliderSize , float fSizeChange)
+	void SetupController(float fButtonColliderSize , float fSizeChange)
 	{
-		float nCalculateTotalSizeOfButtons = (nButtonColliderSize + fDistanceBetweenElements) * (nNumberOfElements-1) + nButtonColliderSize;
+		float fCalculateTotalSizeOfButtons = (fButtonColliderSize + fDistanceBetweenElements) * (nNumberOfElements-1) + fButtonColliderSize;
 	      
 		theController.AddComponent<BoxCollider>();
 	    BoxCollider theBoxCollider  		= theController.GetComponent<BoxCollider>();		
@@ -78,18 +78,18 @@ public class UISlideContainer
 		
 		if(theDirection == SlideItems.eSlideDirection.Horizontal)
 		{
-			theBoxCollider.size 				= new Vector3(nCalculateTotalSizeOfButtons*2 ,fSizeChange , 0.1f);
-			theBoxCollider.center 				= new Vector3(nCalculateTotalSizeOfButtons/2 - nButtonColliderSize/2,0 , 1.0f);
+			theBoxCollider.size 				= new Vector3(fCalculateTotalSizeOfButtons*2 ,fSizeChange , 0.1f);
+			theBoxCollider.center 				= new Vector3(fCalculateTotalSizeOfButtons/2 - fButtonColliderSize/2,0 , 1.0f);
 			theTouchController.Translate 		= Touch.eTranslate.X;
-			theTouchController.BoundPosMin.x 	= -nCalculateTotalSizeOfButtons;
+			theTouchController.BoundPosMin.x 	= -fCalculateTotalSizeOfButtons;
 			theTouchController.BoundPosMax.x 	= 1.0f;
 		}
 		else
 		{
-			theBoxCollider.size 				= new Vector3(fSizeChange ,nCalculateTotalSizeOfButtons*2 , 0.1f);
-			theBoxCollider.center 				= new Vector3(0,nCalculateTotalSizeOfButtons/2 - nButtonColliderSize/2  , 1.0f);
+			theBoxCollider.size 				= new Vector3(fSizeChange ,fCalculateTotalSizeOfButtons*2 , 0.1f);
+			theBoxCollider.center 				= new Vector3(0,fCalculateTotalSizeOfButtons/2 - fButtonColliderSize/2  , 1.0f);
 			theTouchController.Translate 		= Touch.eTranslate.Y;
-			theTouchController.BoundPosMin.y 	= -nCalculateTotalSizeOfButtons;
+			theTouchController.BoundPosMin.y 	= -fCalculateTotalSizeOfButtons;
 			theTouchController.BoundPosMax.y 	= 1.0f;
 		}
 		
