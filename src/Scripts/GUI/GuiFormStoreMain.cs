@@ -19,8 +19,7 @@ public class GuiFormStoreMain : GuiFormController
         theFormContainer    = theForm.AccessFormContainer;
         theCurrentForm      = theForm.AccessCurrentForm;
         
-		Rect palyerRect = new Rect(0.5f,0f,1f,1f);   
-        theGuiManager.GetGUICamera.rect = palyerRect;
+        theGuiManager.GetGUICamera.rect = new Rect(0.5f,0f,1f,1f);
 		Setup();
     }//end of constructor overload
 	
@@ -49,7 +48,7 @@ public class GuiFormStoreMain : GuiFormController
             theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
             theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
 
-            HideTheseButtons(true);
+            ShowTheseButtons(true);
 
         }
         else
@@ -58,7 +57,7 @@ public class GuiFormStoreMain : GuiFormController
             theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
             theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
 
-            HideTheseButtons(false);
+            ShowTheseButtons(false);
 
         }
 
@@ -126,7 +125,7 @@ public class GuiFormStoreMain : GuiFormController
                         theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
                         theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
 
-                        HideTheseButtons(false);
+                        ShowTheseButtons(false);
 
                     }
                     else
@@ -137,7 +136,7 @@ public class GuiFormStoreMain : GuiFormController
                         theGenderSwitch.materials[0].SetColor("_Color", new Color(1f, 1f, 1f, 1f));
                         theGenderSwitch.materials[1].SetColor("_Color", new Color(1f, 1f, 1f, 0f));
 
-                        HideTheseButtons(true);
+                        ShowTheseButtons(true);
 
                     }
                     BttnController.Instance.RecollectAllBttnObjectsWithCache();
@@ -164,7 +163,7 @@ public class GuiFormStoreMain : GuiFormController
 	
 	}//end of ClickExit
 
-    void HideTheseButtons(bool OnOff)
+    void ShowTheseButtons(bool OnOff)
     {
         theBtnMustacheLeft.gameObject.SetActiveRecursively(OnOff);
     }

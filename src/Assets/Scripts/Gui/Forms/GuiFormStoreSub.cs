@@ -174,7 +174,7 @@ public class GuiFormStoreSub : GuiFormController
         switch( theObject.name )
         {
             // Item Bnt
-            case ( "ItemBtn(Clone)" ):
+            case ( sItemBtn + sCloned ):
                 break;
 
             // Back News
@@ -238,7 +238,7 @@ public class GuiFormStoreSub : GuiFormController
             theSlideContainerObject = new UISlideStoreList( theListOfItems, theSlideItems );
 
             // Resize the slider spot
-            BoxCollider theSlider = theSlideContainerObject.GetController.GetComponent<BoxCollider>()as BoxCollider;
+            BoxCollider theSlider = theSlideContainerObject.GetController.GetComponent<BoxCollider>();
             theSlider.size = new Vector3( theSlider.size.x * 10.0f, theSlider.size.y, theSlider.size.z );
         }
     }
@@ -269,7 +269,7 @@ public class GuiFormStoreSub : GuiFormController
     private SlideItems SetupSlideItems( Transform theScrollContainer, int nNumberofElements )
     {
         // Setup the prefab object
-        ObderexUIListButton prefab = ResourceCache.Load( "Prefabs/Forms_Elements/ItemBtn", typeof( ObderexUIListButton ) ) as ObderexUIListButton;
+        ObderexUIListButton prefab = ResourceCache.Load( sRootDirectortFormElements + sItemBtn, typeof( ObderexUIListButton ) ) as ObderexUIListButton;
 
         // Setup slide parts
         SlideItems theSlideItems = new SlideItems();
@@ -350,9 +350,9 @@ public class GuiFormStoreSub : GuiFormController
                 sPart = "MoustacheLeft";
 
                 // Setup the right side as well
-                string sTemp = theListOfItems[ nIndex ].sModelMeshName;
-                sTemp = sTemp.Replace( "_:_:L_", "_:_:R_" );
-                theStructure.theBodyStructureMesh[ "MoustacheRight" ] = sTemp;
+                string sRightMesh = theListOfItems[ nIndex ].sModelMeshName;
+                sRightMesh = sRightMesh.Replace( "_:_:L_", "_:_:R_" );
+                theStructure.theBodyStructureMesh[ "MoustacheRight" ] = sRightMesh;
                 theStructure.theBodyStructureTexture[ "MoustacheRight" ] = theListOfItems[ nIndex ].sModelMeshTextureName;
 
                 break;
@@ -493,26 +493,26 @@ public class GuiFormStoreSub : GuiFormController
     /// </summary>
     public Texture LoadImage( StoreHandler.eStoreItem theType )
     {
-        string sTemp = "Textures/Store/";
+        string sPath = "Textures/Store/";
 
         switch( theType )
         {
             // Body
             case StoreHandler.eStoreItem.Body:
-                sTemp += "Title_Outfit";
+                sPath += "Title_Outfit";
                 break;
 
             // Hair
             case StoreHandler.eStoreItem.Hair:
-                sTemp += "Title_Hair";
+                sPath += "Title_Hair";
                 break;
 
             // Mustache Left
             case StoreHandler.eStoreItem.MustacheLeft:
-                sTemp += "Title_Mustache";
+                sPath += "Title_Mustache";
                 break;
         }
 
-        return (Texture)Resources.Load( sTemp, typeof( Texture ) );
+        return (Texture)Resources.Load( sPath, typeof( Texture ) );
     }
 }

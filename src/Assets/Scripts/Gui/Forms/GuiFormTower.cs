@@ -281,7 +281,7 @@ public class GuiFormTower : GuiFormController
             theSlideContainerObjectEnemy = new UISlideEnemyList( theListOfEnemies, theSlideItems );
 
             // Resize the slider spot
-            BoxCollider theSlider = theSlideContainerObjectEnemy.GetController.GetComponent<BoxCollider>() as BoxCollider;
+            BoxCollider theSlider = theSlideContainerObjectEnemy.GetController.GetComponent<BoxCollider>();
             theSlider.size = new Vector3( theSlider.size.x, theSlider.size.y, theSlider.size.z );
 
             // DEBUG
@@ -290,25 +290,25 @@ public class GuiFormTower : GuiFormController
             // Get the correct index
             int i = Championship.FindOpponentIndex( theListOfEnemies, Stats.Instance.GetOpponent(), Stats.Instance.GetRank() );
 
-                Transform theLast = theSlideContainerObjectEnemy.GetSlideItems[ i ].transform as Transform;
+                Transform theLast = theSlideContainerObjectEnemy.GetSlideItems[ i ].transform;
 
                 // Setup the prefab object
-                ObderexUIListButton prefabEnemy = ResourceCache.Load( "Prefabs/Forms_Elements/BtnYou", typeof( ObderexUIListButton ) ) as ObderexUIListButton;
-                prefabEnemy = GameObject.Instantiate( prefabEnemy ) as ObderexUIListButton;
+                ObderexUIListButton prefabYou = ResourceCache.Load( sRootDirectortFormElements + sBtnYou, typeof( ObderexUIListButton ) ) as ObderexUIListButton;
+                prefabYou = GameObject.Instantiate( prefabYou ) as ObderexUIListButton;
 
                 // Get the character image
-                MeshRenderer theMesh = prefabEnemy.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>() as MeshRenderer;
+                MeshRenderer theMesh = prefabYou.transform.FindChild( sChampPicture ).GetComponent<MeshRenderer>();
                 theMesh.material.mainTexture = CharacterModel.Instance.GetVersusImage();
 
                 // The next one in the chain
-                prefabEnemy.transform.parent = theLast;
+                prefabYou.transform.parent = theLast;
 
-                prefabEnemy.transform.localPosition = new Vector3( -8.0f, 0.0f, 0.0f);
+                prefabYou.transform.localPosition = new Vector3( -8.0f, 0.0f, 0.0f);
 
-                Touch theSlide = theSlideContainerObjectEnemy.GetController.gameObject.GetComponent<Touch>() as Touch;
+                Touch theSlide = theSlideContainerObjectEnemy.GetController.gameObject.GetComponent<Touch>();
                 theSlide.enabled = false;
 
-                prefabEnemy.transform.parent = theSlideContainerObjectEnemy.GetController.transform.parent;
+                prefabYou.transform.parent = theSlideContainerObjectEnemy.GetController.transform.parent;
 
                 // Visuals
                 Vector3 tempPos = theSlideContainerObjectEnemy.GetController.transform.parent.localPosition;
