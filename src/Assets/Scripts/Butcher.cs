@@ -183,9 +183,9 @@ public class Butcher : AIBoxer {
     {
         if (Idle == IDLE_NORM)
         {
-            if (((int)thePunchLocation & 1) > 0)
+            if ((thePunchLocation & BlockBitmask.BlockUp) > 0)
             {
-                if (((int)thePunchLocation & 4) > 0)
+                if ((thePunchLocation & BlockBitmask.BlockLeft) > 0)
                 {
                     nDodgesTillRest = nDodgesTillRest - 2;
                 }
@@ -194,7 +194,7 @@ public class Butcher : AIBoxer {
                     nDodgesTillRest--;
                 }
             }
-            else if (((int)thePunchLocation & 4) > 0)
+            else if ((thePunchLocation & BlockBitmask.BlockLeft) > 0)
             {
                 nDodgesTillRest--;
             }
@@ -226,7 +226,7 @@ public class Butcher : AIBoxer {
 
     public override void OpponentStartingAttack(BlockBitmask location)
     {
-        if (((int)currentBlockingArea & (int)location) > 0)
+        if ((currentBlockingArea & location) > 0)
         {
             if (!currentPunch.bInControl && BoxerInControl)
             {
@@ -234,7 +234,7 @@ public class Butcher : AIBoxer {
                 if (nPunchesQueued == 0)
                     nPunchesQueued = 2;
             }
-        }else if(BoxerInControl && ((int)currentBlockingArea & 1) > 0)
+        }else if(BoxerInControl && (currentBlockingArea & BlockBitmask.BlockUp) > 0)
         {
             DoRandomBlock();
         }
@@ -250,7 +250,7 @@ public class Butcher : AIBoxer {
         SetEndHitOpening(1.0f);
 
         //Block blocked punch
-        if (((int)currentBlockingArea & (int)incomingPunch.AttackLocation) > 0)
+        if ((currentBlockingArea & incomingPunch.AttackLocation) > 0)
         {
             fDmgMod *= 0.8f;
         }

@@ -125,7 +125,7 @@ public class Higgins : AIBoxer {
     private void DoPunchCombo()
     {
         ShowHitMarker(false);
-        if ((int)FirstPunch == 0)
+        if (FirstPunch == BlockBitmask.None)
         {
             FirstPunch = GetPunch();
             Punch(FirstPunch);
@@ -150,7 +150,7 @@ public class Higgins : AIBoxer {
     public override void ReturnControl()
     {
         bool bWasP1 = false;
-        if (GetCurrentPunch().bInControl && (int)FirstPunch != 0)
+        if (GetCurrentPunch().bInControl && FirstPunch != BlockBitmask.None)
         {
             bWasP1 = true;
         }
@@ -175,7 +175,7 @@ public class Higgins : AIBoxer {
     {
         if ((location & Weakspot) != BlockBitmask.BlockDown)
         {
-            if ((int)Weakspot != 0)
+            if (Weakspot != BlockBitmask.None)
             {
                 if ((Weakspot & location) == 0)
                 {
@@ -197,7 +197,7 @@ public class Higgins : AIBoxer {
 
         bool bHeadShot = false;
 
-        if (Weakspot == BlockBitmask.BlockUp && ((int)incomingPunch.AttackLocation & (int)BlockBitmask.BlockUp) > 0)
+        if (Weakspot == BlockBitmask.BlockUp && (incomingPunch.AttackLocation & BlockBitmask.BlockUp) > 0)
         {
             nHitsToHeadConsec++;
             if (nHitsToHeadConsec >= HITS_TO_HEAD_REQ)
@@ -210,7 +210,7 @@ public class Higgins : AIBoxer {
                 nNumHitsToBot = 0;
             }
         }
-        else if (Weakspot == BlockBitmask.BlockDown && ((int)incomingPunch.AttackLocation & ((int)BlockBitmask.BlockDown)) > 0)
+        else if (Weakspot == BlockBitmask.BlockDown && (incomingPunch.AttackLocation & BlockBitmask.BlockDown) > 0)
         {
             AnimController.CrossFade(Idle);
             fDmgMod *= 1.5f;

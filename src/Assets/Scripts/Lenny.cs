@@ -184,7 +184,7 @@ public class Lenny : AIBoxer {
 
         if (lennyState == LennyStates.eShouldPunchOnReturnLeft || lennyState == LennyStates.eShouldPunchOnReturnRight)
         {
-            BlockBitmask test = (BlockBitmask)(UnityEngine.Random.Range(0, 2) > 0 ? (int)BlockBitmask.BlockUp : (int)BlockBitmask.BlockDown);
+            BlockBitmask test = UnityEngine.Random.Range(0, 2) > 0 ? BlockBitmask.BlockUp : BlockBitmask.BlockDown;
 
             if (lennyState == LennyStates.eShouldPunchOnReturnLeft)
             {
@@ -234,14 +234,14 @@ public class Lenny : AIBoxer {
             return PunchResult.Miss;
         }
         //Block
-        if ((int)blockingState != 0 &&
-            ((int)blockingState & 1) == ((int)attackingPunch.AttackLocation & 1) && attackingPunch.PunchType != AttackSoundType.Special)
+        if (blockingState != BlockBitmask.None &&
+            (blockingState & BlockBitmask.BlockUp) == (attackingPunch.AttackLocation & BlockBitmask.BlockUp) && attackingPunch.PunchType != AttackSoundType.Special)
         {
             ResetStagger();
             myOpponent.ReduceStamina(1.5f);
             return PunchResult.Block;
         }
-        else if (((int)blockingState & (int)attackingPunch.AttackLocation) > 0)
+        else if ((blockingState & attackingPunch.AttackLocation) > 0)
         {
             //This block blocks it, but only half way due to blocking in an incorrect direction.
 
@@ -304,7 +304,7 @@ public class Lenny : AIBoxer {
     {
         if (lennyState == LennyStates.eShouldDodgeNextPunch)
         {
-            if (((int)location & 8) > 0)
+            if ((location & BlockBitmask.BlockRight) > 0)
             {
                 lennyState = LennyStates.eShouldPunchOnReturnLeft;
             }
@@ -365,7 +365,7 @@ public class Lenny : AIBoxer {
         StaggerCounter = StaggerCounter - fDamage;
         ChangeAllAnimSpeeds(fCurrentAnimSpeed - 0.12f);
 
-        if ((int)Weakspot != 0)
+        if (Weakspot != BlockBitmask.None)
         {
             Weakspot = BlockBitmask.None;
             SetNextEventTime(UnityEngine.Random.Range(1.0f, 3.0f));

@@ -858,7 +858,7 @@ public class Player : Boxer
 		}
 		
 		//DODGE LOGIC
-		if (dodgeState != DodgeBitmask.None && InBitMask( (DodgeBitmask)((AIPunch)attackingPunch).whereDodgable , dodgeState))
+		if (dodgeState != DodgeBitmask.None && InBitMask( ((AIPunch)attackingPunch).whereDodgable , dodgeState))
 		{
 			ResetStagger();
 			
@@ -896,7 +896,7 @@ public class Player : Boxer
 		return PunchResult.Hit;
 	}
 		
-	public override Punch GetCurrentPunch()	{ return (Punch)currentPunch; }
+	public override Punch GetCurrentPunch()	{ return currentPunch; }
 		
 	protected void CreateLeftHigh(float damage)
 	{

@@ -51,7 +51,7 @@ public abstract class AIBoxer : Boxer
 		int nReturnVal = 0;
 		nReturnVal += ((BattleLevelManager)Game.Instance.GetLevelManager).nRoundNumber;
 		nReturnVal += nKnockdowns;
-		nReturnVal += (int)Random.Range(-1, 2);
+		nReturnVal += Random.Range(-1, 2);
 		return nReturnVal; 
 	}
 			

@@ -33,7 +33,7 @@ public class Bomber : AIBoxer
 		CreateLeftLow(13f);
 		CreateRightLow(13f);
 		
-		CreateSpecial((float)40.0f, Sound.eSoundID.eSHitBill);
+		CreateSpecial(40.0f, Sound.eSoundID.eSHitBill);
 		
 		ModifyClipSpeeds();
 				

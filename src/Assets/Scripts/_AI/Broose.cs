@@ -37,7 +37,7 @@ public class Broose : AIBoxer
 		CreateRightLow(17.0f);
 		RightLow.bCanBeInterrupted = false;
 		
-		CreateSpecial((float)30.0f, Sound.eSoundID.eSHitBroose);
+		CreateSpecial(30.0f, Sound.eSoundID.eSHitBroose);
 		specialPunch.bCanBeInterrupted = false;
 		
 		ModifyClipSpeeds();

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public class Martin : global::AIBoxer
+public class Martin : AIBoxer
 {
 	private const string LookLeft = "LookLeft";
 	private const string LookRight = "LookRight";
@@ -131,7 +131,7 @@ public class Martin : global::AIBoxer
 	public override BlockBitmask GetSuggestedUpDownDirection(BlockBitmask leftOrRight)
 	{
 		
-		if (((int)leftOrRight & (int)weakSpot) > 0)
+		if ((leftOrRight & weakSpot) > 0)
 		{
 			return weakSpot;
 		}
@@ -218,13 +218,13 @@ public class Martin : global::AIBoxer
 		if (GetStateActive(BoxerState.Staggered) || GetStateActive(BoxerState.KnockedOut) || fHealth <= 5)	
 			return PunchResult.Miss;
 		
-		if (blockingState != BlockBitmask.None && ((int)blockingState & 1) == ((int)attackingPunch.AttackLocation & 1) && attackingPunch.PunchType != AttackSoundType.Special)
+		if (blockingState != BlockBitmask.None && (blockingState & BlockBitmask.BlockUp) == (attackingPunch.AttackLocation & BlockBitmask.BlockUp) && attackingPunch.PunchType != AttackSoundType.Special)
 		{
 			ResetStagger();
 			myOpponent.ReduceStamina(1.5f);
 			return PunchResult.Block;
 		}
-		else if (((int)blockingState & (int)attackingPunch.AttackLocation) > 0)
+		else if ((blockingState & attackingPunch.AttackLocation) > 0)
 		{
 			ResetStagger();
 			
@@ -339,8 +339,8 @@ public class Martin : global::AIBoxer
 	{
 		
 		if (bPunchQueued
-			&& ((int)location & 1) == ((int)weakSpot & 1)
-			&& ((int)location & 8) == ((int)weakSpot & 8))
+			&& (location & BlockBitmask.BlockUp) == (weakSpot & BlockBitmask.BlockUp)
+			&& (location & BlockBitmask.BlockRight) == (weakSpot & BlockBitmask.BlockRight))
 		{
 			return true;
 		}

@@ -424,7 +424,7 @@ public class Shadow : AIBoxer, ISlowable
 			return PunchResult.Miss;
 		}
 		
-		if (dodgeState != DodgeBitmask.None && ((int)dodgeState & (int)((AIPunch)attackingPunch).whereDodgable) > 0)
+		if (dodgeState != DodgeBitmask.None && (dodgeState & ((AIPunch)attackingPunch).whereDodgable) > 0)
 		{
 			ResetStagger();
 			
