@@ -82,7 +82,7 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
         get {
 			bool isInControl = true;
             // check control bools and return
-			isInControl = ((BoxerControlState & (BoxerState.InHit | BoxerState.InBlockDodge | BoxerState.Staggered | BoxerState.KnockedOut | BoxerState.Dazed)) == 0);
+			isInControl = ((BoxerControlState & INACTIVE_STATES) == 0);
 			
 			// also check punch control
 			if (GetCurrentPunch() != null) isInControl = isInControl && !GetCurrentPunch().bInControl;
@@ -95,11 +95,8 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
     {
         get
         {
-            bool isInControl = true;
             // check control bools and return
-            isInControl = ((BoxerControlState & (BoxerState.InHit | BoxerState.InBlockDodge | BoxerState.Staggered | BoxerState.KnockedOut | BoxerState.Dazed)) == 0);
-
-            return isInControl;
+            return ((BoxerControlState & INACTIVE_STATES) == 0);
         }
     }
     // Var for the boxer game object
@@ -149,7 +146,7 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
         if (!GetStateActive(BoxerState.KnockedOut))
         {
             // take off control off this boxer
-            TurnOff(BoxerState.InHit | BoxerState.InBlockDodge | BoxerState.Staggered | BoxerState.KnockedOut | BoxerState.Dazed);
+            TurnOff(INACTIVE_STATES);
             fControlReturnTime = 0;
         }
     }
