@@ -268,7 +268,7 @@ public class Butcher : AIBoxer {
         {
             fHealth = -1.0f;
         }
-        GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+        GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
 
         StaggerCounter = StaggerCounter - fDamage;
 

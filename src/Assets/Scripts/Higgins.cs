@@ -238,7 +238,7 @@ public class Higgins : AIBoxer {
             fHealth = -1.0f;
         }
 
-        GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+        GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
         
         StaggerCounter = StaggerCounter - incomingPunch.Damage * fDmgMod;
 

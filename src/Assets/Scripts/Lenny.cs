@@ -359,7 +359,7 @@ public class Lenny : AIBoxer {
         if (fHealth <= 5.0f)
             fHealth = -1.0f;
 
-        GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+        GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
 
         
         StaggerCounter = StaggerCounter - fDamage;

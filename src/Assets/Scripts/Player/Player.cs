@@ -280,7 +280,7 @@ public class Player : Boxer
 						
 						Cam.GotoCam("Normal", 2.0f, iTween.EaseType.easeInOutSine, GetAnimTime(GetUp)-2.0f);
 					}
-					GuiListener.Instance.HealthChange((int)fHealth, 100, GetType());
+					GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, GetType());
 				}
 			}
 			else if (BoxerControlState != (BoxerState.InRecovery | BoxerState.KnockedOut)) //BATTLE RECOVERY
@@ -413,7 +413,7 @@ public class Player : Boxer
 			
 			fHealth = GetMaxRecovery();
 			Sound.PlaySound(Sound.eSoundID.ePowerupRecovery);
-			GuiListener.Instance.HealthChange((int)fHealth, 100, GetType());
+			GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, GetType());
 			UpdateStarValue(eStar.Recovery);
 		}
 		else
@@ -758,7 +758,7 @@ public class Player : Boxer
 		powerHandState = 0;
 		
 		//for fun, increase hp based of how many stars
-		fHealth = Mathf.Clamp(fHealth + 3*Stats.Instance.TotalStarsCollected(), 0, 100);
+		fHealth = Mathf.Clamp(fHealth + 3*Stats.Instance.TotalStarsCollected(), 0, MAX_HEALTH);
 	}
 	
 	public float GetPowerDamage()

@@ -246,7 +246,7 @@ public class Bomber : AIBoxer
 		if(fHealth <= 5)
 			fHealth = -1;
 		
-		GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+		GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
 		StaggerCounter -= incomingPunch.Damage * fDmgMod;
 		
 		if(Weakspot != BlockBitmask.None)

@@ -249,7 +249,7 @@ public class Broose : AIBoxer
 			}
 			
 			ShowHitMarker(false);
-			GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+			GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
 			
 			ResetSequence();
 		}

@@ -390,7 +390,7 @@ public class Martin : AIBoxer
 			fHealth = -1;
 		}
 		
-		GuiListener.Instance.HealthChange((int)fHealth, 100, GetType());
+		GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, GetType());
 		
 		StaggerCounter -= fDamage;
 		if (fHealth  <= 5)

@@ -368,7 +368,7 @@ public class Shadow : AIBoxer, ISlowable
 		base.ResumeFightAfterRound();
 		targetColor = originalColor;
 		
-		fHealth = Mathf.Clamp(fHealth + Stats.Instance.TotalStarsCollected() * 3, 0, 100);
+		fHealth = Mathf.Clamp(fHealth + Stats.Instance.TotalStarsCollected() * 3, 0, MAX_HEALTH);
 	}
 	
 	

@@ -83,12 +83,12 @@ public abstract class Punch : CoroutineObject
 
         theAnim.SetTime(myClip, 0);
 
-        theAnim.CrossFade(myClip, .2f);
+        theAnim.CrossFade(myClip, Boxer.FADE_LENGTH);
         theEventToUse = HandleHit;
 
 
         CoroutineMaster.RegisterCoroutine(ReleaseControlOfPunch, theBoxerClass.GetAnimTime(myClip));
-        theBoxerClass.AnimController.CrossFadeQueued(theBoxerClass.Idle, theBoxerClass.GetAnimTime(myClip), .2f);
+        theBoxerClass.AnimController.CrossFadeQueued(theBoxerClass.Idle, theBoxerClass.GetAnimTime(myClip), Boxer.FADE_LENGTH);
 
         return this;
     }
