@@ -27,8 +27,7 @@ public class BoxerAnimEvent : AnimEvents
 		if( myBoxer != null &&
 			myBoxer.GetType() != typeof(Player) )
 		{
-			AIBoxer ai = (AIBoxer) myBoxer;
-			ai.myOpponent.DodgeQueue( myBoxer.GetCurrentPunch().AttackLocation );
+			((AIBoxer) myBoxer).myOpponent.DodgeQueue( myBoxer.GetCurrentPunch().AttackLocation );
 		}
 	}
 

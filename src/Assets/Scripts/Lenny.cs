@@ -163,8 +163,7 @@ public class Lenny : AIBoxer {
 
     public override PunchResult Attack(Punch myPunch)
     {
-        PunchResult retPunch = base.Attack(myPunch);
-        return retPunch;
+        return base.Attack(myPunch);
     }
 
     public override Texture2D SetDamageTexture()

@@ -11,7 +11,7 @@ public class TutorialActivatePowerPunch : TutorialBase
         sCombineButtonText = "or";
         eButton1 = eDisplayButton.eX;
         eButton2 = eDisplayButton.eA;
-        thePlayer = thePlayer = Game.Instance.GetBattleLevelManager.GetPlayer();
+        thePlayer = Game.Instance.GetBattleLevelManager.GetPlayer();
         GojiInput.Instance.DisabledButtons = GojiInput.InputMask.leftDodge | GojiInput.InputMask.rightDodge;
     }
 

@@ -223,8 +223,7 @@ public class Player : Boxer
 	
 	public float RestingValue()
 	{
-		bool bIsExecuter = DeviceManager.Instance.IsConnected();
-		return bIsExecuter ? MAGIC_AT_REST_VAL : MAGIC_AT_REST_VAL_NONEXE;
+		return DeviceManager.Instance.IsConnected() ? MAGIC_AT_REST_VAL : MAGIC_AT_REST_VAL_NONEXE;
 	}
 	
 	public virtual void RecoveryCycle(float sqrMag, bool bOverrideBT)
@@ -654,8 +653,7 @@ public class Player : Boxer
 		//DISPLAY MESSAGE
 		if (nKnockdowns < 3 && myOpponent.GetType() != typeof(Shadow))
 		{
-			string str = "Tap punches to get up quickly!";
-			((GuiFormHUD)Game.Instance.GetGuiManager.GuiForm).SetStringTo(str);
+			((GuiFormHUD)Game.Instance.GetGuiManager.GuiForm).SetStringTo("Tap punches to get up quickly!");
 			CoroutineMaster.RegisterCoroutine( ClearString, 2.5f);	
 		}
 	}

@@ -145,9 +145,7 @@ public abstract class AIBoxer : Boxer
 	
 	public override PunchResult Attack(Punch myPunch)
 	{
-		PunchResult hitResult = myOpponent.RecieveAttack(myPunch);
-		
-		return hitResult;
+		return myOpponent.RecieveAttack(myPunch);
 	}
 	
 	protected override void UpdateLoop()

@@ -374,9 +374,7 @@ public class Shadow : AIBoxer, ISlowable
 	
 	public float GetPowerDamage()
 	{
-		float damage = fPowerMeter * fPowerMeterMult * UnityEngine.Random.Range(0.8f, 1.2f);
-
-		return damage;
+		return fPowerMeter * fPowerMeterMult * UnityEngine.Random.Range(0.8f, 1.2f);
 	}
 	
 

@@ -16,8 +16,7 @@ public class PlayerPunch : Punch
     {
         get
         {
-            Player tempPlayer = (Player)theBoxerClass;
-            return tempPlayer.GetPowerDamage() * fDamage;
+            return ((Player)theBoxerClass).GetPowerDamage() * fDamage;
         }
     }
 

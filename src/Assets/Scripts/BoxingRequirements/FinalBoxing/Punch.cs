@@ -190,15 +190,11 @@ public abstract class Punch : CoroutineObject
                 CombatPivot.Reset();
                 if (theBoxerClass.GetType() == typeof(Player))
                 {
-                    string sCutsceneKO = "CutSceneKO_";
-                    int iRandom = UnityEngine.Random.Range(0, 4);
-                    Cam.PlayCam(sCutsceneKO + iRandom, false);
+                    Cam.PlayCam("CutSceneKO_" + UnityEngine.Random.Range(0, 4), false);
                 }      
                 else
                 {
-                    string sCutsceneKO = "CutScenePlayerKO_";
-                    int iRandom = UnityEngine.Random.Range(0, 4);
-                    Cam.PlayCam(sCutsceneKO + iRandom, false);
+                    Cam.PlayCam("CutScenePlayerKO_" + UnityEngine.Random.Range(0, 4), false);
                 }
 
                 Cam.DoShake(0.1f, 0.25f);
