@@ -16,10 +16,10 @@ public class TutorialPowerRetaliate : TutorialBase
 
     public override void SwitchState()
     {
-        CoroutineMaster.RegisterCoroutine(SwitchState2, 2);
+        CoroutineMaster.RegisterCoroutine(StartTiredTutorial, 2);
     }
 
-    void SwitchState2()
+    void StartTiredTutorial()
     {
         GojiInput.Instance.DisabledButtons = GojiInput.InputMask.none;
         if (!DeviceManager.Instance.IsConnected())

@@ -23,16 +23,16 @@ public class TutorialTired : TutorialBase
     public override void SwitchState()
     {
         GojiInput.Instance.DisabledButtons = GojiInput.InputMask.leftTrig | GojiInput.InputMask.rightTrig | GojiInput.InputMask.leftDodge | GojiInput.InputMask.rightDodge;
-        CoroutineMaster.RegisterCoroutine(SwitchState2, .7f);
+        CoroutineMaster.RegisterCoroutine(ThrowShadowSpecial, .7f);
     }
 
-    void SwitchState2()
+    void ThrowShadowSpecial()
     {
         theShadow.UseSpecialPunch();
-        CoroutineMaster.RegisterCoroutine(SwitchState3, 1.5f);
+        CoroutineMaster.RegisterCoroutine(StartPowerRecovery, 1.5f);
     }
 
-    void SwitchState3()
+    void StartPowerRecovery()
     {
         GuiListener.Instance.StartHidingTutorial(.1f);
         GojiInput.Instance.DisabledButtons = GojiInput.InputMask.none;
