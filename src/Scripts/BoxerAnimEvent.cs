@@ -36,8 +36,8 @@ public class BoxerAnimEvent : AnimEvents
 		if( myBoxer != null )
 		{
             // don't do hits if the punch is still blending in	
-            ClipHolder litClip = myBoxer.AnimController.GetClipHolder( myBoxer.GetCurrentPunch().myClip );
-            if( litClip.Weight < 0.85f )
+            ClipHolder punchClip = myBoxer.AnimController.GetClipHolder( myBoxer.GetCurrentPunch().myClip );
+            if( punchClip.Weight < 0.85f )
             {
                 return;
             }

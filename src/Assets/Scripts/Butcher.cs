@@ -160,8 +160,8 @@ public class Butcher : AIBoxer {
         else
         {
             SwitchIdles(IDLE_LOW);
-            BlockBitmask[] aBitmask2 = { BlockBitmask.BlockUp | BlockBitmask.BlockRight, BlockBitmask.BlockUp | BlockBitmask.BlockLeft };
-            PlaceHitMarker(false, aBitmask2);
+            BlockBitmask[] aBitmask = { BlockBitmask.BlockUp | BlockBitmask.BlockRight, BlockBitmask.BlockUp | BlockBitmask.BlockLeft };
+            PlaceHitMarker(false, aBitmask);
 
             currentBlockingArea = BlockBitmask.BlockDown;
         }
@@ -302,17 +302,17 @@ public class Butcher : AIBoxer {
         float fRandValAlt = UnityEngine.Random.Range(0.0f, 100.0f);
 
         //Set Up / Down
-        BlockBitmask tempBitmask = BlockBitmask.BlockUp;
+        BlockBitmask maskUpDown = BlockBitmask.BlockUp;
         if (fRandVal <= 65.0f)
-            tempBitmask = BlockBitmask.BlockDown;
+            maskUpDown = BlockBitmask.BlockDown;
 
         //Set Right/ Left
-        BlockBitmask tempBitmask2 = BlockBitmask.BlockRight;
+        BlockBitmask maskLeftRight = BlockBitmask.BlockRight;
         if (fRandValAlt <= 50.0f)
-            tempBitmask2 = BlockBitmask.BlockLeft;
+            maskLeftRight = BlockBitmask.BlockLeft;
 
 
-        return (tempBitmask | tempBitmask2);
+        return (maskUpDown | maskLeftRight);
     }
     #endregion
     #endregion

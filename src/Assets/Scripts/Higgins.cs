@@ -132,12 +132,12 @@ public class Higgins : AIBoxer {
         }
         else
         {
-            BlockBitmask r = FirstPunch;
-            r = r ^ (BlockBitmask.BlockRight);
-            r = r ^ (BlockBitmask.BlockLeft);
+            BlockBitmask otherSide = FirstPunch;
+            otherSide = otherSide ^ (BlockBitmask.BlockRight);
+            otherSide = otherSide ^ (BlockBitmask.BlockLeft);
 
             FirstPunch = BlockBitmask.None;
-            Punch(r);
+            Punch(otherSide);
             SetNextEventTime(UnityEngine.Random.Range(1.0f, 3.0f));
         }
     }
@@ -274,17 +274,17 @@ public class Higgins : AIBoxer {
         float fRandValAlt = UnityEngine.Random.Range(0.0f, 100.0f);
 
         //Set Up / Down
-        BlockBitmask tempBitmask = BlockBitmask.BlockUp;
+        BlockBitmask maskUpDown = BlockBitmask.BlockUp;
         if (fRandVal <= 50.0f)
-            tempBitmask = BlockBitmask.BlockDown;
+            maskUpDown = BlockBitmask.BlockDown;
 
         //Set Right/ Left
-        BlockBitmask tempBitmask2 = BlockBitmask.BlockRight;
+        BlockBitmask maskLeftRight = BlockBitmask.BlockRight;
         if (fRandValAlt <= 50.0f)
-            tempBitmask2 = BlockBitmask.BlockLeft;
+            maskLeftRight = BlockBitmask.BlockLeft;
 
 
-        return (tempBitmask | tempBitmask2);
+        return (maskUpDown | maskLeftRight);
     }
     #endregion
     #endregion

@@ -183,17 +183,17 @@ public class Lenny : AIBoxer {
 
         if (lennyState == LennyStates.eShouldPunchOnReturnLeft || lennyState == LennyStates.eShouldPunchOnReturnRight)
         {
-            BlockBitmask test = UnityEngine.Random.Range(0, 2) > 0 ? BlockBitmask.BlockUp : BlockBitmask.BlockDown;
+            BlockBitmask punchLocation = UnityEngine.Random.Range(0, 2) > 0 ? BlockBitmask.BlockUp : BlockBitmask.BlockDown;
 
             if (lennyState == LennyStates.eShouldPunchOnReturnLeft)
             {
-                test = test | BlockBitmask.BlockLeft;
+                punchLocation = punchLocation | BlockBitmask.BlockLeft;
             }
             else
             {
-                test = test | BlockBitmask.BlockRight;
+                punchLocation = punchLocation | BlockBitmask.BlockRight;
             }
-            Punch(test);
+            Punch(punchLocation);
 
             if (nPunchesToTake <= 0)
             {
@@ -389,17 +389,17 @@ public class Lenny : AIBoxer {
         float fRandValAlt = UnityEngine.Random.Range(0.0f, 100.0f);
 
         //Set Up / Down
-        BlockBitmask tempBitmask = BlockBitmask.BlockUp;
+        BlockBitmask maskUpDown = BlockBitmask.BlockUp;
         if (fRandVal <= 50.0f)
-            tempBitmask = BlockBitmask.BlockDown;
+            maskUpDown = BlockBitmask.BlockDown;
 
         //Set Right/ Left
-        BlockBitmask tempBitmask2 = BlockBitmask.BlockRight;
+        BlockBitmask maskLeftRight = BlockBitmask.BlockRight;
         if (fRandValAlt <= 50.0f)
-            tempBitmask2 = BlockBitmask.BlockLeft;
+            maskLeftRight = BlockBitmask.BlockLeft;
 
 
-        return (tempBitmask | tempBitmask2);
+        return (maskUpDown | maskLeftRight);
     }
     #endregion
     #endregion

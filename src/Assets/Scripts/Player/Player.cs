@@ -103,13 +103,13 @@ public class Player : Boxer
 		
 		Debug.Log("Level: "+Application.loadedLevelName);
 		
-			Shader shader1 = Shader.Find ("Mobile/Diffuse");
-			inBoxer.renderer.sharedMaterial.shader = shader1;
+			Shader shader = Shader.Find ("Mobile/Diffuse");
+			inBoxer.renderer.sharedMaterial.shader = shader;
 			
 			MeshRenderer[] theMeshRenderers = inBoxer.GetComponentsInChildren<MeshRenderer>();
 			foreach (MeshRenderer mesh in theMeshRenderers)
 			{
-				mesh.sharedMaterial.shader = shader1;
+				mesh.sharedMaterial.shader = shader;
 			}
 		
 		

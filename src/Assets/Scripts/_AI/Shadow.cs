@@ -70,17 +70,17 @@ public class Shadow : AIBoxer, ISlowable
 		
 		
 		//This is with the hair
-		SkinnedMeshRenderer [] tmpSkined =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
-		foreach(SkinnedMeshRenderer m in tmpSkined)
+		SkinnedMeshRenderer [] skinnedMeshes =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
+		foreach(SkinnedMeshRenderer m in skinnedMeshes)
 		{
 			m.renderer.material.color = new Color(1.0f, 1.0f,1.0f);
 		}
 
 						   
 		//This is for the shadow one
-		tmpSkined =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
+		skinnedMeshes =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
 		
-		foreach(SkinnedMeshRenderer m in tmpSkined)
+		foreach(SkinnedMeshRenderer m in skinnedMeshes)
 		{
 			m.sharedMesh.uv2 = m.sharedMesh.uv;
 			m.renderer.material.color = ColorShadow;
