@@ -2,12 +2,12 @@ public class AIPunch : Punch
 {
     public readonly DodgeBitmask whereDodgable;
 
-    public AIPunch(Boxer nBoxer, string theClip, BlockBitmask nAttackLocation, float damage, Sound.eSoundID special = Sound.eSoundID.eSoundID_NULL)
+    public AIPunch(Boxer inBoxer, string theClip, BlockBitmask inAttackLocation, float damage, Sound.eSoundID special = Sound.eSoundID.eSoundID_NULL)
     {
-        theBoxerClass = nBoxer;
+        theBoxerClass = inBoxer;
         myClip = theClip;
-        sSpecialSoundPath = special;
-        attackLocation = nAttackLocation;
+        eSpecialSound = special;
+        attackLocation = inAttackLocation;
         fDamage = damage;
         whereDodgable = GetWhereDodgable(attackLocation);
         theEventToUse = HandleHit;
@@ -15,24 +15,24 @@ public class AIPunch : Punch
 
     DodgeBitmask GetWhereDodgable(BlockBitmask attackLocation)
     {
-        DodgeBitmask returnBottom = DodgeBitmask.None;
+        DodgeBitmask dodgeMask = DodgeBitmask.None;
 
         if ((attackLocation & BlockBitmask.BlockLeft) > 0)
         {
-            returnBottom = DodgeBitmask.DodgeLeft;
+            dodgeMask = DodgeBitmask.DodgeLeft;
         }
         else
         {
-            returnBottom = DodgeBitmask.DodgeRight;
+            dodgeMask = DodgeBitmask.DodgeRight;
 
         }
 
         if (attackLocation == (BlockBitmask.BlockUp))
         {
-            returnBottom = DodgeBitmask.DodgeLeft | DodgeBitmask.DodgeRight;
+            dodgeMask = DodgeBitmask.DodgeLeft | DodgeBitmask.DodgeRight;
         }
 
-        return returnBottom;
+        return dodgeMask;
     }
 
     public override void YourPunchIsGoingToMiss()

@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class PlayerPunch : Punch
 {
-    public PlayerPunch(Boxer nBoxer, string theClip, BlockBitmask nAttackLocation, float fMeterMult, Sound.eSoundID special = Sound.eSoundID.eSoundID_NULL)
+    public PlayerPunch(Boxer inBoxer, string theClip, BlockBitmask inAttackLocation, float fMeterMult, Sound.eSoundID special = Sound.eSoundID.eSoundID_NULL)
     {
-        theBoxerClass = nBoxer;
+        theBoxerClass = inBoxer;
         myClip = theClip;
         fDamage = fMeterMult;
-        sSpecialSoundPath = special;
+        eSpecialSound = special;
         theEventToUse = HandleHit;
-        attackLocation = nAttackLocation;
+        attackLocation = inAttackLocation;
     }
 
     public override float Damage

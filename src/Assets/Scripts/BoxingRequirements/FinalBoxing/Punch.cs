@@ -17,7 +17,7 @@ public abstract class Punch : CoroutineObject
     public abstract bool WasInterrupted();
     public abstract void YourPunchIsGoingToMiss();
 
-    protected Sound.eSoundID sSpecialSoundPath = Sound.eSoundID.eSoundID_NULL;
+    protected Sound.eSoundID eSpecialSound = Sound.eSoundID.eSoundID_NULL;
 
     
 
@@ -181,7 +181,7 @@ public abstract class Punch : CoroutineObject
 
                 if (PunchType == AttackSoundType.Special)
                 {
-                    Sound.PlaySound(sSpecialSoundPath);
+                    Sound.PlaySound(eSpecialSound);
                 }
                 else
                 {
@@ -207,7 +207,7 @@ public abstract class Punch : CoroutineObject
                     case AttackSoundType.None:
                         break;
                     case AttackSoundType.Special:
-                        Sound.PlaySound(sSpecialSoundPath);
+                        Sound.PlaySound(eSpecialSound);
                         break;
                     default:
                         PlayHitSound(theSoundType, theBoxerClass.myBoxer.audio, theBoxerClass);
