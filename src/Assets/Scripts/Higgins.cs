@@ -125,19 +125,19 @@ public class Higgins : AIBoxer {
     private void DoPunchCombo()
     {
         ShowHitMarker(false);
-        if ((int)FirstPunch == 0)
+        if (FirstPunch == BlockBitmask.None)
         {
             FirstPunch = GetPunch();
             Punch(FirstPunch);
         }
         else
         {
-            BlockBitmask r = FirstPunch;
-            r = r ^ (BlockBitmask.BlockRight);
-            r = r ^ (BlockBitmask.BlockLeft);
+            BlockBitmask otherSide = FirstPunch;
+            otherSide = otherSide ^ (BlockBitmask.BlockRight);
+            otherSide = otherSide ^ (BlockBitmask.BlockLeft);
 
             FirstPunch = BlockBitmask.None;
-            Punch(r);
+            Punch(otherSide);
             SetNextEventTime(UnityEngine.Random.Range(1.0f, 3.0f));
         }
     }
@@ -150,7 +150,7 @@ public class Higgins : AIBoxer {
     public override void ReturnControl()
     {
         bool bWasP1 = false;
-        if (GetCurrentPunch().bInControl && (int)FirstPunch != 0)
+        if (GetCurrentPunch().bInControl && FirstPunch != BlockBitmask.None)
         {
             bWasP1 = true;
         }
@@ -175,7 +175,7 @@ public class Higgins : AIBoxer {
     {
         if ((location & Weakspot) != BlockBitmask.BlockDown)
         {
-            if ((int)Weakspot != 0)
+            if (Weakspot != BlockBitmask.None)
             {
                 if ((Weakspot & location) == 0)
                 {
@@ -197,7 +197,7 @@ public class Higgins : AIBoxer {
 
         bool bHeadShot = false;
 
-        if (Weakspot == BlockBitmask.BlockUp && ((int)incomingPunch.AttackLocation & (int)BlockBitmask.BlockUp) > 0)
+        if (Weakspot == BlockBitmask.BlockUp && (incomingPunch.AttackLocation & BlockBitmask.BlockUp) > 0)
         {
             nHitsToHeadConsec++;
             if (nHitsToHeadConsec >= HITS_TO_HEAD_REQ)
@@ -210,7 +210,7 @@ public class Higgins : AIBoxer {
                 nNumHitsToBot = 0;
             }
         }
-        else if (Weakspot == BlockBitmask.BlockDown && ((int)incomingPunch.AttackLocation & ((int)BlockBitmask.BlockDown)) > 0)
+        else if (Weakspot == BlockBitmask.BlockDown && (incomingPunch.AttackLocation & BlockBitmask.BlockDown) > 0)
         {
             AnimController.CrossFade(Idle);
             fDmgMod *= 1.5f;
@@ -238,7 +238,7 @@ public class Higgins : AIBoxer {
             fHealth = -1.0f;
         }
 
-        GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+        GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
         
         StaggerCounter = StaggerCounter - incomingPunch.Damage * fDmgMod;
 
@@ -274,17 +274,17 @@ public class Higgins : AIBoxer {
         float fRandValAlt = UnityEngine.Random.Range(0.0f, 100.0f);
 
         //Set Up / Down
-        BlockBitmask tempBitmask = BlockBitmask.BlockUp;
+        BlockBitmask maskUpDown = BlockBitmask.BlockUp;
         if (fRandVal <= 50.0f)
-            tempBitmask = BlockBitmask.BlockDown;
+            maskUpDown = BlockBitmask.BlockDown;
 
         //Set Right/ Left
-        BlockBitmask tempBitmask2 = BlockBitmask.BlockRight;
+        BlockBitmask maskLeftRight = BlockBitmask.BlockRight;
         if (fRandValAlt <= 50.0f)
-            tempBitmask2 = BlockBitmask.BlockLeft;
+            maskLeftRight = BlockBitmask.BlockLeft;
 
 
-        return (tempBitmask | tempBitmask2);
+        return (maskUpDown | maskLeftRight);
     }
     #endregion
     #endregion

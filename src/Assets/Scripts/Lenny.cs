@@ -163,8 +163,7 @@ public class Lenny : AIBoxer {
 
     public override PunchResult Attack(Punch myPunch)
     {
-        PunchResult retPunch = base.Attack(myPunch);
-        return retPunch;
+        return base.Attack(myPunch);
     }
 
     public override Texture2D SetDamageTexture()
@@ -184,17 +183,17 @@ public class Lenny : AIBoxer {
 
         if (lennyState == LennyStates.eShouldPunchOnReturnLeft || lennyState == LennyStates.eShouldPunchOnReturnRight)
         {
-            BlockBitmask test = (BlockBitmask)(UnityEngine.Random.Range(0, 2) > 0 ? (int)BlockBitmask.BlockUp : (int)BlockBitmask.BlockDown);
+            BlockBitmask punchLocation = UnityEngine.Random.Range(0, 2) > 0 ? BlockBitmask.BlockUp : BlockBitmask.BlockDown;
 
             if (lennyState == LennyStates.eShouldPunchOnReturnLeft)
             {
-                test = test | BlockBitmask.BlockLeft;
+                punchLocation = punchLocation | BlockBitmask.BlockLeft;
             }
             else
             {
-                test = test | BlockBitmask.BlockRight;
+                punchLocation = punchLocation | BlockBitmask.BlockRight;
             }
-            Punch(test);
+            Punch(punchLocation);
 
             if (nPunchesToTake <= 0)
             {
@@ -234,14 +233,14 @@ public class Lenny : AIBoxer {
             return PunchResult.Miss;
         }
         //Block
-        if ((int)blockingState != 0 &&
-            ((int)blockingState & 1) == ((int)attackingPunch.AttackLocation & 1) && attackingPunch.PunchType != AttackSoundType.Special)
+        if (blockingState != BlockBitmask.None &&
+            (blockingState & BlockBitmask.BlockUp) == (attackingPunch.AttackLocation & BlockBitmask.BlockUp) && attackingPunch.PunchType != AttackSoundType.Special)
         {
             ResetStagger();
             myOpponent.ReduceStamina(1.5f);
             return PunchResult.Block;
         }
-        else if (((int)blockingState & (int)attackingPunch.AttackLocation) > 0)
+        else if ((blockingState & attackingPunch.AttackLocation) > 0)
         {
             //This block blocks it, but only half way due to blocking in an incorrect direction.
 
@@ -304,7 +303,7 @@ public class Lenny : AIBoxer {
     {
         if (lennyState == LennyStates.eShouldDodgeNextPunch)
         {
-            if (((int)location & 8) > 0)
+            if ((location & BlockBitmask.BlockRight) > 0)
             {
                 lennyState = LennyStates.eShouldPunchOnReturnLeft;
             }
@@ -359,13 +358,13 @@ public class Lenny : AIBoxer {
         if (fHealth <= 5.0f)
             fHealth = -1.0f;
 
-        GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+        GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
 
         
         StaggerCounter = StaggerCounter - fDamage;
         ChangeAllAnimSpeeds(fCurrentAnimSpeed - 0.12f);
 
-        if ((int)Weakspot != 0)
+        if (Weakspot != BlockBitmask.None)
         {
             Weakspot = BlockBitmask.None;
             SetNextEventTime(UnityEngine.Random.Range(1.0f, 3.0f));
@@ -390,17 +389,17 @@ public class Lenny : AIBoxer {
         float fRandValAlt = UnityEngine.Random.Range(0.0f, 100.0f);
 
         //Set Up / Down
-        BlockBitmask tempBitmask = BlockBitmask.BlockUp;
+        BlockBitmask maskUpDown = BlockBitmask.BlockUp;
         if (fRandVal <= 50.0f)
-            tempBitmask = BlockBitmask.BlockDown;
+            maskUpDown = BlockBitmask.BlockDown;
 
         //Set Right/ Left
-        BlockBitmask tempBitmask2 = BlockBitmask.BlockRight;
+        BlockBitmask maskLeftRight = BlockBitmask.BlockRight;
         if (fRandValAlt <= 50.0f)
-            tempBitmask2 = BlockBitmask.BlockLeft;
+            maskLeftRight = BlockBitmask.BlockLeft;
 
 
-        return (tempBitmask | tempBitmask2);
+        return (maskUpDown | maskLeftRight);
     }
     #endregion
     #endregion

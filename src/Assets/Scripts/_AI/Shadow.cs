@@ -70,17 +70,17 @@ public class Shadow : AIBoxer, ISlowable
 		
 		
 		//This is with the hair
-		SkinnedMeshRenderer [] tmpSkined =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
-		foreach(SkinnedMeshRenderer m in tmpSkined)
+		SkinnedMeshRenderer [] skinnedMeshes =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
+		foreach(SkinnedMeshRenderer m in skinnedMeshes)
 		{
 			m.renderer.material.color = new Color(1.0f, 1.0f,1.0f);
 		}
 
 						   
 		//This is for the shadow one
-		tmpSkined =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
+		skinnedMeshes =  myBoxer.GetComponentsInChildren<SkinnedMeshRenderer>();
 		
-		foreach(SkinnedMeshRenderer m in tmpSkined)
+		foreach(SkinnedMeshRenderer m in skinnedMeshes)
 		{
 			m.sharedMesh.uv2 = m.sharedMesh.uv;
 			m.renderer.material.color = ColorShadow;
@@ -368,15 +368,13 @@ public class Shadow : AIBoxer, ISlowable
 		base.ResumeFightAfterRound();
 		targetColor = originalColor;
 		
-		fHealth = Mathf.Clamp(fHealth + Stats.Instance.TotalStarsCollected() * 3, 0, 100);
+		fHealth = Mathf.Clamp(fHealth + Stats.Instance.TotalStarsCollected() * 3, 0, MAX_HEALTH);
 	}
 	
 	
 	public float GetPowerDamage()
 	{
-		float damage = fPowerMeter * fPowerMeterMult * UnityEngine.Random.Range(0.8f, 1.2f);
-
-		return damage;
+		return fPowerMeter * fPowerMeterMult * UnityEngine.Random.Range(0.8f, 1.2f);
 	}
 	
 
@@ -424,7 +422,7 @@ public class Shadow : AIBoxer, ISlowable
 			return PunchResult.Miss;
 		}
 		
-		if (dodgeState != DodgeBitmask.None && ((int)dodgeState & (int)((AIPunch)attackingPunch).whereDodgable) > 0)
+		if (dodgeState != DodgeBitmask.None && (dodgeState & ((AIPunch)attackingPunch).whereDodgable) > 0)
 		{
 			ResetStagger();
 			

@@ -2,22 +2,21 @@ using UnityEngine;
 
 public class PlayerPunch : Punch
 {
-    public PlayerPunch(Boxer nBoxer, string theClip, BlockBitmask nAttackLocation, float fMeterMult, Sound.eSoundID special = Sound.eSoundID.eSoundID_NULL)
+    public PlayerPunch(Boxer inBoxer, string theClip, BlockBitmask inAttackLocation, float fMeterMult, Sound.eSoundID special = Sound.eSoundID.eSoundID_NULL)
     {
-        theBoxerClass = nBoxer;
+        theBoxerClass = inBoxer;
         myClip = theClip;
         fDamage = fMeterMult;
-        sSpecialSoundPath = special;
+        eSpecialSound = special;
         theEventToUse = HandleHit;
-        attackLocation = nAttackLocation;
+        attackLocation = inAttackLocation;
     }
 
     public override float Damage
     {
         get
         {
-            Player tempPlayer = (Player)theBoxerClass;
-            return tempPlayer.GetPowerDamage() * fDamage;
+            return ((Player)theBoxerClass).GetPowerDamage() * fDamage;
         }
     }
 

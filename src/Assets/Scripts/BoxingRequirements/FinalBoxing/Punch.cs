@@ -17,7 +17,7 @@ public abstract class Punch : CoroutineObject
     public abstract bool WasInterrupted();
     public abstract void YourPunchIsGoingToMiss();
 
-    protected Sound.eSoundID sSpecialSoundPath = Sound.eSoundID.eSoundID_NULL;
+    protected Sound.eSoundID eSpecialSound = Sound.eSoundID.eSoundID_NULL;
 
     
 
@@ -83,12 +83,12 @@ public abstract class Punch : CoroutineObject
 
         theAnim.SetTime(myClip, 0);
 
-        theAnim.CrossFade(myClip, .2f);
+        theAnim.CrossFade(myClip, Boxer.FADE_LENGTH);
         theEventToUse = HandleHit;
 
 
         CoroutineMaster.RegisterCoroutine(ReleaseControlOfPunch, theBoxerClass.GetAnimTime(myClip));
-        theBoxerClass.AnimController.CrossFadeQueued(theBoxerClass.Idle, theBoxerClass.GetAnimTime(myClip), .2f);
+        theBoxerClass.AnimController.CrossFadeQueued(theBoxerClass.Idle, theBoxerClass.GetAnimTime(myClip), Boxer.FADE_LENGTH);
 
         return this;
     }
@@ -181,7 +181,7 @@ public abstract class Punch : CoroutineObject
 
                 if (PunchType == AttackSoundType.Special)
                 {
-                    Sound.PlaySound(sSpecialSoundPath);
+                    Sound.PlaySound(eSpecialSound);
                 }
                 else
                 {
@@ -190,15 +190,11 @@ public abstract class Punch : CoroutineObject
                 CombatPivot.Reset();
                 if (theBoxerClass.GetType() == typeof(Player))
                 {
-                    string sCutsceneKO = "CutSceneKO_";
-                    int iRandom = UnityEngine.Random.Range(0, 4);
-                    Cam.PlayCam(sCutsceneKO + iRandom, false);
+                    Cam.PlayCam("CutSceneKO_" + UnityEngine.Random.Range(0, 4), false);
                 }      
                 else
                 {
-                    string sCutsceneKO = "CutScenePlayerKO_";
-                    int iRandom = UnityEngine.Random.Range(0, 4);
-                    Cam.PlayCam(sCutsceneKO + iRandom, false);
+                    Cam.PlayCam("CutScenePlayerKO_" + UnityEngine.Random.Range(0, 4), false);
                 }
 
                 Cam.DoShake(0.1f, 0.25f);
@@ -211,7 +207,7 @@ public abstract class Punch : CoroutineObject
                     case AttackSoundType.None:
                         break;
                     case AttackSoundType.Special:
-                        Sound.PlaySound(sSpecialSoundPath);
+                        Sound.PlaySound(eSpecialSound);
                         break;
                     default:
                         PlayHitSound(theSoundType, theBoxerClass.myBoxer.audio, theBoxerClass);

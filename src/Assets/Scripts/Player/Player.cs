@@ -103,13 +103,13 @@ public class Player : Boxer
 		
 		Debug.Log("Level: "+Application.loadedLevelName);
 		
-			Shader shader1 = Shader.Find ("Mobile/Diffuse");
-			inBoxer.renderer.sharedMaterial.shader = shader1;
+			Shader shader = Shader.Find ("Mobile/Diffuse");
+			inBoxer.renderer.sharedMaterial.shader = shader;
 			
 			MeshRenderer[] theMeshRenderers = inBoxer.GetComponentsInChildren<MeshRenderer>();
 			foreach (MeshRenderer mesh in theMeshRenderers)
 			{
-				mesh.sharedMaterial.shader = shader1;
+				mesh.sharedMaterial.shader = shader;
 			}
 		
 		
@@ -223,8 +223,7 @@ public class Player : Boxer
 	
 	public float RestingValue()
 	{
-		bool bIsExecuter = DeviceManager.Instance.IsConnected();
-		return bIsExecuter ? MAGIC_AT_REST_VAL : MAGIC_AT_REST_VAL_NONEXE;
+		return DeviceManager.Instance.IsConnected() ? MAGIC_AT_REST_VAL : MAGIC_AT_REST_VAL_NONEXE;
 	}
 	
 	public virtual void RecoveryCycle(float sqrMag, bool bOverrideBT)
@@ -280,7 +279,7 @@ public class Player : Boxer
 						
 						Cam.GotoCam("Normal", 2.0f, iTween.EaseType.easeInOutSine, GetAnimTime(GetUp)-2.0f);
 					}
-					GuiListener.Instance.HealthChange((int)fHealth, 100, GetType());
+					GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, GetType());
 				}
 			}
 			else if (BoxerControlState != (BoxerState.InRecovery | BoxerState.KnockedOut)) //BATTLE RECOVERY
@@ -413,7 +412,7 @@ public class Player : Boxer
 			
 			fHealth = GetMaxRecovery();
 			Sound.PlaySound(Sound.eSoundID.ePowerupRecovery);
-			GuiListener.Instance.HealthChange((int)fHealth, 100, GetType());
+			GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, GetType());
 			UpdateStarValue(eStar.Recovery);
 		}
 		else
@@ -654,8 +653,7 @@ public class Player : Boxer
 		//DISPLAY MESSAGE
 		if (nKnockdowns < 3 && myOpponent.GetType() != typeof(Shadow))
 		{
-			string str = "Tap punches to get up quickly!";
-			((GuiFormHUD)Game.Instance.GetGuiManager.GuiForm).SetStringTo(str);
+			((GuiFormHUD)Game.Instance.GetGuiManager.GuiForm).SetStringTo("Tap punches to get up quickly!");
 			CoroutineMaster.RegisterCoroutine( ClearString, 2.5f);	
 		}
 	}
@@ -758,7 +756,7 @@ public class Player : Boxer
 		powerHandState = 0;
 		
 		//for fun, increase hp based of how many stars
-		fHealth = Mathf.Clamp(fHealth + 3*Stats.Instance.TotalStarsCollected(), 0, 100);
+		fHealth = Mathf.Clamp(fHealth + 3*Stats.Instance.TotalStarsCollected(), 0, MAX_HEALTH);
 	}
 	
 	public float GetPowerDamage()
@@ -858,7 +856,7 @@ public class Player : Boxer
 		}
 		
 		//DODGE LOGIC
-		if (dodgeState != DodgeBitmask.None && InBitMask( (DodgeBitmask)((AIPunch)attackingPunch).whereDodgable , dodgeState))
+		if (dodgeState != DodgeBitmask.None && InBitMask( ((AIPunch)attackingPunch).whereDodgable , dodgeState))
 		{
 			ResetStagger();
 			
@@ -896,7 +894,7 @@ public class Player : Boxer
 		return PunchResult.Hit;
 	}
 		
-	public override Punch GetCurrentPunch()	{ return (Punch)currentPunch; }
+	public override Punch GetCurrentPunch()	{ return currentPunch; }
 		
 	protected void CreateLeftHigh(float damage)
 	{

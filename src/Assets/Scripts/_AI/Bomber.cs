@@ -33,7 +33,7 @@ public class Bomber : AIBoxer
 		CreateLeftLow(13f);
 		CreateRightLow(13f);
 		
-		CreateSpecial((float)40.0f, Sound.eSoundID.eSHitBill);
+		CreateSpecial(40.0f, Sound.eSoundID.eSHitBill);
 		
 		ModifyClipSpeeds();
 				
@@ -246,7 +246,7 @@ public class Bomber : AIBoxer
 		if(fHealth <= 5)
 			fHealth = -1;
 		
-		GuiListener.Instance.HealthChange((int)fHealth, 100, this.GetType());
+		GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
 		StaggerCounter -= incomingPunch.Damage * fDmgMod;
 		
 		if(Weakspot != BlockBitmask.None)
