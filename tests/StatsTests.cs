@@ -11,7 +11,7 @@ public class StatsTests
 
 	static int Stars(string sGame) { return Enumerable.Range(0, 3).Count(i => GameObject.Find(sGame + "/StarHolder/Stars/Star" + i) != null); }
 
-	// What the fight and the wrap-up call: GUIFormKO marks the knockout, GuiFormWrapUp judges, saves and resets.
+	// What the fight and the wrap-up call: GuiFormKO marks the knockout, GuiFormWrapUp judges, saves and resets.
 	static void SaveFight(bool bPlayerWins)
 	{
 		Stats theStats = Stats.Instance;
