@@ -169,7 +169,7 @@ public abstract class Boxer : CoroutineObject, IGovernObjects
 
     public virtual void ResumeFightAfterKD()
     {
-        if (Game.Instance.GetBattleLevelManager.GetTime() == BattleLevelManager.eMatchEnum.InGame)
+        if (Game.Instance.GetBattleLevelManager.GetMatchState() == BattleLevelManager.eMatchEnum.InGame)
         {
             GuiListener.Instance.HealthChange((int)fHealth, (int)MAX_HEALTH, this.GetType());
             BoxerControlState = BoxerState.Ready;

@@ -20,11 +20,11 @@ public class FightTests
 		EngineHost.LoadScene(eRank == eRank.Local ? Game.SceneLevels.sBoxingLocal : eRank == eRank.Regional ? Game.SceneLevels.sBoxingRegional : Game.SceneLevels.sBoxingNational);
 		BGDevice.Disconnect();
 		EngineHost.Seconds(1f);
-		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetTime());
+		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetMatchState());
 		BGDevice.Connect();
 		BGDevice.SetIntensity(2);
 		Press(4);
-		Assert.Equal(BattleLevelManager.eMatchEnum.InGame, Battle.GetTime());
+		Assert.Equal(BattleLevelManager.eMatchEnum.InGame, Battle.GetMatchState());
 		Assert.IsType<GuiFormHUD>(Form);
 	}
 
@@ -80,7 +80,7 @@ public class FightTests
 		Assert.IsType<GuiFormTower>(Form);
 		Tap("Start", 2f);
 		Assert.StartsWith("Battle", Application.loadedLevelName);
-		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetTime());
+		Assert.Equal(BattleLevelManager.eMatchEnum.Intro, Battle.GetMatchState());
 		int nSteps = Stats.Instance.nStepsTotalFighting;
 		BGDevice.Step();
 		Assert.Equal(nSteps + 1, Stats.Instance.nStepsTotalFighting);

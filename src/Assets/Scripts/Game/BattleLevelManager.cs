@@ -218,7 +218,7 @@ public class BattleLevelManager : LevelManager, IRecordTime
 		Cam.DoFadeWithCallback(Color.black, 0, new Cam.EmptyEvent(GameNextRoundCallback));
 	}
 	
-	public eMatchEnum GetTime()
+	public eMatchEnum GetMatchState()
 	{
 		return eMatchState;
 	}
