@@ -285,9 +285,9 @@ public class BattleLevelManager : LevelManager, IRecordTime
 	
 	public void AddEntryForTime()
 	{
-		if (theTimeTracker.CurrentTime % 10 == 0 && nLastTime != theTimeTracker.CurrentTime)
+		if (theTimeTracker.CurrentTime % nTimeDifference == 0 && nLastTime != theTimeTracker.CurrentTime)
 		{
-			int time = Mathf.Abs(theTimeTracker.CurrentTime - nStartTime) - 10;
+			int time = Mathf.Abs(theTimeTracker.CurrentTime - nStartTime) - nTimeDifference;
 			
 			int steps = Mathf.Abs(Stats.Instance.nStepsTotalFighting - nLastStepCount);
 			theGojiRecordedData.Add(new GojiData(time, steps));
