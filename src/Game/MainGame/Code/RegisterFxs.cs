@@ -31,10 +31,10 @@ public class RegisterFxs : MonoBehaviour {
                 switch (Position) {
                     case Fx.ePosition.Glove:
                         if(inFxInfo.SideFilter == Fx.eSideFilter.Left){
-                            t = (Transform)inFxInfo.BoxerAnimEvent.HandLeft;
+                            t = inFxInfo.BoxerAnimEvent.HandLeft;
                         }
                         else if(inFxInfo.SideFilter == Fx.eSideFilter.Right){
-                            t = (Transform)inFxInfo.BoxerAnimEvent.HandRight;
+                            t = inFxInfo.BoxerAnimEvent.HandRight;
                         } 
 
 						if (t && (Group == Fx.eGroup.PunchActivated || Group == Fx.eGroup.PunchActivatedLeft || Group == Fx.eGroup.FierceHighlight || Group == Fx.eGroup.FierceHighlightLeft)) {
@@ -48,10 +48,10 @@ public class RegisterFxs : MonoBehaviour {
 						}
                         break;
                     case Fx.ePosition.Head:
-                        t = (Transform)inFxInfo.BoxerAnimEvent.Head;
+                        t = inFxInfo.BoxerAnimEvent.Head;
                         break;
                     case Fx.ePosition.Body:
-                        t = (Transform)inFxInfo.BoxerAnimEvent.Body;
+                        t = inFxInfo.BoxerAnimEvent.Body;
                         break;
                 }
                 

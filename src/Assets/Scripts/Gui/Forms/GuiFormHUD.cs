@@ -537,7 +537,7 @@ public class GuiFormHUD : GuiFormController
 			theAI.nMaxStamina			= nMaxStamina;
 		}
 		
-		theStaminiaSlider.SetSlider((float)nCurrentStamina / (float)nMaxStamina, DeviceManager.Instance.IsConnected());
+		theStaminiaSlider.SetSlider((float)nCurrentStamina / nMaxStamina, DeviceManager.Instance.IsConnected());
 	}
 	
 	//power
