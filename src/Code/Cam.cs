@@ -418,8 +418,7 @@ public class Cam : MonoBehaviour
       return tArray;
     } else {
       tList.Add(inParentTransform);
-      Transform[] tArray = tList.ToArray();
-      return tArray;
+      return tList.ToArray();
     }
   }
 

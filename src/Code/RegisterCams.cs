@@ -13,8 +13,7 @@ public class RegisterCams : MonoBehaviour
   {
     if ( IncludeChildren ) 
     {
-      Transform[] transforms = gameObject.GetComponentsInChildren<Transform>();
-      Cam.RegisterCams(transforms);
+      Cam.RegisterCams(gameObject.GetComponentsInChildren<Transform>());
     } else {
       Cam.RegisterCam(transform);
     }

@@ -251,8 +251,7 @@ public class GuiFormHUD : GuiFormController
 		PutInStarValues( eStar.Retaliate );
 		PutInStarValues( eStar.Recovery );
 		
-		BattleLevelManager theBattleLevelManager	= (BattleLevelManager)Game.Instance.GetLevelManager;
-		theRoundText.text = "Round " + theBattleLevelManager.nRoundNumber.ToString( );
+		theRoundText.text = "Round " + ((BattleLevelManager)Game.Instance.GetLevelManager).nRoundNumber.ToString( );
 		
 		//
 		// Setup stuff that needs to happen initially
@@ -805,8 +804,7 @@ public class GuiFormHUD : GuiFormController
 		}
 		else
 		{
-			Vector2 theIconTextureOffset = theStarAtlas[x,y];
-			theStar.material.SetTextureOffset( "_MainTex" , theIconTextureOffset );
+			theStar.material.SetTextureOffset( "_MainTex" , theStarAtlas[x,y] );
 		}
 	}
 	
@@ -951,8 +949,7 @@ public class GuiFormHUD : GuiFormController
 		theTutorialMessage.transform.parent.gameObject.SetActiveRecursively( false );
 		Game.Instance.GetBattleLevelManager.theTimeTracker.UnPause();
 		GojiInput.Instance.UnPause();
-		var theCurrentTutorial = TutorialManager.Instance.CurrentState;
-		theCurrentTutorial.CompleteCorrectTutorial( GojiInput.InputMask.none );
+		TutorialManager.Instance.CurrentState.CompleteCorrectTutorial( GojiInput.InputMask.none );
 		thePlayerHealthBar.GetComponent<Animation>().Stop();
 		Color theColor = thePlayerHealthBar.material.color;
 		theColor.a = 1f;

@@ -64,8 +64,7 @@ public class GuiFormWrapUp : GuiFormController
 		if (false == Settings.Instance.GetJustMiniGames)
 		{
 			theMeshRendEnemy.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-			Texture EnemyTexture = Championship.Instance.LoadCharacterProfile2DRenderImage(Stats.Instance.GetOpponent());
-			theMeshRendEnemy.material.SetTexture("_MainTex", EnemyTexture);
+			theMeshRendEnemy.material.SetTexture("_MainTex", Championship.Instance.LoadCharacterProfile2DRenderImage(Stats.Instance.GetOpponent()));
 			theMeshRendEnemy.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 			if (Stats.Instance.GetOpponent() == eOpponent.Shadow)
 			{
@@ -74,8 +73,7 @@ public class GuiFormWrapUp : GuiFormController
 			theTxtNameEnemy.text = Stats.Instance.GetOpponentName();
 		}
 		
-		Texture t = CharacterModel.Instance.Get2DRenderImage();
-		theMeshRendPlayer.material.SetTexture("_MainTex", t);
+		theMeshRendPlayer.material.SetTexture("_MainTex", CharacterModel.Instance.Get2DRenderImage());
 
 		DisplayStats();
 		
@@ -145,8 +143,7 @@ public class GuiFormWrapUp : GuiFormController
 				theLoserImage.gameObject.SetActiveRecursively(false);
 				GameObject.Destroy(GetGuiItem(sBtnRestart).gameObject);
 
-				float nDistance = Stats.Instance.fCurrentMiniDistCount;
-                playerstats = "Distance:\n" + string.Format("{0:0.00}", nDistance * .001f) + " mi";
+                playerstats = "Distance:\n" + string.Format("{0:0.00}", Stats.Instance.fCurrentMiniDistCount * .001f) + " mi";
                 Stats.Instance.SaveJogData();
             
 				break;
@@ -158,8 +155,7 @@ public class GuiFormWrapUp : GuiFormController
 				theLoserImage.gameObject.SetActiveRecursively(false);
 				GameObject.Destroy(GetGuiItem(sBtnRestart).gameObject);
 
-				int nJumps = Stats.Instance.nCurrentMiniJumpCount;
-                playerstats = "Jumps:\n" + nJumps;
+                playerstats = "Jumps:\n" + Stats.Instance.nCurrentMiniJumpCount;
                 Stats.Instance.SaveJumpRopeData();
 				
 				break;
@@ -171,8 +167,7 @@ public class GuiFormWrapUp : GuiFormController
 				theLoserImage.gameObject.SetActiveRecursively(false);
 				GameObject.Destroy(GetGuiItem(sBtnRestart).gameObject);
 
-				int nPunches = Stats.Instance.nCurrentMiniPunchCount;
-                playerstats = "Punches:\n" + nPunches;
+                playerstats = "Punches:\n" + Stats.Instance.nCurrentMiniPunchCount;
                 Stats.Instance.SavePunchingBagData();
 				
 				break;
