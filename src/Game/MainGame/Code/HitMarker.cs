@@ -26,9 +26,9 @@ public class HitMarker : MonoBehaviour
             }
         }
 
-        public void Init(Transform fakeChild, Vector3 offset, float fAngleRads)
+        public void Init(Transform fakeParent, Vector3 offset, float fAngleRads)
 		{
-            theFakeParent = fakeChild;
+            theFakeParent = fakeParent;
             theOffset = offset;
 			fRotatationRadians = fAngleRads;
         }

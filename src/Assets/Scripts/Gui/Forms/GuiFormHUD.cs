@@ -934,16 +934,16 @@ public class GuiFormHUD : GuiFormController
 	/// Waits for the specified amount of time then allows tutorial to restart.
 	/// Also completes the current tutorial state.
 	/// </summary>
-	/// <param name="sTime">
+	/// <param name="fTime">
 	/// A <see cref="System.Single"/>
 	/// </param>
-	private IEnumerator IEEndTutorialAfterGivenTime( float sTime )
+	private IEnumerator IEEndTutorialAfterGivenTime( float fTime )
 	{
 		GojiInput.Instance.Pause(); //one frame before listening to the next ShowTutorial event
 		GuiListener.Instance.evnt_HideTutorial				-= new GuiListener.GuiEventHandlerOneFloat ( HideTutorialAtAfterThisTime );
 		GuiListener.Instance.evnt_ShowTutorialMessage		-= new GuiListener.GuiEventHandlerNoParameters( ShowTutorial );
 		Debug.Log ( "start delay.." );
-		yield return new WaitForSeconds( sTime );
+		yield return new WaitForSeconds( fTime );
 		Debug.Log ( "end delay" );
 		GuiListener.Instance.evnt_ShowTutorialMessage		+= new GuiListener.GuiEventHandlerNoParameters( ShowTutorial );
 		theTutorialMessage.transform.parent.gameObject.SetActiveRecursively( false );
