@@ -244,11 +244,11 @@ class PuppetData
 
     public void Idle()
     {
-        string n = sIdle[Random.Range(0, sIdle.Length)];
-        if( myAnim[n] )
+        string sAnim = sIdle[Random.Range(0, sIdle.Length)];
+        if( myAnim[sAnim] )
         {
-            myAnim.CrossFade(n);
-            myAnim[n].speed = Random.Range(.8f, 1.2f);
+            myAnim.CrossFade(sAnim);
+            myAnim[sAnim].speed = Random.Range(.8f, 1.2f);
         }
         else
         {
@@ -258,19 +258,19 @@ class PuppetData
 
     public void Cheer(float fDuration)
     {
-        string n = string.Empty;
+        string sAnim = string.Empty;
         if (fDuration < 2.0F)
-            n = sCheer[0];
+            sAnim = sCheer[0];
         // 50% chance of cheer 1 for long cheers
         else if (Random.Range(0, 10) < 5)
-            n = sCheer[Random.Range(0, sCheer.Length)];
+            sAnim = sCheer[Random.Range(0, sCheer.Length)];
         else
-            n = sCheer[Random.Range(1, sCheer.Length)];
+            sAnim = sCheer[Random.Range(1, sCheer.Length)];
 
-        if (myAnim[n])
+        if (myAnim[sAnim])
         {
-            myAnim.CrossFade(n);
-            myAnim[n].speed = Random.Range(.8f, 1.2f);
+            myAnim.CrossFade(sAnim);
+            myAnim[sAnim].speed = Random.Range(.8f, 1.2f);
         }
         else
         {

@@ -20,7 +20,7 @@ public class LevelManager : IMonoBehaviours
 
     private bool bShadowsOn;
 
-    private Vector3 temp;
+    private Vector3 vTargetPos;
     private List<Transform> shadowTargets = new List<Transform>();
 
     private List<Transform> shadowProjectors = new List<Transform>();
@@ -115,8 +115,8 @@ public class LevelManager : IMonoBehaviours
                 }
                 else
                 {
-                    temp = shadowTargets[i].position;
-                    shadowTri[i].position = new Vector3(temp.x, shadowTriOffsets[i], temp.z);
+                    vTargetPos = shadowTargets[i].position;
+                    shadowTri[i].position = new Vector3(vTargetPos.x, shadowTriOffsets[i], vTargetPos.z);
                 }
             }
         }

@@ -5,11 +5,11 @@ public class CreditAnimEvent : MonoBehaviour {
 	
 	public void TriggerPunch()
 	{
-		Animation a =  GameObject.Find("PlayerMale").GetComponent<Animation>();
-		if (null!=a)
+		Animation theAnim =  GameObject.Find("PlayerMale").GetComponent<Animation>();
+		if (null!=theAnim)
 		{
-			a.Stop();
-			a.Play("JabHighRight");
+			theAnim.Stop();
+			theAnim.Play("JabHighRight");
 		}
 	}
 	

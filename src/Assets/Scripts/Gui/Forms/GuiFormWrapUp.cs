@@ -236,40 +236,40 @@ public class GuiFormWrapUp : GuiFormController
 
     private string HowDidTheyWin(bool bPlayerWon)
     {
-        string sHowTheirTheyWin = string.Empty;
+        string sHowTheyWon = string.Empty;
 
         if (bPlayerWon)
         {
             Debug.Log("Player won: TKO " + Stats.Instance.GetEndofRoundDataForAI().nKnockDown +" KO: " + Stats.Instance.GetEndofRoundDataForAI().GetKnockedOut);
             if (Stats.Instance.GetEndofRoundDataForAI().nKnockDown > 2)
             {
-                sHowTheirTheyWin = "by TKO";
+                sHowTheyWon = "by TKO";
             }
             else if (Stats.Instance.GetEndofRoundDataForAI().GetKnockedOut)
             {
-                sHowTheirTheyWin = "by KO";
+                sHowTheyWon = "by KO";
             }
             else
             {
-                sHowTheirTheyWin = "by decision";
+                sHowTheyWon = "by decision";
             }
         }
         else
         {
             if (Stats.Instance.GetEndofRoundDataForPlayer().nKnockDown > 2)
             {
-                sHowTheirTheyWin = "by TKO";
+                sHowTheyWon = "by TKO";
             }
             else if (Stats.Instance.GetEndofRoundDataForPlayer().GetKnockedOut)
             {
-                sHowTheirTheyWin = "by KO";
+                sHowTheyWon = "by KO";
             }
             else
             {
-                sHowTheirTheyWin = "by decision";
+                sHowTheyWon = "by decision";
             }
         }
-        return sHowTheirTheyWin;
+        return sHowTheyWon;
     }	
 	
 	private string MakeStatsString( int nPunchesHit, int nPunchesMissed, int nKnockDowns )
