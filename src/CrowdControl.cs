@@ -27,7 +27,7 @@ public class CrowdControl : MonoBehaviour, IGovernObjects {
             instance = this;
             fLastUpdateTime = THE_TIME;
             parent = transform;
-            DoRaycasts();
+            AddPuppets();
             Idle();
         }
 
@@ -51,7 +51,7 @@ public class CrowdControl : MonoBehaviour, IGovernObjects {
     }
 
 	
-	private void DoRaycasts()
+	private void AddPuppets()
     {
         for (int i = 0; i < parent.childCount; i++)
             theObjectsToAnimate.Add(new PuppetData(parent.GetChild(i)));
