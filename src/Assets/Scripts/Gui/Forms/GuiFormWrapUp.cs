@@ -64,8 +64,7 @@ public class GuiFormWrapUp : GuiFormController
 		if (false == Settings.Instance.GetJustMiniGames)
 		{
 			theMeshRendEnemy.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-			Texture EnemyTexture = Championship.Instance.LoadCharacterProfile2DRenderImage(Stats.Instance.GetOpponent());
-			theMeshRendEnemy.material.SetTexture("_MainTex", EnemyTexture);
+			theMeshRendEnemy.material.SetTexture("_MainTex", Championship.Instance.LoadCharacterProfile2DRenderImage(Stats.Instance.GetOpponent()));
 			theMeshRendEnemy.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 			if (Stats.Instance.GetOpponent() == eOpponent.Shadow)
 			{
@@ -74,8 +73,7 @@ public class GuiFormWrapUp : GuiFormController
 			theTxtNameEnemy.text = Stats.Instance.GetOpponentName();
 		}
 		
-		Texture t = CharacterModel.Instance.Get2DRenderImage();
-		theMeshRendPlayer.material.SetTexture("_MainTex", t);
+		theMeshRendPlayer.material.SetTexture("_MainTex", CharacterModel.Instance.Get2DRenderImage());
 
 		DisplayStats();
 		
@@ -145,8 +143,7 @@ public class GuiFormWrapUp : GuiFormController
 				theLoserImage.gameObject.SetActiveRecursively(false);
 				GameObject.Destroy(GetGuiItem(sBtnRestart).gameObject);
 
-				float nDistance = Stats.Instance.fCurrentMiniDistCount;
-                playerstats = "Distance:\n" + string.Format("{0:0.00}", nDistance * .001f) + " mi";
+                playerstats = "Distance:\n" + string.Format("{0:0.00}", Stats.Instance.fCurrentMiniDistCount * .001f) + " mi";
                 Stats.Instance.SaveJogData();
             
 				break;
@@ -158,8 +155,7 @@ public class GuiFormWrapUp : GuiFormController
 				theLoserImage.gameObject.SetActiveRecursively(false);
 				GameObject.Destroy(GetGuiItem(sBtnRestart).gameObject);
 
-				int nJumps = Stats.Instance.nCurrentMiniJumpCount;
-                playerstats = "Jumps:\n" + nJumps;
+                playerstats = "Jumps:\n" + Stats.Instance.nCurrentMiniJumpCount;
                 Stats.Instance.SaveJumpRopeData();
 				
 				break;
@@ -171,8 +167,7 @@ public class GuiFormWrapUp : GuiFormController
 				theLoserImage.gameObject.SetActiveRecursively(false);
 				GameObject.Destroy(GetGuiItem(sBtnRestart).gameObject);
 
-				int nPunches = Stats.Instance.nCurrentMiniPunchCount;
-                playerstats = "Punches:\n" + nPunches;
+                playerstats = "Punches:\n" + Stats.Instance.nCurrentMiniPunchCount;
                 Stats.Instance.SavePunchingBagData();
 				
 				break;
@@ -241,40 +236,40 @@ public class GuiFormWrapUp : GuiFormController
 
     private string HowDidTheyWin(bool bPlayerWon)
     {
-        string sHowTheirTheyWin = string.Empty;
+        string sHowTheyWon = string.Empty;
 
         if (bPlayerWon)
         {
             Debug.Log("Player won: TKO " + Stats.Instance.GetEndofRoundDataForAI().nKnockDown +" KO: " + Stats.Instance.GetEndofRoundDataForAI().GetKnockedOut);
             if (Stats.Instance.GetEndofRoundDataForAI().nKnockDown > 2)
             {
-                sHowTheirTheyWin = "by TKO";
+                sHowTheyWon = "by TKO";
             }
             else if (Stats.Instance.GetEndofRoundDataForAI().GetKnockedOut)
             {
-                sHowTheirTheyWin = "by KO";
+                sHowTheyWon = "by KO";
             }
             else
             {
-                sHowTheirTheyWin = "by decision";
+                sHowTheyWon = "by decision";
             }
         }
         else
         {
             if (Stats.Instance.GetEndofRoundDataForPlayer().nKnockDown > 2)
             {
-                sHowTheirTheyWin = "by TKO";
+                sHowTheyWon = "by TKO";
             }
             else if (Stats.Instance.GetEndofRoundDataForPlayer().GetKnockedOut)
             {
-                sHowTheirTheyWin = "by KO";
+                sHowTheyWon = "by KO";
             }
             else
             {
-                sHowTheirTheyWin = "by decision";
+                sHowTheyWon = "by decision";
             }
         }
-        return sHowTheirTheyWin;
+        return sHowTheyWon;
     }	
 	
 	private string MakeStatsString( int nPunchesHit, int nPunchesMissed, int nKnockDowns )

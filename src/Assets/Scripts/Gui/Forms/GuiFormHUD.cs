@@ -251,8 +251,7 @@ public class GuiFormHUD : GuiFormController
 		PutInStarValues( eStar.Retaliate );
 		PutInStarValues( eStar.Recovery );
 		
-		BattleLevelManager theBattleLevelManager	= (BattleLevelManager)Game.Instance.GetLevelManager;
-		theRoundText.text = "Round " + theBattleLevelManager.nRoundNumber.ToString( );
+		theRoundText.text = "Round " + ((BattleLevelManager)Game.Instance.GetLevelManager).nRoundNumber.ToString( );
 		
 		//
 		// Setup stuff that needs to happen initially
@@ -537,7 +536,7 @@ public class GuiFormHUD : GuiFormController
 			theAI.nMaxStamina			= nMaxStamina;
 		}
 		
-		theStaminiaSlider.SetSlider((float)nCurrentStamina / (float)nMaxStamina, DeviceManager.Instance.IsConnected());
+		theStaminiaSlider.SetSlider((float)nCurrentStamina / nMaxStamina, DeviceManager.Instance.IsConnected());
 	}
 	
 	//power
@@ -805,8 +804,7 @@ public class GuiFormHUD : GuiFormController
 		}
 		else
 		{
-			Vector2 theIconTextureOffset = theStarAtlas[x,y];
-			theStar.material.SetTextureOffset( "_MainTex" , theIconTextureOffset );
+			theStar.material.SetTextureOffset( "_MainTex" , theStarAtlas[x,y] );
 		}
 	}
 	
@@ -936,23 +934,22 @@ public class GuiFormHUD : GuiFormController
 	/// Waits for the specified amount of time then allows tutorial to restart.
 	/// Also completes the current tutorial state.
 	/// </summary>
-	/// <param name="sTime">
+	/// <param name="fTime">
 	/// A <see cref="System.Single"/>
 	/// </param>
-	private IEnumerator IEEndTutorialAfterGivenTime( float sTime )
+	private IEnumerator IEEndTutorialAfterGivenTime( float fTime )
 	{
 		GojiInput.Instance.Pause(); //one frame before listening to the next ShowTutorial event
 		GuiListener.Instance.evnt_HideTutorial				-= new GuiListener.GuiEventHandlerOneFloat ( HideTutorialAtAfterThisTime );
 		GuiListener.Instance.evnt_ShowTutorialMessage		-= new GuiListener.GuiEventHandlerNoParameters( ShowTutorial );
 		Debug.Log ( "start delay.." );
-		yield return new WaitForSeconds( sTime );
+		yield return new WaitForSeconds( fTime );
 		Debug.Log ( "end delay" );
 		GuiListener.Instance.evnt_ShowTutorialMessage		+= new GuiListener.GuiEventHandlerNoParameters( ShowTutorial );
 		theTutorialMessage.transform.parent.gameObject.SetActiveRecursively( false );
 		Game.Instance.GetBattleLevelManager.theTimeTracker.UnPause();
 		GojiInput.Instance.UnPause();
-		var theCurrentTutorial = TutorialManager.Instance.CurrentState;
-		theCurrentTutorial.CompleteCorrectTutorial( GojiInput.InputMask.none );
+		TutorialManager.Instance.CurrentState.CompleteCorrectTutorial( GojiInput.InputMask.none );
 		thePlayerHealthBar.GetComponent<Animation>().Stop();
 		Color theColor = thePlayerHealthBar.material.color;
 		theColor.a = 1f;
