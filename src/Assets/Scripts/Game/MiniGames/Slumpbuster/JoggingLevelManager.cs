@@ -52,9 +52,9 @@ public class JoggingLevelManager : LevelManager, IRecordTime
 	
 	public void AddEntryForTime()
 	{
-		if (theTimeTracker.CurrentTime % 10 == 0 && nLastTime != theTimeTracker.CurrentTime)
+		if (theTimeTracker.CurrentTime % nTimeDifference == 0 && nLastTime != theTimeTracker.CurrentTime)
 		{
-			int time = Mathf.Abs(theTimeTracker.CurrentTime - nStartTime) - 10;
+			int time = Mathf.Abs(theTimeTracker.CurrentTime - nStartTime) - nTimeDifference;
 			int steps = Mathf.Abs(Stats.Instance.nStepsTotalMiniTreadmill - nLastStepCount);
 			theGojiRecordedData.Add(new GojiData(time, steps));
 			
