@@ -121,7 +121,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 		{
 			if ( mAnimStates[i] )
 			{
-				mAnimStates[i].time = 20.0f * ((float)i / (float)mAnimStates.Count);
+				mAnimStates[i].time = 20.0f * ((float)i / mAnimStates.Count);
 			}
 		}		
 		
@@ -166,7 +166,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			bRegisterEvents = false;
 		}
 		
-		if ( (int)State == 0 && GojiInput.GetAnyButtonDown() )		
+		if ( State == eState.Intro && GojiInput.GetAnyButtonDown() )		
 		{
 			GameStart();
 		}
@@ -337,7 +337,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 	
 	void HitButton ( int inSide )
 	{		
-		if((int)State == 0)
+		if(State == eState.Intro)
 		{
 			GameStart();
 		}		
