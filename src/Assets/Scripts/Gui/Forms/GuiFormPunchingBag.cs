@@ -41,8 +41,8 @@ public class GuiFormPunchingBag : GuiFormController
 		for( int i = 0; i < theStarHolder.childCount; ++i )
 		{
 			theStars.Add( theStarHolder.GetChild( i ) );
-			theStars[( int )i].renderer.material.color = Color.red;
-			theStars[( int )i].gameObject.SetActiveRecursively( theStatusOfStars[ ( int )i ] );
+			theStars[i].renderer.material.color = Color.red;
+			theStars[i].gameObject.SetActiveRecursively( theStatusOfStars[ i ] );
 		}
 		thePauseBG					= GetGuiItem( sPause );
 		thePauseBG.gameObject.SetActiveRecursively( true );
