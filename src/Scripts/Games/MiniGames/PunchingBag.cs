@@ -527,7 +527,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			Fx.PlayGroup(Fx.eGroup.HitBodyLight, new Fx.FxInfo(mPlayer, mPlayer.myAnimEvents, theFilter1));
 			
 			Transform theGloveHand = bSide ? mPlayer.myAnimEvents.HandRight : mPlayer.myAnimEvents.HandLeft;
-			Vector3 thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * 0.75f;
+			Vector3 thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * FX_PLUS_OFFSET;
 			FxPlus3.transform.position = thePlusPos;
 			FxPlus3.Emit(1);
 			
@@ -545,7 +545,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			Fx.PlayGroup(Fx.eGroup.HitBodyLight, new Fx.FxInfo(mPlayer, mPlayer.myAnimEvents, theFilter2));
 				
 			theGloveHand = bSide ? mPlayer.myAnimEvents.HandLeft : mPlayer.myAnimEvents.HandRight;
-			thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * 0.75f;
+			thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * FX_PLUS_OFFSET;
 			FxPlus3.transform.position = thePlusPos;
 			FxPlus3.Emit(1);
 
@@ -574,7 +574,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 		Bag.AddForce(Vector3.right * 1000.0f);
 		
 		Transform theGlove = bSide ? mPlayer.myAnimEvents.HandRight : mPlayer.myAnimEvents.HandLeft;
-		Vector3 thePlus3Pos = theGlove.position + (UnityEngine.Camera.main.transform.position - theGlove.position).normalized * 0.75f;
+		Vector3 thePlus3Pos = theGlove.position + (UnityEngine.Camera.main.transform.position - theGlove.position).normalized * FX_PLUS_OFFSET;
 		FxPlus3.transform.position = thePlus3Pos;
 		FxPlus3.Emit(1);
 		
