@@ -65,10 +65,10 @@ public class JumpRope : MiniGameBase, IGovernObjects
         {
             Debug.LogError("FITMAN IS NULL");
         }
-        GameObject mMajorBlob = GameObject.Find("ShadowTri(Clone)");
-        if (mMajorBlob)
+        GameObject mShadow = GameObject.Find("ShadowTri(Clone)");
+        if (mShadow)
         {
-            Destroy(mMajorBlob);
+            Destroy(mShadow);
         }
         this.CheckStarPointsValueChecks = new float[3] { 75f, 100f, 150f };
     }
@@ -259,8 +259,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
         }
         if (TransShadow && TransPlayerRoot)
         {
-            float mA = 1f - SHADOW_SCALE * (TransPlayerRoot.position.y - InitRootPos.y);
-            TransShadow.localScale = InitShadowScale * mA;
+            TransShadow.localScale = InitShadowScale * (1f - SHADOW_SCALE * (TransPlayerRoot.position.y - InitRootPos.y));
         }
     }
     void DoEvtStep(float magnitude)
