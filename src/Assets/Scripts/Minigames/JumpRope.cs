@@ -287,7 +287,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
             {
                 if (mRythmGame.ButtonDown(RythmGame.eButton.Star))
                 {
-                    StartCoroutine(DoPunchSpecial());
+                    StartCoroutine(DoJumpSpecial());
                 }
             }
             else
@@ -296,14 +296,14 @@ public class JumpRope : MiniGameBase, IGovernObjects
                 {
                     if (mRythmGame.ButtonDown(RythmGame.eButton.Left))
                     {
-                        StartCoroutine(DoPunchNormal());
+                        StartCoroutine(DoJumpNormal());
                     }
                 }
                 else if (inSide == 1)
                 {
                     if (mRythmGame.ButtonDown(RythmGame.eButton.Right))
                     {
-                        StartCoroutine(DoPunchNormal());
+                        StartCoroutine(DoJumpNormal());
                     }
                 }
             }
@@ -320,7 +320,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
         Instantiate(Resources.Load("Prefabs/Minigame/ButtonPopup"), vPos, Quaternion.identity);
     }
 
-    IEnumerator DoPunchNormal()
+    IEnumerator DoJumpNormal()
     {
         bInteractOn = true;
         float theDelay = 0.25f;
@@ -361,7 +361,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
         RopeAnimState.speed = 0;
         bInteractOn = false;
     }
-    IEnumerator DoPunchSpecial()
+    IEnumerator DoJumpSpecial()
     {
         bInteractOn = true;
 
