@@ -566,7 +566,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			Fx.PlayGroup(Fx.eGroup.PunchCharge, new Fx.FxInfo(mPlayer, mPlayer.myAnimEvents, Fx.eSideFilter.Right));
 		}
 		
-		yield return new WaitForSeconds(ACCEL_UNIT_MULT);
+		yield return new WaitForSeconds(0.3f);
 
 		mPlayer.AnimController.SetSpeed(theAnimString1, 0.0f);
 		

@@ -94,7 +94,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			GameObject.Destroy( oShadow );
 		}	
 		
-		CheckStarPointsValueChecks = new float[]{0.2f, ACCEL_UNIT_MULT, 0.5f};
+		CheckStarPointsValueChecks = new float[]{0.2f, 0.3f, 0.5f};
 	}
 			
 	void Start ()
@@ -282,7 +282,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			}
 			if ( Sound.TheSounds.ContainsKey( Sound.eSoundID.eTreadmill ) )
 			{
-				Sound.UpdateChannelPitch(Sound.eChannels.eGen0, INPUT_SPEED_FAST_INV + (2.0f * fCurrentTarget));
+				Sound.UpdateChannelPitch(Sound.eChannels.eGen0, 0.1f + (2.0f * fCurrentTarget));
 			}
 		}
 		
@@ -452,7 +452,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			oCopy.RemoveAt(0);							
 			
 			mPlayer.AnimController.Play(sPunchString, PlayMode.StopSameLayer);
-			mPlayer.AnimController.GetAnimComponent()[sPunchString].speed			= POPUP_WINDOW;
+			mPlayer.AnimController.GetAnimComponent()[sPunchString].speed			= 1.5f;
 			mPlayer.AnimController.GetAnimComponent()[sPunchString].time			= 0.2f;
 						
 			yield return new WaitForSeconds(0.25f);		
@@ -496,7 +496,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			oCopy.RemoveAt(0);
 			
 			mPlayer.AnimController.Play(sPunchString, PlayMode.StopSameLayer);
-			mPlayer.AnimController.GetAnimComponent()[sPunchString].speed			= POPUP_WINDOW;
+			mPlayer.AnimController.GetAnimComponent()[sPunchString].speed			= 1.5f;
 			mPlayer.AnimController.GetAnimComponent()[sPunchString].time			= 0.2f;
 			
 			yield return new WaitForSeconds(0.25f);					
@@ -540,7 +540,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			oCopy.RemoveAt(0);
 			
 			mPlayer.AnimController.Play(sPunchString, PlayMode.StopSameLayer);
-			mPlayer.AnimController.GetAnimComponent()[sPunchString].speed			= POPUP_WINDOW;
+			mPlayer.AnimController.GetAnimComponent()[sPunchString].speed			= 1.5f;
 			mPlayer.AnimController.GetAnimComponent()[sPunchString].time			= 0.2f;
 			
 			yield return new WaitForSeconds(0.25f);					
@@ -568,25 +568,25 @@ public class Jogging : MiniGameBase, IGovernObjects
 			}						
 		}			
 		
-		yield return new WaitForSeconds(INPUT_SPEED_FAST_INV);
+		yield return new WaitForSeconds(0.1f);
 		//Play Ground Hit 1
 		Targets[0].SetActiveRecursively(false);			
 		Targets[0].SetActiveRecursively(true);
 		Sound.PlayOneShot( Sound.eSoundID.eTredmillTargetActivate );
 		
-		yield return new WaitForSeconds(INPUT_SPEED_FAST_INV);
+		yield return new WaitForSeconds(0.1f);
 		//Play Ground Hit 2
 		Targets[1].SetActiveRecursively(false);			
 		Targets[1].SetActiveRecursively(true);
 		Sound.PlayOneShot( Sound.eSoundID.eTredmillTargetActivate );
 		
-		yield return new WaitForSeconds(INPUT_SPEED_FAST_INV);
+		yield return new WaitForSeconds(0.1f);
 		//Play Ground Hit 3
 		Targets[2].SetActiveRecursively(false);			
 		Targets[2].SetActiveRecursively(true);
 		Sound.PlayOneShot( Sound.eSoundID.eTredmillTargetActivate );
 		
-		yield return new WaitForSeconds(INPUT_SPEED_FAST_INV);
+		yield return new WaitForSeconds(0.1f);
 		//Play Ground Hit 4
 		Targets[3].SetActiveRecursively(false);		
 		Targets[3].SetActiveRecursively(true);
@@ -612,14 +612,14 @@ public class Jogging : MiniGameBase, IGovernObjects
 			FxExplode.Play(true);
 		}
 		
-		Cam.DoShake(INPUT_SPEED_FAST_INV, 0.25f);
+		Cam.DoShake(0.1f, 0.25f);
 		
 		Sound.PlayOneShot( Sound.eSoundID.ePunch_Medium );
 		Sound.PlayOneShot( Sound.eSoundID.eTredmillTargetHit );
 		
 		yield return new WaitForSeconds(0.5f);		
-		mPlayer.AnimController.GetAnimComponent()["JabLowRight"].speed				= POPUP_WINDOW;
-		mPlayer.AnimController.Blend("JabLowRight", 0.0f, ACCEL_UNIT_MULT);
+		mPlayer.AnimController.GetAnimComponent()["JabLowRight"].speed				= 1.5f;
+		mPlayer.AnimController.Blend("JabLowRight", 0.0f, 0.3f);
 	}
 	
 	private void EmitHitFX( Vector3 vLoc )
@@ -735,7 +735,7 @@ public class Jogging : MiniGameBase, IGovernObjects
 			mRythmGame							= oRythmGame.GetComponent<RythmGame>();
 			
 			mRythmGame.SetMsgReceiver(transform);
-			mRythmGame.SetPromptBuffer(INPUT_SPEED_FAST_INV);
+			mRythmGame.SetPromptBuffer(0.1f);
 			mRythmGame.SetNoteDelays(NOTE_DELAYS);
 		}
 		
