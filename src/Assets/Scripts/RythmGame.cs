@@ -13,11 +13,11 @@ public class RythmGame : MonoBehaviour
 		public eButton eNote;
 		public float mInterp;
 		public Transform mNoteTrans;
-		public Note( eButton inNote, Transform inNodeGO )
+		public Note( eButton inNote, Transform inNoteTrans )
 		{
 			eNote = inNote;
 			mInterp = 0.0f;
-			mNoteTrans = inNodeGO;
+			mNoteTrans = inNoteTrans;
 		}
 	}
 	

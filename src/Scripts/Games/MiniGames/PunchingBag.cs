@@ -733,10 +733,10 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 		GameObject mGuiManager = GameObject.Find("GuiManager");
 		if(mGuiManager)
 		{
-	        GameObject nGO = (GameObject)(GameObject.Instantiate(Resources.Load("Prefabs/Minigame/RythmGame")));
-			nGO.transform.parent = mGuiManager.transform;
-			nGO.transform.localPosition = new Vector3(0.0f, 0.0f, 10.0f);
-	        mRythmGame = nGO.GetComponent<RythmGame>();
+	        GameObject mRythmGameGO = (GameObject)(GameObject.Instantiate(Resources.Load("Prefabs/Minigame/RythmGame")));
+			mRythmGameGO.transform.parent = mGuiManager.transform;
+			mRythmGameGO.transform.localPosition = new Vector3(0.0f, 0.0f, 10.0f);
+	        mRythmGame = mRythmGameGO.GetComponent<RythmGame>();
 			mRythmGame.SetMsgReceiver(this.transform);
 			mRythmGame.SetNoteDelays(NOTE_DELAYS);
 		}
@@ -757,8 +757,8 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 	{
 		if( DeviceManager.Instance.IsConnected() == false )
         {
-            RythmGame.eTier theNewTier = mRythmGame.GetCurTier();
-			switch(theNewTier)
+            RythmGame.eTier theCurTier = mRythmGame.GetCurTier();
+			switch(theCurTier)
 			{
 			case RythmGame.eTier.eTier0: fSpeed = 0.0f; break;
             case RythmGame.eTier.eTier1: fSpeed = ACCEL_SPEED_NORM; break;

@@ -10,12 +10,12 @@ public class JoggingLevelManager : LevelManager, IRecordTime
 		Cam.DoFade(Color.black, 1.0f, 0.0f, 0.5f, true);
 		
 		GameObject obMiniGames	= GameObject.Find("MiniGames");
-		GameObject obtheJogGame	= obMiniGames.transform.FindChild("JogRoot/JogGame").gameObject;
+		GameObject obJogGame	= obMiniGames.transform.FindChild("JogRoot/JogGame").gameObject;
 		
 		obMiniGames.transform.FindChild("JumpRoot").gameObject.SetActiveRecursively(false);
 		obMiniGames.transform.FindChild("PunchRoot").gameObject.SetActiveRecursively(false);
 		
-		mJogGame		= obtheJogGame.GetComponent<Jogging>();
+		mJogGame		= obJogGame.GetComponent<Jogging>();
 		
 		theTimeTracker = new TrackTimeForMode(Settings.Instance.GetTimeDurationForJogging);
 		
