@@ -527,7 +527,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			Fx.PlayGroup(Fx.eGroup.HitBodyLight, new Fx.FxInfo(mPlayer, mPlayer.myAnimEvents, theFilter1));
 			
 			Transform theGloveHand = bSide ? mPlayer.myAnimEvents.HandRight : mPlayer.myAnimEvents.HandLeft;
-			Vector3 thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * 0.75f;
+			Vector3 thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * FX_PLUS_OFFSET;
 			FxPlus3.transform.position = thePlusPos;
 			FxPlus3.Emit(1);
 			
@@ -545,7 +545,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			Fx.PlayGroup(Fx.eGroup.HitBodyLight, new Fx.FxInfo(mPlayer, mPlayer.myAnimEvents, theFilter2));
 				
 			theGloveHand = bSide ? mPlayer.myAnimEvents.HandLeft : mPlayer.myAnimEvents.HandRight;
-			thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * 0.75f;
+			thePlusPos = theGloveHand.position + (UnityEngine.Camera.main.transform.position - theGloveHand.position).normalized * FX_PLUS_OFFSET;
 			FxPlus3.transform.position = thePlusPos;
 			FxPlus3.Emit(1);
 
@@ -566,7 +566,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 			Fx.PlayGroup(Fx.eGroup.PunchCharge, new Fx.FxInfo(mPlayer, mPlayer.myAnimEvents, Fx.eSideFilter.Right));
 		}
 		
-		yield return new WaitForSeconds(ACCEL_UNIT_MULT);
+		yield return new WaitForSeconds(0.3f);
 
 		mPlayer.AnimController.SetSpeed(theAnimString1, 0.0f);
 		
@@ -574,7 +574,7 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 		Bag.AddForce(Vector3.right * 1000.0f);
 		
 		Transform theGlove = bSide ? mPlayer.myAnimEvents.HandRight : mPlayer.myAnimEvents.HandLeft;
-		Vector3 thePlus3Pos = theGlove.position + (UnityEngine.Camera.main.transform.position - theGlove.position).normalized * 0.75f;
+		Vector3 thePlus3Pos = theGlove.position + (UnityEngine.Camera.main.transform.position - theGlove.position).normalized * FX_PLUS_OFFSET;
 		FxPlus3.transform.position = thePlus3Pos;
 		FxPlus3.Emit(1);
 		
@@ -733,10 +733,10 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 		GameObject mGuiManager = GameObject.Find("GuiManager");
 		if(mGuiManager)
 		{
-	        GameObject nGO = (GameObject)(GameObject.Instantiate(Resources.Load("Prefabs/Minigame/RythmGame")));
-			nGO.transform.parent = mGuiManager.transform;
-			nGO.transform.localPosition = new Vector3(0.0f, 0.0f, 10.0f);
-	        mRythmGame = nGO.GetComponent<RythmGame>();
+	        GameObject mRythmGameGO = (GameObject)(GameObject.Instantiate(Resources.Load("Prefabs/Minigame/RythmGame")));
+			mRythmGameGO.transform.parent = mGuiManager.transform;
+			mRythmGameGO.transform.localPosition = new Vector3(0.0f, 0.0f, 10.0f);
+	        mRythmGame = mRythmGameGO.GetComponent<RythmGame>();
 			mRythmGame.SetMsgReceiver(this.transform);
 			mRythmGame.SetNoteDelays(NOTE_DELAYS);
 		}
@@ -757,8 +757,8 @@ public class PunchingBag : MiniGameBase, IGovernObjects
 	{
 		if( DeviceManager.Instance.IsConnected() == false )
         {
-            RythmGame.eTier theNewTier = mRythmGame.GetCurTier();
-			switch(theNewTier)
+            RythmGame.eTier theCurTier = mRythmGame.GetCurTier();
+			switch(theCurTier)
 			{
 			case RythmGame.eTier.eTier0: fSpeed = 0.0f; break;
             case RythmGame.eTier.eTier1: fSpeed = ACCEL_SPEED_NORM; break;

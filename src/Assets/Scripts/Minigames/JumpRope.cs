@@ -65,10 +65,10 @@ public class JumpRope : MiniGameBase, IGovernObjects
         {
             Debug.LogError("FITMAN IS NULL");
         }
-        GameObject mMajorBlob = GameObject.Find("ShadowTri(Clone)");
-        if (mMajorBlob)
+        GameObject mShadow = GameObject.Find("ShadowTri(Clone)");
+        if (mShadow)
         {
-            Destroy(mMajorBlob);
+            Destroy(mShadow);
         }
         this.CheckStarPointsValueChecks = new float[3] { 75f, 100f, 150f };
     }
@@ -259,8 +259,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
         }
         if (TransShadow && TransPlayerRoot)
         {
-            float mA = 1f - SHADOW_SCALE * (TransPlayerRoot.position.y - InitRootPos.y);
-            TransShadow.localScale = InitShadowScale * mA;
+            TransShadow.localScale = InitShadowScale * (1f - SHADOW_SCALE * (TransPlayerRoot.position.y - InitRootPos.y));
         }
     }
     void DoEvtStep(float magnitude)
@@ -288,7 +287,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
             {
                 if (mRythmGame.ButtonDown(RythmGame.eButton.Star))
                 {
-                    StartCoroutine(DoPunchSpecial());
+                    StartCoroutine(DoJumpSpecial());
                 }
             }
             else
@@ -297,14 +296,14 @@ public class JumpRope : MiniGameBase, IGovernObjects
                 {
                     if (mRythmGame.ButtonDown(RythmGame.eButton.Left))
                     {
-                        StartCoroutine(DoPunchNormal());
+                        StartCoroutine(DoJumpNormal());
                     }
                 }
                 else if (inSide == 1)
                 {
                     if (mRythmGame.ButtonDown(RythmGame.eButton.Right))
                     {
-                        StartCoroutine(DoPunchNormal());
+                        StartCoroutine(DoJumpNormal());
                     }
                 }
             }
@@ -321,7 +320,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
         Instantiate(Resources.Load("Prefabs/Minigame/ButtonPopup"), vPos, Quaternion.identity);
     }
 
-    IEnumerator DoPunchNormal()
+    IEnumerator DoJumpNormal()
     {
         bInteractOn = true;
         float theDelay = 0.25f;
@@ -362,7 +361,7 @@ public class JumpRope : MiniGameBase, IGovernObjects
         RopeAnimState.speed = 0;
         bInteractOn = false;
     }
-    IEnumerator DoPunchSpecial()
+    IEnumerator DoJumpSpecial()
     {
         bInteractOn = true;
 
