@@ -10,7 +10,6 @@ public abstract class MiniGameBase : MonoBehaviour
     //Class Constants:
     //-----------------------------
     protected const int ACCEL_MEMORY_SIZE = 30;                 //How many sampled accel points to remember
-    protected const float ACCEL_UNIT_MULT = 0.3f;               //Whenever the unit sends a sampled point, we multiply it by this value
     protected const float SPEED_CHECK_DELAY = 1.0f;             //Time inbetween speed checks
     protected const float ACCEL_SPEED_FAST = 0.66f;             //Number scored above this value will be considered FAST
     protected const float ACCEL_SPEED_NORM = 0.33f;             //Number scored above this value but below FAST will be considered NORMAL
